@@ -1,0 +1,24 @@
+/*
+ * Data for one local Android notification: id, delay, texts and icons. Sound, vibration and light
+ * all default to on.
+ */
+using System;
+using UnityEngine;
+
+namespace Assets.SimpleAndroidNotifications
+{
+    public class NotificationParams
+    {
+        public int Id;
+        public TimeSpan Delay;
+        public string Title;
+        public string Message;
+        public string Ticker;
+        public NotificationIcon SmallIcon;
+        public Color SmallIconColor;
+        public string LargeIcon;
+        public bool Sound = true;
+        public bool Vibrate = true;
+        public bool Light = true;
+    }
+}

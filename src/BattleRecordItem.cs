@@ -1,0 +1,61 @@
+using SmartLocalization;
+using UnityEngine;
+using UnityEngine.UI;
+
+public class BattleRecordItem : MonoBehaviour
+{
+    public Text player_A;
+
+    public Text player_B;
+
+    public Text durationText;
+
+    public Text dateText;
+
+    public Color winColor;
+
+    RecordInfo info;
+
+    public BattleRecordItem()
+    {
+    }
+
+    public void build(RecordInfo info)
+    {
+        this.info = info;
+        BattleReplay battleReplay = BattleReplay.deserialize(info.data);
+        this.player_A.text = battleReplay.player.playerName + " lv" + battleReplay.player.level;
+        if (battleReplay.monster.isMonster)
+        {
+            Text playerB = this.player_B;
+            MonsterValues monsterValue = MonsterAttrs.instance.get(battleReplay.monster.monsterName);
+            playerB.text = TextLang.get("Monsters", ',', monsterValue.showName);
+        }
+        else
+        {
+            this.player_B.text = battleReplay.monster.playerName + " lv" + battleReplay.monster.level;
+        }
+        if (battleReplay.winner == 1)
+        {
+            this.player_A.color = this.winColor;
+        }
+        if (battleReplay.winner == 2)
+        {
+            this.player_B.color = this.winColor;
+        }
+        float duration = battleReplay.getDuration();
+        Text text = this.durationText;
+        string[] str = new string[] { Mathf.FloorToInt(duration / 60f).ToString(), ":", null };
+        int num = Mathf.FloorToInt(Mathf.Repeat(duration, 60f));
+        str[2] = num.ToString();
+        text.text = string.Concat(str);
+        this.dateText.text = string.Concat(new string[] { info.date.ToShortDateString(), " ", info.date.ToShortTimeString() });
+    }
+
+    public void press()
+    {
+        BattleReplay battleReplay = BattleReplay.deserialize(this.info.data);
+        BattleRecordsManager.instance.hide();
+        MonsterCatchManager.replayHunt(battleReplay);
+    }
+}

@@ -1,0 +1,26 @@
+using UnityEngine;
+using UnityEngine.UI;
+
+public class FloorButton : MonoBehaviour
+{
+    public MySpaceshipManager mySpaceship;
+    public Text text;
+    public int i;
+
+    public void build(int i, int j, bool one)
+    {
+        if (one)
+        {
+            text.text = TextLang.get("floor_" + (i + 1)) + " " + TextLang.get("floor");
+        }
+        else
+        {
+            text.text = (i + 1).ToString() + ((char) (((int)'A')+j));
+        }
+    }
+
+    public void select()
+    {
+        mySpaceship.setFloor(i);
+    }
+}

@@ -1,0 +1,15 @@
+/*
+ * Keeps its GameObject alive across scene loads.
+ */
+using UnityEngine;
+
+public class Global : MonoBehaviour {
+
+    private void Awake() {
+        DontDestroyOnLoad(gameObject);
+    }
+
+    private void Update() {
+
+    }
+}

@@ -1,0 +1,27 @@
+using UnityEngine;
+using UnityEngine.SceneManagement;
+
+public class HideWhenShow : MonoBehaviour
+{
+
+    public GameObject o;
+
+    bool lastActive;
+
+    void OnEnable()
+    {
+        if (o != null)
+        {
+            lastActive = o.activeSelf;
+            o.SetActive(false);
+        }
+    }
+
+    void OnDisable()
+    {
+        if (o != null)
+        {
+            o.SetActive(lastActive);
+        }
+    }
+}

@@ -1,0 +1,20 @@
+using UnityEngine;
+
+public class IgnoreBlackWhite : MonoBehaviour
+{
+    /// <summary>
+    /// Use this for initialization
+    /// </summary>
+    void Start()
+    {
+
+    }
+
+    /// <summary>
+    /// Update is called every frame, if the MonoBehaviour is enabled.
+    /// </summary>
+    void Update()
+    {
+
+    }
+}

@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public class InfoBoard : MonoBehaviour
+{
+    public void OnClick()
+    {
+        MapInfoScreen.instance.show();
+    }
+}

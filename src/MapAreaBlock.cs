@@ -1,0 +1,7 @@
+using UnityEngine;
+
+public class MapAreaBlock : MonoBehaviour {
+
+	public int area;
+
+}

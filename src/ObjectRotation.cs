@@ -1,0 +1,8 @@
+using UnityEngine;
+
+[System.Serializable]
+public class ObjectRotation
+{
+    public TileObjectRotation o;
+    public bool[] space;
+}

@@ -1,0 +1,14 @@
+using UnityEngine;
+using UnityEngine.UI;
+
+public class ShareManager : MonoBehaviour
+{
+	static ShareManager s;
+
+	public InputField text;
+
+	public static bool SystemLoaded()
+	{
+		return true;
+	}
+}
