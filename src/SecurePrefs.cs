@@ -4,7 +4,6 @@ using UnityEngine;
 using System.IO;
 using System.Linq;
 using System;
-using Stores;
 
 public class SecurePrefs : MonoBehaviour 
 {
@@ -301,7 +300,7 @@ public class SecurePrefs : MonoBehaviour
 				return s;
 			}
 
-			byte[] s3 = Convert.FromBase64String(unpackString (PlayerPrefs.GetString(s2, packString(Convert.ToBase64String(s)))));
+			byte[] s3 = Convert.FromBase64String(unpackString (PlayerPrefs.GetString(s2, packString(s == null ? null : Convert.ToBase64String(s)))));
 
 			return s3;
 		}		

@@ -1,0 +1,144 @@
+// The host's part of the engine stand-in (not an engine type): the calls the game never makes,
+// which the example and the tests use to play the engine's part: start afresh over a data
+// folder, run frames, register resources and prefabs, build a scene, add a component the way a
+// loaded scene holds it, run a call on the frame loop, and read the log.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+using UnityEngine.SceneManagement;
+
+namespace UnityEngine
+{
+    public static class Host
+    {
+        public static bool echo;
+        public static readonly List<string> log = new List<string>();
+        public static readonly List<string> errors = new List<string>();
+
+        internal static void Write(string message, bool error)
+        {
+            log.Add(message);
+            if (error) errors.Add(message);
+            if (echo) (error ? Console.Error : Console.Out).WriteLine(message);
+        }
+
+        // A fresh start of the program over the data folder (null keeps the current one).
+        public static void Start(string dataFolder)
+        {
+            Engine.Reset();
+            Time.Reset();
+            if (dataFolder != null) Environment.SetEnvironmentVariable("GAME_DATA_DIR", dataFolder);
+            PlayerPrefs.Forget();
+            Resources.assets.Clear();
+            Shader.globals.Clear();
+            SceneManager.Reset();
+            log.Clear();
+            errors.Clear();
+        }
+
+        public static bool quit { get { return Engine.quit; } }
+
+        public static void Frames(int count)
+        {
+            for (int i = 0; i < count && !Engine.quit; i++) Engine.Frame();
+        }
+
+        public static void Seconds(float seconds) { Frames(Mathf.CeilToInt(seconds / Time.step)); }
+
+        // Runs a call of the game's code as the frame loop runs it; its exceptions reach the caller.
+        public static void Do(Action call) { Engine.Context(call); }
+
+        // Objects created inside build are a scene: all get Awake and OnEnable at its end.
+        public static void Scene(Action build) { Engine.Build(build); }
+
+        public static void OnSceneLoaded(string scene, Action build)
+        {
+            SceneManager.sceneLoaded += (s, mode) => { if (s.name == scene) build(); };
+        }
+
+        public static void Register(string path, Object asset) { Resources.assets[path] = asset; }
+
+        // A prefab: objects made inside build are not in the scene; Instantiate clones them.
+        public static GameObject Prefab(string path, Action<GameObject> build)
+        {
+            bool was = Engine.buildingAsset;
+            Engine.buildingAsset = true;
+            try
+            {
+                var root = new GameObject(path.Substring(path.LastIndexOf('/') + 1));
+                Engine.Context(() => build(root));
+                if (path.Contains('/')) Register(path, root);
+                return root;
+            }
+            finally { Engine.buildingAsset = was; }
+        }
+
+        public static GameObject Object(string name, Transform parent = null)
+        {
+            var go = new GameObject(name);
+            if (parent != null) go.transform.SetParent(parent, false);
+            return go;
+        }
+
+        // Adds a component as a loaded scene holds it: public fields left null get an empty array
+        // or list, a new [Serializable] instance, "" for a string, and a blank placeholder for an
+        // engine object (a GameObject, a component on its own object, a sprite...); a reference to
+        // one of the game's own components stays null.
+        public static T Add<T>(GameObject go) where T : Component
+        {
+            T c = null;
+            Engine.Context(() =>
+            {
+                c = (T)Engine.Attach(go, typeof(T), false);
+                Fill(c, go, 0);
+                Engine.Wake(go);
+            });
+            return c;
+        }
+
+        static void Fill(object target, GameObject owner, int depth)
+        {
+            for (Type t = target.GetType(); t != null && t != typeof(MonoBehaviour) && t != typeof(object); t = t.BaseType)
+            {
+                if (t.Assembly == typeof(Host).Assembly) break;
+                foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.DeclaredOnly))
+                {
+                    if (f.IsInitOnly || f.IsNotSerialized || !Engine.Serializable(f.FieldType)) continue;
+                    object v = f.GetValue(target);
+                    if (v == null) f.SetValue(target, v = Placeholder(f.FieldType, f.Name, owner, depth));
+                    else if (depth < 5 && !(v is Object) && !(v is string) && !(v is IEnumerable) && !f.FieldType.IsValueType)
+                        Fill(v, owner, depth + 1);
+                }
+            }
+        }
+
+        static object Placeholder(Type type, string name, GameObject owner, int depth)
+        {
+            if (type == typeof(string)) return "";
+            if (type.IsArray) return Array.CreateInstance(type.GetElementType(), 0);
+            if (typeof(IList).IsAssignableFrom(type)) return Activator.CreateInstance(type);
+            if (typeof(Object).IsAssignableFrom(type))
+            {
+                if (type.Assembly != typeof(Host).Assembly || type.IsAbstract) return null;
+                if (type == typeof(Sprite)) return Sprite.Blank(name);
+                if (type == typeof(Texture2D)) return new Texture2D(1, 1, TextureFormat.RGB24, false);
+                if (type != typeof(GameObject) && !typeof(Component).IsAssignableFrom(type)) return Engine.New(type);
+                var go = new GameObject(name);
+                Transform under = owner.transform;
+                while (under != null && !under.go.asset) under = under.parentT;
+                if (under != null) { go.t.parentT = owner.t; owner.t.children.Add(go.t); }
+                if (type == typeof(GameObject)) return go;
+                if (type == typeof(Transform) || type == typeof(RectTransform)) return go.t;
+                Component c = Engine.Attach(go, type, false);
+                Engine.Wake(go);
+                return c;
+            }
+            if (depth >= 5 || type.IsValueType) return null;
+            object value = Engine.New(type);
+            Fill(value, owner, depth + 1);
+            return value;
+        }
+    }
+}
