@@ -1,12 +1,15 @@
 // The host's part of the engine stand-in (not an engine type): the calls the game never makes,
 // which the example and the tests use to play the engine's part: start afresh over a data
 // folder, run frames, register resources and prefabs, build a scene, add a component the way a
-// loaded scene holds it, run a call on the frame loop, and read the log.
+// loaded scene holds it, run a call on the frame loop, read the log, set the screen size, touch,
+// hold an axis or press a button, tap or click an object through the pointer handlers, put an
+// object on a (named) layer and mark the main camera.
 using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
+using UnityEngine.EventSystems;
 using UnityEngine.SceneManagement;
 
 namespace UnityEngine
@@ -34,6 +37,11 @@ namespace UnityEngine
             Resources.assets.Clear();
             Shader.globals.Clear();
             SceneManager.Reset();
+            Screen.Reset();
+            Input.Reset();
+            LayerMask.Reset();
+            Camera.all.Clear();
+            Collider2D.all.Clear();
             log.Clear();
             errors.Clear();
         }
@@ -80,6 +88,33 @@ namespace UnityEngine
             var go = new GameObject(name);
             if (parent != null) go.transform.SetParent(parent, false);
             return go;
+        }
+
+        public static void ScreenSize(int width, int height) { Screen.w = width; Screen.h = height; }
+
+        // The fingers on the screen from now on (none: no touch).
+        public static void Touches(params Vector2[] positions)
+        {
+            Input.touches.Clear();
+            foreach (Vector2 p in positions) Input.touches.Add(new Touch { at = p });
+        }
+
+        // An axis ("Horizontal", "Vertical") held at a value from now on (0 lets it go).
+        public static void Axis(string name, float value) { Input.axes[name] = value; }
+
+        // A button ("Cancel") is down during the next frame only.
+        public static void Press(string button) { Input.downAt[button] = Time.frameCount + 1; }
+
+        // Layers filter Physics2D queries by the mask bit 1 << layer.
+        public static void SetLayer(GameObject go, int layer) { go.layer = layer; }
+
+        public static void NameLayer(string name, int layer) { LayerMask.names[name] = layer; }
+
+        // Tags the camera as the main one (Camera.main), and no other.
+        public static void MainCamera(Camera camera)
+        {
+            foreach (Camera c in Camera.all) c.isMain = c == camera;
+            camera.isMain = true;
         }
 
         // Adds a component as a loaded scene holds it: public fields left null get an empty array
@@ -139,6 +174,28 @@ namespace UnityEngine
             object value = Engine.New(type);
             Fill(value, owner, depth + 1);
             return value;
+        }
+
+        // Taps a UI object as a touch does: pointer down, up and click go to the first object up
+        // from target that handles each (a Button's onClick, a Toggle's flip, the game's handlers).
+        public static void Click(GameObject target)
+        {
+            var data = new PointerEventData(null) { position = Vector2.zero, button = PointerEventData.InputButton.Left };
+            Pointer<IPointerDownHandler>(target, data, (h, d) => h.OnPointerDown(d));
+            Pointer<IPointerUpHandler>(target, data, (h, d) => h.OnPointerUp(d));
+            Pointer<IPointerClickHandler>(target, data, (h, d) => h.OnPointerClick(d));
+        }
+
+        // Sends one pointer event as the engine's event system does; a handler's exception is logged.
+        public static void Pointer<T>(GameObject target, PointerEventData data, Action<T, PointerEventData> send) where T : class, IEventSystemHandler
+        {
+            for (Transform t = target.transform; t != null; t = t.parentT)
+            {
+                List<T> handlers = t.go.components.Where(c => c is Behaviour b && b.enabled && t.go.activeInHierarchy).OfType<T>().ToList();
+                if (handlers.Count == 0) continue;
+                foreach (T h in handlers) Engine.Guard(() => send(h, data));
+                return;
+            }
         }
     }
 }
