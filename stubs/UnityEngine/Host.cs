@@ -3,7 +3,7 @@
 // folder, run frames, register resources and prefabs, build a scene, add a component the way a
 // loaded scene holds it, run a call on the frame loop, read the log, set the screen size, touch,
 // hold an axis or press a button, tap or click an object through the pointer handlers, put an
-// object on a (named) layer and mark the main camera.
+// object on a (named) layer and mark the main camera; and reset the outside services' stand-ins.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -42,6 +42,9 @@ namespace UnityEngine
             LayerMask.Reset();
             Camera.all.Clear();
             Collider2D.all.Clear();
+            GoogleMobileAds.Api.RewardBasedVideoAd.Reset();
+            GooglePlayGames.PlayGamesPlatform.Reset();
+            Firebase.FirebaseApp.Reset();
             log.Clear();
             errors.Clear();
         }
