@@ -25,14 +25,14 @@ public abstract class MapLayer : MonoBehaviour
         set { _tileMap = value; }
     }
 
-    public abstract bool validObject(TileObject o, int i, int j, int rotation);
+    public abstract bool validObject(TileObject o, int i, int j, int rotation = 0);
     public abstract bool validObject(TileObject o);
 
-    public abstract bool objectInside(TileObject o, int i, int j, int rotation);
+    public abstract bool objectInside(TileObject o, int i, int j, int rotation = 0);
     public abstract bool objectInside(TileObject o);
 
     public abstract void removeObject(TileObject o);
-    public abstract void placeObject(TileObject o, int i, int j, int r);
+    public abstract void placeObject(TileObject o, int i, int j, int r = 0);
     public abstract void moveObject(TileObject o, int i, int j);
     public abstract void rotateObject(TileObject o);
 

@@ -1,5 +1,4 @@
 using System;
-using Stores;
 using UnityEngine;
 using UnityEngine.Purchasing;
 using UnityEngine.Purchasing.Extension;

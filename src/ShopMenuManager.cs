@@ -1,4 +1,3 @@
-using system.menu.dialog;
 using UnityEngine;
 
 public class ShopMenuManager : MonoBehaviour {

@@ -43,7 +43,7 @@ public class SimpleMapLayer : MapLayer
         return tileMap.validTile(i, j) && map[i, j] == null;
     }
 
-    public override void placeObject(TileObject o, int i, int j, int r)
+    public override void placeObject(TileObject o, int i, int j, int r = 0)
     {
         if (o == null || !canPlace(i, j)) return;
         objects.Add(o);

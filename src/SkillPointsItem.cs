@@ -1,6 +1,5 @@
 using UnityEngine;
 using UnityEngine.UI;
-using VelsaTia.SoD;
 
 public class SkillPointsItem : MonoBehaviour
 {

@@ -2,7 +2,6 @@ using GooglePlayGames;
 using GooglePlayGames.BasicApi;
 using System;
 using System.Collections.Generic;
-using Stores;
 using UnityEngine;
 using UnityEngine.SocialPlatforms;
 public class SocialController : MonoBehaviour {

@@ -15,7 +15,7 @@ public class SpellBattleItem : BaseItem
 
     public override bool visible()
     {
-        VelsaTia.SoD.Spell attrs = VelsaTia.SoD.Spells.instance.get(name);
+        Spell attrs = Spells.instance.get(name);
         return attrs.level >= 0 && attrs.equiped;
     }
 
@@ -33,7 +33,7 @@ public class SpellBattleItem : BaseItem
 
     public void OnEnable()
     {
-        VelsaTia.SoD.Spell attrs = VelsaTia.SoD.Spells.instance.get(name);
+        Spell attrs = Spells.instance.get(name);
         image.sprite = EffectTypesAttrs.instance.get(attrs.effect).sprite;
         dmgText.gameObject.SetActive(!string.IsNullOrEmpty(attrs.getPowerName()));
         dmgText.text = TextLang.get(attrs.getPowerName() + "_short") + ": " + attrs.getPowerString();
@@ -44,7 +44,7 @@ public class SpellBattleItem : BaseItem
 
     public override int getOrder()
     {
-        VelsaTia.SoD.Spell attrs = VelsaTia.SoD.Spells.instance.get(name);
+        Spell attrs = Spells.instance.get(name);
         return attrs.levels[0].minRank;
     }
 

@@ -1,5 +1,4 @@
 using UnityEngine;
-using VelsaTia.SoD;
 using UnityEngine.UI;
 
 public class StatusItem : MonoBehaviour

@@ -207,7 +207,7 @@ public class TileMapLayer: MapLayer
         updateMap();
     }
 
-    public override void placeObject(TileObject o, int i, int j, int r)
+    public override void placeObject(TileObject o, int i, int j, int r = 0)
     {
         if (o == null || !validObject(o, i, j, r)) return;
 

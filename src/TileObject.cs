@@ -1,11 +1,5 @@
 using System.Collections.Generic;
 using UnityEngine;
-[System.Serializable]
-public class ObjectRotation
-{
-    public TileObjectRotation o;
-    public bool[] space;
-}
 public class TileObject : MonoBehaviour
 {
     public string id;
@@ -198,7 +192,7 @@ public class TileObject : MonoBehaviour
         return rotations.Length > 1;
     }
 
-    public void setDrawOrder(int baseLayer, int layerOffset, int layer)
+    public void setDrawOrder(int baseLayer, int layerOffset, int layer = 0)
     {
         for (int i = 0; i < rotations.Length; i++)
         {

@@ -8,7 +8,6 @@
  */
 using UnityEngine;
 using System.Collections.Generic;
-using Stores;
 
 public class WorkerObject : TileObjectSaveLoad {
 

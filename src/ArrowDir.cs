@@ -1,0 +1,11 @@
+/*
+ * Side from which the tutorial arrow points at its target.
+ */
+public enum ArrowDir
+{
+    Left,
+    Right,
+    Up,
+    Down,
+    Center
+}

@@ -1,0 +1,7 @@
+/*
+ * One day of the daily reward calendar.
+ */
+public class DailyReward
+{
+	public RewardAttr reward;
+}

@@ -1,0 +1,8 @@
+/*
+ * Which bar a battle potion refills.
+ */
+public enum PowerupType
+{
+    HP,
+    MP
+}
