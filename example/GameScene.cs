@@ -158,6 +158,12 @@ public static class GameScene
         Add<BattleRecordsManager>("BattleRecordsManager").screen.SetActive(false);
         DailyRewardManager daily = Add<DailyRewardManager>("DailyRewardManager");
         daily.screen.SetActive(false);
+        daily.scroll.transform.SetParent(daily.screen.transform, false);
+        daily.view.SetParent(daily.scroll.transform, false);
+        daily.baseItem = Add<DailyRewardItem>("DailyRewardItem", null, false);
+        daily.baseItem.blackWhite = Host.Add<BlackWhiteGroup>(daily.baseItem.gameObject);
+        daily.baseItem.reward = Add<SpaceLife.Reward>("Reward", daily.baseItem.transform);
+        Button(Host.Object("Take", daily.screen.transform), daily.take);
         daily.rewards = "coins=100;coins=250;credits=1";
         TrophyManager trophies = Add<TrophyManager>("TrophyManager");
         trophies.trophyScreen.SetActive(false);
@@ -202,9 +208,10 @@ public static class GameScene
         spells.slotLevels = new[] { 1, 5, 10 };
     }
 
-    // MenuManager with its eight screens (each with its ScreenState, off until shown), the
-    // overlays, the Transition on its transition object, the shop's and the monsters' tab pagers,
-    // a back button on every screen but the main one, and the main screen that shows the ship.
+    // MenuManager with its eight screens (each with its ScreenState, off until shown), the main
+    // menu's buttons (Travel, shown once the ship is there, and one per screen), the overlays, the
+    // Transition on its transition object, the shop's and the monsters' tab pagers, a back button
+    // on every screen but the main one, and the main screen that shows the ship.
     public static void Screens()
     {
         GameObject canvas = Host.Object("Canvas");
@@ -222,6 +229,16 @@ public static class GameScene
         Overlay(canvas, menu.lockScreen);
 
         Screen(canvas, menu.mainMenu, null, freeCoin: true, player: true, mainScreen: true);
+        Host.Add<MainMenuManager>(menu.mainMenu);
+        MySpaceshipButton travel = Add<MySpaceshipButton>("Travel", menu.mainMenu.transform);
+        travel.button.name = "TravelButton";
+        travel.button.transform.SetParent(travel.transform, false);
+        Button(travel.button, travel.go);
+        Button(Host.Object("MySpaceshipButton", menu.mainMenu.transform), menu.goMyBoatMenu);
+        Button(Host.Object("ShopButton", menu.mainMenu.transform), menu.goShopMenu);
+        Button(Host.Object("MonstersButton", menu.mainMenu.transform), menu.goFishsMenu);
+        Button(Host.Object("OptionsButton", menu.mainMenu.transform), menu.goOptionsMenu);
+        Button(Host.Object("PlayersButton", menu.mainMenu.transform), menu.goPlayersMenu);
         Screen(canvas, menu.worldMenu, menu.goMainMenu, player: true, background: true);
         Screen(canvas, menu.mySpaceshipMenu, menu.goMainMenu, mainScreen: true);
         Screen(canvas, menu.mapMenu, menu.goWorldMenu, player: true);
