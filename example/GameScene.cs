@@ -93,7 +93,7 @@ public static class GameScene
         Add<Analytics>("Analytics");
         CrossAppManager crossApp = Add<CrossAppManager>("CrossAppManager");
         crossApp.button = new[] { Off("CrossAppButton0"), Off("CrossAppButton1") };
-        crossApp.app = new[] { "spacefarm", "spacefish" };
+        crossApp.app = new[] { "app1", "app2" };
         crossApp.interval = 5;
         crossApp.showDuration = 30;
         Add<SubscribeManager>("SubscribeManager").interval = 5;
