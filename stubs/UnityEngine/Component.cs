@@ -97,7 +97,7 @@ namespace UnityEngine
 
         public void StopCoroutine(IEnumerator routine)
         {
-            foreach (Coroutine c in Engine.routines.Where(c => c.owner == this && c.root == routine)) c.Stop();
+            foreach (Coroutine c in Engine.routines.Where(c => c.owner == this && c.root == routine).ToList()) c.Stop();
         }
 
         public void Invoke(string method, float time)
