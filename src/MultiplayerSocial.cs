@@ -347,6 +347,7 @@ public class MultiplayerSocial : MonoBehaviour {
     }
 
     public void cancelCreate () {
+        loading = false;
         if (loginAction != null) {
             loginAction(false);
         }
