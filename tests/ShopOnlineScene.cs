@@ -3,8 +3,8 @@
 // scores, analytics' checks), the popups (MsgManager, RewardScreen, LoadingManager) hidden, the
 // menus with MenuManager's Transition, the shop with its MoneyItem packs under the shop menu, the
 // online profile (MultiplayerSocial, its nickname screen), and the buttons that call the game's
-// methods (Players, the packs' buy, the popups' OK/close, the nickname's confirm). The tutorial is
-// switched off (Globals.tutorialOff), as on a device that finished it.
+// methods (Players, the packs' buy, restore, the popups' OK/close, the nickname's confirm/cancel).
+// The tutorial is switched off (Globals.tutorialOff), as on a device that finished it.
 using SpaceLife;
 using UnityEngine;
 using UnityEngine.Events;
@@ -12,6 +12,7 @@ using UnityEngine.UI;
 
 class ShopOnlineScene
 {
+    public string folder;
     public MsgManager msg;
     public RewardScreen reward;
     public LoadingManager loading;
@@ -23,15 +24,14 @@ class ShopOnlineScene
     public MoneyItem[] packs;
     public RestorePurchases restore;
     public GameObject[] buy;
-    public GameObject playersButton, okButton, closeReward, confirmNick;
+    public GameObject playersButton, okButton, closeReward, confirmNick, cancelNick;
 
     // A fresh start over the folder (a new one when null), the boot scene, then this scene with one
     // MoneyItem per (credits, coins) pack; runs the first frames.
     public static ShopOnlineScene Start(string folder = null, params (int credits, int coins)[] packs)
     {
-        Game.Start(folder);
+        var s = new ShopOnlineScene { folder = Game.Start(folder) };
         Game.Boot(false);
-        var s = new ShopOnlineScene();
         Host.Scene(() => s.Build(packs));
         Host.Frames(3);
         return s;
@@ -96,6 +96,7 @@ class ShopOnlineScene
         social.nickScreen = nick.gameObject;
         social.playersScreen = menu.playersMenu;
         confirmNick = Button(Host.Object("Confirm", nick.transform), nick.confirm);
+        cancelNick = Button(Host.Object("Cancel", nick.transform), nick.cancel);
         nick.gameObject.SetActive(false);
         playersButton = Button(Host.Object("Players", menu.mainMenu.transform), social.loginAndShowScreen);
     }
