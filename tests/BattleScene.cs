@@ -205,12 +205,6 @@ static class BattleScene
     }
 
     // Runs frames until the condition holds, for at most the given seconds of real time.
-    public static bool Until(Func<bool> done, float seconds)
-    {
-        for (float t = 0; t < seconds && !done(); t += Time.unscaledDeltaTime) Host.Frames(1);
-        return done();
-    }
-
     public static bool Ended() { return manager.win.activeSelf || manager.loose.activeSelf || manager.record.activeSelf; }
 
     // The player's turns as the buttons play them: attack, stop the bar in its perfect slice (the
@@ -220,15 +214,15 @@ static class BattleScene
         int attacks = 0;
         while (!Ended() && attacks < 30)
         {
-            if (!Until(() => Ended() || (manager.attackButtons.activeSelf && MonsterCatchManager.canUseAttack()), 15)) throw new Exception("no turn came");
+            if (!Game.Until(() => Ended() || (manager.attackButtons.activeSelf && MonsterCatchManager.canUseAttack()), 15)) throw new Exception("no turn came");
             if (Ended()) break;
             Host.Do(() => manager.startAttack(true));
-            if (!Until(() => manager.bar.get() == 4, 60)) throw new Exception("the bar never reached its perfect slice");
+            if (!Game.Until(() => manager.bar.get() == 4, 60)) throw new Exception("the bar never reached its perfect slice");
             Host.Do(manager.endAttack);
             attacks++;
-            Until(() => Ended() || manager.attackButtons.activeSelf, 15);
+            Game.Until(() => Ended() || manager.attackButtons.activeSelf, 15);
             // Pass is refused while the hit still plays, so the player taps it until the turn ends.
-            if (!Until(() => { if (!Ended() && manager.attackButtons.activeSelf) Host.Do(manager.pass); return Ended() || !manager.attackButtons.activeSelf; }, 15))
+            if (!Game.Until(() => { if (!Ended() && manager.attackButtons.activeSelf) Host.Do(manager.pass); return Ended() || !manager.attackButtons.activeSelf; }, 15))
                 throw new Exception("pass never ended the turn");
         }
         return attacks;

@@ -24,7 +24,7 @@ public class BattleTests
         Assert.True(m.monster.isDead());
         Assert.Equal("player log_used aqua_shot, log_super: 14 log_damage", m.log.text.text);
         Assert.True(m.record.activeSelf);    // the first catch of a species is a size record
-        Assert.True(BattleScene.Until(() => !m.screen.activeSelf, 5));
+        Assert.True(Game.Until(() => !m.screen.activeSelf, 5));
         Assert.Equal(1, Time.timeScale);
 
         Assert.Equal(1, slime.quantity);
@@ -80,7 +80,7 @@ public class BattleTests
         Assert.Equal("0/" + Player.instance.maxHP, m.player.hpBar.text.text);
         float left = m.monster.hpBar.factor();
         Assert.True(left < 1);
-        Assert.True(BattleScene.Until(() => !m.screen.activeSelf, 5));
+        Assert.True(Game.Until(() => !m.screen.activeSelf, 5));
         Assert.Equal(1, Time.timeScale);
 
         // 30 % of the species' 100 stars, scaled by the share of its HP taken.

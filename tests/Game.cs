@@ -8,6 +8,8 @@ using System.Linq;
 using System.Reflection;
 using System.Runtime.CompilerServices;
 using UnityEngine;
+using UnityEngine.Events;
+using UnityEngine.UI;
 using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
@@ -61,6 +63,36 @@ static class Game
     }
 
     public static T Add<T>(string name) where T : Component { return Host.Add<T>(new GameObject(name)); }
+
+    // A fresh start that boots into the start's Game scene (GameScene) and runs to the main menu.
+    public static MenuManager BootGame(string folder = null)
+    {
+        Start(folder);
+        Host.OnSceneLoaded("Game", GameScene.Build);
+        Boot();
+        Host.Frames(5);
+        return MenuManager.instance;
+    }
+
+    // Runs frames until done() holds or the seconds (unscaled) run out; answers done().
+    public static bool Until(Func<bool> done, float seconds)
+    {
+        for (float t = 0; t < seconds && !done(); t += Time.unscaledDeltaTime) Host.Frames(1);
+        return done();
+    }
+
+    // A button on go whose onClick calls the game's method, as a scene wires it.
+    public static GameObject Button(GameObject go, UnityAction call)
+    {
+        Host.Add<Button>(go).onClick.AddListener(call);
+        return go;
+    }
+
+    // The object named so under parent, active or not.
+    public static GameObject Child(GameObject parent, string name)
+    {
+        return parent.transform.GetComponentsInChildren<Transform>(true).First(t => t.name == name).gameObject;
+    }
 
     public static void NoErrors() { Assert.Empty(Host.errors); }
 }

@@ -6,19 +6,6 @@ using Xunit;
 
 public class MenuTests
 {
-    static MenuManager StartAtMainMenu()
-    {
-        Game.Start();
-        Host.OnSceneLoaded("Game", GameScene.Build);
-        Game.Boot();
-        Host.Frames(5);
-        return MenuManager.instance;
-    }
-
-    static GameObject Child(GameObject parent, string name)
-    {
-        return parent.transform.GetComponentsInChildren<Transform>(true).First(t => t.name == name).gameObject;
-    }
 
     static GameObject[] Screens(MenuManager m)
     {
@@ -33,12 +20,12 @@ public class MenuTests
     [Fact]
     public void ButtonsSwitchTheScreenThroughTheTransition()
     {
-        MenuManager menu = StartAtMainMenu();
+        MenuManager menu = Game.BootGame();
         Shown(menu, menu.mainMenu);
         GameObject ship = Spaceships.instance.get().gameObject;
         Assert.True(ship.activeInHierarchy);
 
-        Host.Click(Child(menu.mainMenu, "TravelButton"));
+        Host.Click(Game.Child(menu.mainMenu, "TravelButton"));
         Shown(menu, menu.mainMenu);
         Assert.True(Transition.instance.altCover.activeSelf);
         Host.Frames(2);
@@ -47,16 +34,16 @@ public class MenuTests
         Assert.False(ship.activeInHierarchy);
         Assert.True(menu.background.activeSelf);
 
-        Host.Click(Child(menu.worldMenu, "BackButton"));
+        Host.Click(Game.Child(menu.worldMenu, "BackButton"));
         Host.Frames(2);
         Shown(menu, menu.mainMenu);
         Assert.True(ship.activeInHierarchy);
         Assert.False(menu.background.activeSelf);
 
-        Host.Click(Child(menu.mainMenu, "ShopButton"));
+        Host.Click(Game.Child(menu.mainMenu, "ShopButton"));
         Host.Frames(2);
         Shown(menu, menu.shopMenu);
-        Host.Click(Child(menu.shopMenu, "BackButton"));
+        Host.Click(Game.Child(menu.shopMenu, "BackButton"));
         Host.Frames(2);
 
         Money.instance.click();
@@ -69,9 +56,9 @@ public class MenuTests
     [Fact]
     public void BackKeyGoesBackOrAsksToQuit()
     {
-        MenuManager menu = StartAtMainMenu();
+        MenuManager menu = Game.BootGame();
         MsgManager msg = Object.FindObjectsOfType<MsgManager>().Single();
-        Host.Click(Child(menu.mainMenu, "OptionsButton"));
+        Host.Click(Game.Child(menu.mainMenu, "OptionsButton"));
         Host.Frames(2);
         Shown(menu, menu.optionsMenu);
         menu.goOptionsMenu();

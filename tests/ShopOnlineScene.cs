@@ -37,12 +37,6 @@ class ShopOnlineScene
         return s;
     }
 
-    static GameObject Button(GameObject go, UnityAction call)
-    {
-        Host.Add<Button>(go).onClick.AddListener(call);
-        return go;
-    }
-
     void Build((int credits, int coins)[] data)
     {
         Game.Add<Globals>("Globals").tutorialOff = true;
@@ -63,12 +57,12 @@ class ShopOnlineScene
 
         msg = Game.Add<MsgManager>("Msg");
         msg.moneyView = Game.Add<MoneyView>("MsgMoney");
-        okButton = Button(msg.okButton, msg.ok);
+        okButton = Game.Button(msg.okButton, msg.ok);
         msg.screen.SetActive(false);
 
         reward = Game.Add<RewardScreen>("Reward");
         reward.reward = Host.Add<Reward>(Host.Object("RewardView", reward.screen.transform));
-        closeReward = Button(Host.Object("Close", reward.screen.transform), reward.hide);
+        closeReward = Game.Button(Host.Object("Close", reward.screen.transform), reward.hide);
         reward.screen.SetActive(false);
 
         loading = Game.Add<LoadingManager>("Loading");
@@ -79,7 +73,7 @@ class ShopOnlineScene
 
         shop = Game.Add<ShopController>("Shop");
         restore = Host.Add<RestorePurchases>(Host.Object("Restore", menu.shopMenu.transform));
-        Button(restore.button, restore.Press);
+        Game.Button(restore.button, restore.Press);
         packs = new MoneyItem[data.Length];
         buy = new GameObject[data.Length];
         for (int i = 0; i < data.Length; i++)
@@ -88,17 +82,17 @@ class ShopOnlineScene
             item.credits = data[i].credits;
             item.coins = data[i].coins;
             item.showName = "pack_" + i;
-            buy[i] = Button(Host.Object("Buy", item.transform), item.buy);
+            buy[i] = Game.Button(Host.Object("Buy", item.transform), item.buy);
         }
 
         social = Game.Add<MultiplayerSocial>("MultiplayerSocial");
         nick = Game.Add<PlayerCreateScreen>("NickScreen");
         social.nickScreen = nick.gameObject;
         social.playersScreen = menu.playersMenu;
-        confirmNick = Button(Host.Object("Confirm", nick.transform), nick.confirm);
-        cancelNick = Button(Host.Object("Cancel", nick.transform), nick.cancel);
+        confirmNick = Game.Button(Host.Object("Confirm", nick.transform), nick.confirm);
+        cancelNick = Game.Button(Host.Object("Cancel", nick.transform), nick.cancel);
         nick.gameObject.SetActive(false);
-        playersButton = Button(Host.Object("Players", menu.mainMenu.transform), social.loginAndShowScreen);
+        playersButton = Game.Button(Host.Object("Players", menu.mainMenu.transform), social.loginAndShowScreen);
     }
 
     public bool showing { get { return msg.screen.activeSelf; } }
