@@ -105,13 +105,13 @@ public class TimeSystem : SaveLoad
         am = false;
         if (t < 0.5)
         {
-            h = (int)(t * 24) + 1;
+            h = ((int)(t * 24) + 11) % 12 + 1;
             am = true;
 
         }
         else
         {
-            h = (int)((t - 0.5f) * 24) + 1;
+            h = ((int)((t - 0.5f) * 24) + 11) % 12 + 1;
             am = false;
         }
         return h;
