@@ -6,9 +6,10 @@
 //   tile geometry (TileSize), ImageRequestManager, EditableLayers, ContainerManager (with a
 //   container tile), the map screen (MapScreen and its lists, and Manager, the touch surface whose
 //   clickLayer is ClickLayer), MapInfoScreen, and a weapon (MapScreen counts the weapons).
-// - Map: a map's MapValues entry in Maps.mapsAttrs, its MapLock card on the world screen, its
-//   MonstersSection label on the monsters screen, and its prefab under Objects/Maps/<name>: Map,
-//   MapValues, MonsterMap, MonsterJumpGenerator, Landscape and a TileMap with its areas and grounds
+// - Map: a map's MapValues entry in Maps.mapsAttrs (its boss also listed in Bosses.bosses), its
+//   MapLock card on the world screen, its MonstersSection label on the monsters screen, and its
+//   prefab under Objects/Maps/<name>: Map, MapValues, MonsterMap, MonsterJumpGenerator (2-5 s),
+//   Landscape and a TileMap with its areas and grounds
 //   layers (SimpleMapLayer, area 0 and ground everywhere unless the caller places other blocks)
 //   before its objects layer (TileMapLayer, EditableLayer 0, MapPersistence "map<name>"). The
 //   caller adds objects at tiles through MapParts (they are placed when the map starts, from the
@@ -62,13 +63,16 @@ static class MapScene
             monsters.monstersAttrs = monsters.GetComponentsInChildren<MonsterValues>(true);
             Maps maps = Find<Maps>();
             maps.mapsAttrs = maps.GetComponentsInChildren<MapValues>(true);
+            Bosses bosses = Find<Bosses>();
+            bosses.bosses = bosses.bosses.Union(maps.mapsAttrs.Select(m => m.bossName).Where(b => !string.IsNullOrEmpty(b))).ToArray();
         }));
         Game.Boot();
         Host.Frames(5);
         return menu = MenuManager.instance;
     }
 
-    static T Find<T>() where T : Component { return UnityEngine.Object.FindObjectsOfType<T>()[0]; }
+    // The scene's object of type T, also while the scene is being built (before its Awake).
+    public static T Find<T>() where T : Component { return UnityEngine.Object.FindObjectsOfType<T>()[0]; }
 
     static void Parts()
     {
@@ -142,9 +146,9 @@ static class MapScene
 
         // A tile object (Tile<T>) placed on the objects layer at (i, j) when the map starts; answers
         // T on the tile's prefab, for the caller to fill.
-        public T Add<T>(string id, int i, int j) where T : Component
+        public T Add<T>(string id, int i, int j, bool onHit = false) where T : Component
         {
-            T part = Tile<T>(id);
+            T part = Tile<T>(id, true, onHit);
             Place(objects, part.GetComponent<TileObject>(), i, j);
             return part;
         }
@@ -167,9 +171,10 @@ static class MapScene
     }
 
     // A 1x1 tile object prefab: TileObject (id, not saved with the layout), its one rotation with a
-    // sprite (Dynamic/<id>) over the tile, a collider on ClickLayer over the tile when click, and T
-    // on its root (or the TileObject itself).
-    public static T Tile<T>(string id, bool click = true) where T : Component
+    // sprite (Dynamic/<id>) over the tile, a collider on ClickLayer over the tile (a child "Click")
+    // when click, and T on its root (or the TileObject itself), or on the collider's object when
+    // onHit (DialogButton switches its own collider).
+    public static T Tile<T>(string id, bool click = true, bool onHit = false) where T : Component
     {
         T part = null;
         Host.Prefab(id, root =>
@@ -182,14 +187,15 @@ static class MapScene
             look.transform.localPosition = Center;
             Host.Add<SpriteRenderer>(look).sprite = Resources.Load<Sprite>("Dynamic/" + id);
             tile.rotations = new[] { new ObjectRotation { o = Host.Add<TileObjectRotation>(look), space = new[] { true } } };
+            GameObject hit = root;
             if (click)
             {
-                GameObject hit = Host.Object("Click", root.transform);
+                hit = Host.Object("Click", root.transform);
                 hit.transform.localPosition = Center;
                 Host.Add<BoxCollider2D>(hit).size = new Vector2(1, 0.5f);
                 Host.SetLayer(hit, ClickLayer);
             }
-            part = tile as T ?? Host.Add<T>(root);
+            part = tile as T ?? Host.Add<T>(onHit ? hit : root);
         });
         return part;
     }
