@@ -65,10 +65,11 @@ static class Game
     public static T Add<T>(string name) where T : Component { return Host.Add<T>(new GameObject(name)); }
 
     // A fresh start that boots into the start's Game scene (GameScene) and runs to the main menu.
-    public static MenuManager BootGame(string folder = null)
+    // A scene hook adds to the Game scene's own build (catalogues read their entries at boot).
+    public static MenuManager BootGame(string folder = null, Action scene = null)
     {
         Start(folder);
-        Host.OnSceneLoaded("Game", GameScene.Build);
+        Host.OnSceneLoaded("Game", () => Host.Scene(() => { GameScene.Build(); scene?.Invoke(); }));
         Boot();
         Host.Frames(5);
         return MenuManager.instance;

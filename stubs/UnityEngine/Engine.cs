@@ -177,15 +177,16 @@ namespace UnityEngine
             else o.destroyed = true;
         }
 
+        // A parent's OnDestroy runs while its children still stand, then the children go.
         static void Kill(Transform t)
         {
-            foreach (Transform child in t.children.ToList()) Kill(child);
             foreach (Component c in t.go.components.ToList())
             {
                 if (c.awoken) Message(c, "OnDestroy");
                 c.destroyed = true;
                 Forget(c);
             }
+            foreach (Transform child in t.children.ToList()) Kill(child);
             t.go.destroyed = true;
             all.Remove(t.go);
         }
