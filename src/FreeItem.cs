@@ -15,7 +15,7 @@ public class FreeItem : MonoBehaviour
                 {
                     if (reward)
                     {
-                        RewardAttr r = RewardAttr.build("credit=" + credits);
+                        RewardAttr r = RewardAttr.build("credits=" + credits);
                         RewardScreen.show(r, true);
                     }
                 });
