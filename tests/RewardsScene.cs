@@ -8,6 +8,7 @@
 using System;
 using System.IO;
 using System.Linq;
+using SpaceLife;
 using UnityEngine;
 
 class RewardsScene
@@ -78,6 +79,12 @@ class RewardsScene
 
         daily = Find<DailyRewardManager>();
         daily.rewards = dailyRewards;
+        daily.baseItem = Host.Prefab("DailyRewardItem", go =>
+        {
+            DailyRewardItem day = Host.Add<DailyRewardItem>(go);
+            day.blackWhite = Host.Add<BlackWhiteGroup>(go);
+            day.reward = Host.Add<Reward>(Host.Object("Reward", go.transform));
+        }).GetComponent<DailyRewardItem>();
         takeDaily = Game.Child(daily.screen, "Take");
 
         ItemsAttrs catalogue = Find<ItemsAttrs>();

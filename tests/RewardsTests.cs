@@ -55,4 +55,35 @@ public class RewardsTests
         Assert.Equal(54, SecurePrefs.instance.getInt("cs=", -1, true));
         Game.NoErrors();
     }
+
+    // A start on a new calendar day opens the daily rewards (the string given, its trailing ';'
+    // an empty third day); take gives that day's reward and moves on to the next day (rd=, drn=
+    // saved), and the screen stays shut for the rest of the day; the empty day gives nothing and
+    // the calendar starts over.
+    [Fact]
+    public void DailyRewardGivesOneDayEachNewDay()
+    {
+        string folder = Game.NewFolder();
+        string[] shown = { "300", "5", "0" };
+        float[] coins = { 2300, 2300, 2300 }, credits = { 2, 7, 7 };
+        for (int day = 0; day < 3; day++)
+        {
+            RewardsScene.SavedOn(folder, DateTime.Now.AddDays(-1));
+            RewardsScene s = RewardsScene.Boot(folder, null, "coins=300;credits=5;");
+            Assert.True(s.daily.screen.activeSelf);
+            Assert.Equal(new[] { "day 1", "day 2", "day 3" }, s.daily.view.GetComponentsInChildren<DailyRewardItem>().Select(i => i.dayText.text));
+            Host.Click(s.takeDaily);
+            Assert.False(s.daily.screen.activeSelf);
+            Assert.Equal(shown[day], s.reward.reward.valueText.text);
+            Host.Click(s.closeReward);
+            Host.Frames(5);
+            Assert.False(s.daily.screen.activeSelf);
+            Assert.Equal(coins[day], s.coins);
+            Assert.Equal(credits[day], s.credits);
+            Application.Quit();
+            Assert.Equal((day + 1) % 3, SecurePrefs.instance.getInt("rd=", -1));
+            Assert.Equal(day < 2 ? 3 : 0, SecurePrefs.instance.getInt("drn=", -1));
+            Game.NoErrors();
+        }
+    }
 }
