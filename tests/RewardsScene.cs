@@ -106,6 +106,7 @@ class RewardsScene
         subscribe.itemName = SubItems;
         subscribe.link = SubLinks;
         subscribe.key = new[] { "SubFacebook", "SubYoutube" };
+        subscribe.interval = 0.1f;
         subscribe.showDuration = 30;
         subscribe.button = new GameObject[2];
         for (int i = 0; i < 2; i++)
@@ -118,6 +119,7 @@ class RewardsScene
         {
             Item item = Host.Add<Item>(Host.Object(name, menu.shopSwap.pages[0].transform));
             item.name = name;
+            item.availableView = null;
             Host.Add<BlackWhiteGroup>(item.gameObject);
             Host.Add<LockedView>(item.gameObject);
             Game.Button(item.buyButton, item.add);

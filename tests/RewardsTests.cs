@@ -86,4 +86,41 @@ public class RewardsTests
             Game.NoErrors();
         }
     }
+
+    // Subscribe items show a sub button instead of buy (the plain item, with no subscribe entry,
+    // shows buy); the timed popup asks for one of them and no opens nothing; yes on an item's sub
+    // button opens its link, gives the item and saves its key, and its buy button unlocks.
+    [Fact]
+    public void SubscribeOpensTheLinkAndUnlocksTheItem()
+    {
+        RewardsScene s = RewardsScene.Boot();
+        GameObject[] popup = s.subscribe.button;
+        Assert.True(Game.Until(() => popup[1].activeSelf, 10));
+        Host.Click(popup[1]);
+        Assert.Equal("subyoutube_text", s.message);
+        Host.Click(s.msg.noButton);
+        Assert.Empty(s.opened);
+
+        s.Open("ShopButton");
+        Item drone = s.items[0], lamp = s.items[1], chair = s.items[2];
+        Assert.Equal(new[] { false, false, true }, s.items.Select(i => i.buyButton.activeSelf));
+        Assert.Equal(new[] { true, false }, drone.subButton.Select(b => b.activeSelf));
+        Assert.Equal(new[] { false, true }, lamp.subButton.Select(b => b.activeSelf));
+        Assert.Equal(new[] { false, false }, chair.subButton.Select(b => b.activeSelf));
+        Host.Click(lamp.subButton[1]);
+        Host.Click(s.msg.yesButton);
+        Assert.Equal(new[] { RewardsScene.SubLinks[1] }, s.opened);
+        Assert.Equal("1", s.reward.reward.quantityText.text);
+        Host.Click(s.closeReward);
+        Host.Frames(1);
+        Assert.Equal(1, ItemsAttrs.instance.get("Lamp").count);
+        Assert.Equal(new[] { false, true, true }, s.items.Select(i => i.buyButton.activeSelf));
+        Assert.False(lamp.subButton[1].activeSelf);
+        Assert.False(popup[1].activeSelf);
+        Application.Quit();
+        Assert.Equal(1, SecurePrefs.instance.getInt("SubYoutube", 0));
+        Assert.Equal(0, SecurePrefs.instance.getInt("SubFacebook", 0));
+        Assert.Equal(1, SecurePrefs.instance.getInt("iLamp.c=", 0));
+        Game.NoErrors();
+    }
 }
