@@ -129,7 +129,7 @@ class RewardsScene
         }).ToArray();
 
         crossApp = Find<CrossAppManager>();
-        crossApp.interval = 0.1f;
+        crossApp.interval = 0.05f;
         foreach (GameObject b in crossApp.button) Game.Button(b, crossApp.press);
         crossAppButton = Host.Add<CrossAppButton>(Host.Object("OtherApp", menu.optionsMenu.transform));
         crossAppButton.app = "app3";
@@ -144,10 +144,16 @@ class RewardsScene
     public string[] opened { get { return Host.log.Where(l => l.StartsWith("OpenURL: ")).Select(l => l.Substring(9)).ToArray(); } }
     public int ads { get { return Host.log.Count(l => l.StartsWith("Ad shown")); } }
 
-    // Goes to a screen with the main menu's button and back.
+    // Goes to a screen with the main menu's button, and back with the screen's back button.
     public void Open(string button)
     {
         Host.Click(Game.Child(menu.mainMenu, button));
+        Host.Frames(2);
+    }
+
+    public void Back(GameObject screen)
+    {
+        Host.Click(Game.Child(screen, "BackButton"));
         Host.Frames(2);
     }
 }

@@ -123,4 +123,58 @@ public class RewardsTests
         Assert.Equal(1, SecurePrefs.instance.getInt("iLamp.c=", 0));
         Game.NoErrors();
     }
+
+    // The timed promo button asks and yes opens the store page of its app; pressing saves
+    // CrossApp=1, after which no promo button shows, also after a restart; the options' button
+    // opens its own app's page.
+    [Fact]
+    public void OtherAppsOpenTheirStorePages()
+    {
+        const string store = "https://play.google.com/store/apps/details?id=com.solrilia.";
+        RewardsScene s = RewardsScene.Boot();
+        string folder = Application.persistentDataPath;
+        Assert.True(Game.Until(() => s.crossApp.button[0].activeSelf, 5));
+        Host.Click(s.crossApp.button[0]);
+        Assert.Equal("cross_app_app1", s.message);
+        Host.Click(s.msg.yesButton);
+        Assert.Equal(new[] { store + "app1" }, s.opened);
+        Assert.False(Game.Until(() => s.crossApp.button.Any(b => b.activeSelf), 40));
+        Application.Quit();
+        Assert.Equal(1, SecurePrefs.instance.getInt("CrossApp", 0, true));
+
+        s = RewardsScene.Boot(folder);
+        Assert.False(Game.Until(() => s.crossApp.button.Any(b => b.activeSelf), 40));
+        s.Open("OptionsButton");
+        Host.Click(s.crossAppButton.gameObject);
+        Assert.Equal(new[] { store + "app3" }, s.opened);
+        Game.NoErrors();
+    }
+
+    // The ship screen asks for a rating only once a second ship is owned; no saves Review=1 and
+    // opens nothing, and it does not ask again; on a fresh start yes opens the game's store page.
+    [Fact]
+    public void RatingIsAskedOnceWithTwoShips()
+    {
+        foreach (bool yes in new[] { false, true })
+        {
+            RewardsScene s = RewardsScene.Boot();
+            if (!yes)
+            {
+                s.Open("MySpaceshipButton");
+                Assert.Null(s.message);
+                s.Back(s.menu.mySpaceshipMenu);
+            }
+            Host.Do(() => ItemsAttrs.instance.get(RewardsScene.Ship2).add(1, true, false));
+            s.Open("MySpaceshipButton");
+            Assert.Equal("rate", s.message);
+            Host.Click(yes ? s.msg.yesButton : s.msg.noButton);
+            Assert.Null(s.message);
+            Assert.Equal(yes ? new[] { "http://play.google.com/store/apps/details?id=com.solrilia.spacelife" } : new string[0], s.opened);
+            Assert.Equal(1, SecurePrefs.instance.getInt("Review", 0, true));
+            s.Back(s.menu.mySpaceshipMenu);
+            s.Open("MySpaceshipButton");
+            Assert.Null(s.message);
+            Game.NoErrors();
+        }
+    }
 }
