@@ -2,7 +2,8 @@
 // apps) and J32 (rating): the start's Game scene (GameScene) with, added as the scene holds them,
 // the remote config the test writes (the ads and free-credit amounts), a close button on the
 // reward popup, the free-credit button and a FreeItem in the shop, the daily rewards string the
-// test gives, two subscribe items and a plain one in the catalogue and the shop (their popup and
+// test gives (its day item a prefab: GameScene's is an inactive scene object whose placeholder
+// Text every copy would share), two subscribe items and a plain one in the catalogue and the shop (their popup and
 // sub buttons wired to the game's calls), the other apps' promo buttons and a CrossAppButton in
 // the options, a ReviewManager on the ship screen and a second ship in the catalogue.
 using System;
@@ -21,7 +22,6 @@ class RewardsScene
     public RewardScreen reward;
     public GameObject closeReward;
     public FreeCoinManager freeCoin;
-    public FreeItem freeItem;
     public GameObject freeItemButton;
     public DailyRewardManager daily;
     public GameObject takeDaily;
@@ -29,7 +29,6 @@ class RewardsScene
     public Item[] items;
     public CrossAppManager crossApp;
     public CrossAppButton crossAppButton;
-    public ReviewManager review;
 
     // A start over the folder (a new one when null), with the remote config given (JSON) written
     // to the server folder first, and the daily rewards given; runs to the main menu.
@@ -74,7 +73,7 @@ class RewardsScene
         Game.Button(freeCoin.button, freeCoin.press);
         freeCoin.interval = 10;
         freeCoin.showDuration = 10;
-        freeItem = Host.Add<FreeItem>(Host.Object("FreeItem", menu.shopSwap.pages[0].transform));
+        FreeItem freeItem = Host.Add<FreeItem>(Host.Object("FreeItem", menu.shopSwap.pages[0].transform));
         freeItemButton = Game.Button(Host.Object("Watch", freeItem.transform), freeItem.press);
 
         daily = Find<DailyRewardManager>();
@@ -97,9 +96,6 @@ class RewardsScene
         }
         SpaceshipValues ship = Host.Add<SpaceshipValues>(Host.Object(Ship2, catalogue.transform));
         ship.type = ItemType.Spaceship;
-        ship.moneyType = MoneyType.Credit;
-        ship.value = 20;
-        ship.maxCount = 1;
         catalogue.itemsAttrs = catalogue.GetComponentsInChildren<ItemValues>(true);
 
         subscribe = Find<SubscribeManager>();
@@ -135,7 +131,7 @@ class RewardsScene
         crossAppButton.app = "app3";
         Game.Button(crossAppButton.gameObject, crossAppButton.press);
 
-        review = Host.Add<ReviewManager>(Host.Object("Review", menu.mySpaceshipMenu.transform));
+        Host.Add<ReviewManager>(Host.Object("Review", menu.mySpaceshipMenu.transform));
     }
 
     public string message { get { return msg.screen.activeSelf ? msg.text.text : null; } }
