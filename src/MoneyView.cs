@@ -17,6 +17,11 @@ public class MoneyView : MonoBehaviour
 
     private static void preProcess(ref MoneyType type, ref int value)
     {
+        if (type == MoneyType.Free || type == MoneyType.Promo)
+        {
+            type = MoneyType.None;
+            value = 0;
+        }
     }
 
     public void Build(MoneyType type = MoneyType.Coins, int value = 0, float off = 0)
