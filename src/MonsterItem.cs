@@ -62,7 +62,7 @@ public class MonsterItem : BaseItem
 
             sellMoneyView.Build(MoneyType.Coins, value * attrs.quantity, 0);
 
-            bossText.text = TextLang.get("dungeon_level") + ": " + (attrs.know ? (attrs.dungeonLevel + 1).ToString() : "???");
+            dungeonLevelText.text = TextLang.get("dungeon_level") + ": " + (attrs.know ? (attrs.dungeonLevel + 1).ToString() : "???");
             lastQuantity = quantity;
             lastKnow = attrs.know;
             lastValue = value;
