@@ -62,6 +62,7 @@ static class ShopItemScene
         Host.Prefab("CraftTable", go => Host.Add<CraftTable>(go)).transform.SetParent(Game.Child(ship, "Floor0").transform, false);
         var rows = new BaseItem[]
         {
+            // Items stack, so their rows have no "owned" view and keep the buy button.
             Template<Item>("ItemRow", (row, go) => { row.moneyView = View(go); row.availableView = null; Host.Add<Button>(row.buyButton); Locked(go); }),
             Template<WeaponItem>("WeaponRow", (row, go) =>
             {

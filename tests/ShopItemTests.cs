@@ -1,7 +1,6 @@
 // J21 shop items (ItemGenerator rows, Item.add), J22 weapons (WeaponItem.buy, its Pay popup,
 // showInfo), J23 skins (SkinItem.buy/select), J25 trade (TradeItem.trade). Scene: ShopItemScene.
 using UnityEngine;
-using UnityEngine.UI;
 using Xunit;
 using static ShopItemScene;
 
