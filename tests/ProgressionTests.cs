@@ -1,0 +1,156 @@
+// J3 tutorial, J4 options and music, J33 XP and rank, J34 status points, J35 spells, J36 affinity:
+// each driven from its buttons (or the call the game makes) on the start's Game scene with the
+// job's objects (tests/ProgressionScene.cs).
+using System.Collections.Generic;
+using System.Linq;
+using UnityEngine;
+using UnityEngine.Audio;
+using UnityEngine.UI;
+using Xunit;
+
+public class ProgressionTests
+{
+    static bool Interactable(GameObject go) { return go.GetComponent<Selectable>().interactable; }
+
+    [Fact]
+    public void TutorialStepsLockAllButTheirButtonAdvanceOnTheirWaitAndFinishForGood()
+    {
+        MenuManager menu = ProgressionScene.Boot(ProgressionScene.Tutorial);
+        string folder = Application.persistentDataPath;
+        TutorialManager tutorial = TutorialManager.instance;
+        GameObject shop = Game.Child(menu.mainMenu, "ShopButton"), options = Game.Child(menu.mainMenu, "OptionsButton");
+        Host.Seconds(1.2f);
+        Assert.False(TutorialManager.isFinish());
+        Assert.True(tutorial.screen.activeSelf);
+        Assert.Equal("tutorial_shop", tutorial.text.text);
+        Assert.Same(shop, tutorial.arrow.target);
+        Assert.True(Interactable(shop));
+        Assert.False(Interactable(options));
+        Host.Click(options);
+        Host.Frames(3);
+        Assert.False(menu.optionsMenu.activeSelf);
+
+        Host.Do(menu.goFishsMenu);
+        Host.Frames(3);
+        Host.Do(menu.goMainMenu);
+        Host.Frames(3);
+        Assert.Equal("ShopMenu", TutorialManager.getStep().wait);
+
+        Host.Click(shop);
+        Host.Seconds(1.2f);
+        Assert.True(menu.shopMenu.activeSelf);
+        Assert.Equal("Done", TutorialManager.getStep().name);
+        Assert.Equal("tutorial_done", tutorial.text.text);
+        Assert.True(tutorial.nextButton.activeSelf);
+        GameObject back = Game.Child(menu.shopMenu, "BackButton");
+        Assert.False(Interactable(back));
+
+        Host.Click(tutorial.nextButton);
+        Assert.True(TutorialManager.isFinish());
+        Assert.False(tutorial.screen.activeSelf);
+        Assert.True(Interactable(back) && Interactable(shop) && Interactable(options));
+        Application.Quit();
+        Assert.Equal(1, ProgressionScene.Saved("Tutorial"));
+        Game.NoErrors();
+
+        ProgressionScene.Boot(ProgressionScene.Tutorial, folder);
+        Host.Seconds(1.2f);
+        Assert.True(TutorialManager.isFinish());
+        Assert.False(TutorialManager.instance.screen.activeSelf);
+        Assert.True(Interactable(Game.Child(MenuManager.instance.mainMenu, "OptionsButton")));
+        Game.NoErrors();
+    }
+
+    [Fact]
+    public void SkippingTheTutorialGrantsTheStarterShipWeaponAndTableAndKeepsThem()
+    {
+        MenuManager menu = ProgressionScene.Boot(ProgressionScene.Tutorial);
+        string folder = Application.persistentDataPath;
+        TutorialManager tutorial = TutorialManager.instance;
+        ItemsAttrs items = ItemsAttrs.instance;
+        Host.Seconds(1.2f);
+        Assert.Equal(0, items.get("Spaceship").globalCount);
+        GameObject skip = Game.Child(tutorial.gameObject, "Skip");
+        Host.Click(skip);
+        Assert.Equal("ask_skip_tutorial", ProgressionScene.Message);
+        Host.Click(ProgressionScene.msg.noButton);
+        Assert.False(TutorialManager.isFinish());
+
+        Host.Click(skip);
+        Host.Click(ProgressionScene.msg.yesButton);
+        Assert.True(TutorialManager.isFinish());
+        Assert.False(tutorial.screen.activeSelf);
+        Assert.True(Interactable(Game.Child(menu.mainMenu, "OptionsButton")));
+        Assert.Equal(new[] { 1, 1, 1 }, new[] { "Spaceship", "LaserPistol", "MesaCraft" }.Select(n => items.get(n).globalCount));
+        Assert.Equal("LaserPistol", Weapons.instance.actual);
+        Assert.Equal("Spaceship", Spaceships.instance.get().name);
+        Game.NoErrors();
+        Application.Quit();
+
+        ProgressionScene.Boot(ProgressionScene.Tutorial, folder);
+        Assert.True(TutorialManager.isFinish());
+        Assert.Equal(new[] { 1, 1, 1 }, new[] { "Spaceship", "LaserPistol", "MesaCraft" }.Select(n => ItemsAttrs.instance.get(n).globalCount));
+        Assert.Equal("LaserPistol", Weapons.instance.actual);
+        Assert.Equal("Spaceship", Spaceships.instance.get().name);
+        Game.NoErrors();
+    }
+
+    [Fact]
+    public void OptionsToggleTheMusicForGoodAndShowTheirPanelsAndMessages()
+    {
+        MenuManager menu = ProgressionScene.Boot(ProgressionScene.Options);
+        string folder = Application.persistentDataPath;
+        Host.Click(Game.Child(menu.mainMenu, "OptionsButton"));
+        Host.Frames(3);
+        GameObject options = menu.optionsMenu, music = Game.Child(options, "Music");
+        AudioMixer mixer = Object.FindObjectsOfType<Sounds>().Single().musicMixer;
+        float volume;
+        Assert.True(music.GetComponent<Toggle>().isOn);
+        Host.Click(music);
+        Host.Frames(1);
+        Assert.True(mixer.GetFloat("Volume", out volume) && volume == -80);
+        Assert.Equal(0, ProgressionScene.Saved("Music"));
+        Host.Click(music);
+        Host.Frames(1);
+        Assert.True(mixer.GetFloat("Volume", out volume) && volume == 0);
+        Assert.Equal(1, ProgressionScene.Saved("Music"));
+        Host.Click(music);
+        Host.Frames(1);
+
+        GameObject buttons = Game.Child(options, "Buttons"), boards = Game.Child(options, "Leaderboards"), trophies = Game.Child(options, "Achievements");
+        Host.Click(Game.Child(options, "AchievementsButton"));
+        Host.Frames(1);
+        Assert.Equal(new[] { false, false, true }, new[] { buttons, boards, trophies }.Select(g => g.activeSelf));
+        Host.Click(Game.Child(trophies, "Close"));
+        Host.Click(Game.Child(options, "LeaderboardsButton"));
+        Host.Frames(1);
+        Assert.Equal(new[] { false, true, false }, new[] { buttons, boards, trophies }.Select(g => g.activeSelf));
+        boards.SetActive(false);
+        Host.Frames(1);
+        Assert.True(buttons.activeSelf);
+
+        GameObject help = Object.FindObjectsOfType<HelpScreen>().Single().screen;
+        Host.Click(Game.Child(options, "HelpButton"));
+        Assert.True(help.activeSelf);
+        Host.Click(Game.Child(help, "Close"));
+        Assert.False(help.activeSelf);
+
+        Host.Click(Game.Child(options, "Store"));
+        Host.Click(Game.Child(options, "Chat"));
+        Assert.Equal("coming_soon", ProgressionScene.Message);
+        ProgressionScene.Ok();
+        Assert.Equal("comming_soon", ProgressionScene.Message);
+        ProgressionScene.Ok();
+        Assert.Null(ProgressionScene.Message);
+        Game.NoErrors();
+        Application.Quit();
+
+        menu = ProgressionScene.Boot(ProgressionScene.Options, folder);
+        Assert.True(Object.FindObjectsOfType<Sounds>().Single().musicMixer.GetFloat("Volume", out volume) && volume == -80);
+        Host.Click(Game.Child(menu.mainMenu, "OptionsButton"));
+        Host.Frames(3);
+        Assert.False(Game.Child(menu.optionsMenu, "Music").GetComponent<Toggle>().isOn);
+        Assert.Equal(0, ProgressionScene.Saved("Music"));
+        Game.NoErrors();
+    }
+}
