@@ -153,4 +153,41 @@ public class ProgressionTests
         Assert.Equal(0, ProgressionScene.Saved("Music"));
         Game.NoErrors();
     }
+
+    [Fact]
+    public void XPFromABuyAndAMissionRewardRanksUpWithPointsAndHPAndIsSaved()
+    {
+        MenuManager menu = ProgressionScene.Boot(ProgressionScene.Ranks);
+        Stars stars = Stars.instance;
+        Player player = Player.instance;
+        Assert.Equal((1, 0, 1, 0, 101), (stars.rank, player.spellPoints, player.statusPoints, stars.stars, player.maxHP));
+        Host.Click(Game.Child(menu.mainMenu, "ShopButton"));
+        Host.Frames(3);
+        GameObject buy = Game.Child(menu.shopMenu, "Buy");
+        Host.Click(buy);
+        Host.Click(buy);
+        Host.Frames(1);
+        Assert.Equal(1990, Money.instance.get());
+        Assert.Equal(1, ItemsAttrs.instance.get("Crate").globalCount);
+        Assert.Equal("25/70", stars.text.text);
+        Assert.Null(ProgressionScene.Message);
+
+        Host.Do(() => RewardScreen.show(new RewardAttr("xp=50")));
+        RewardScreen reward = Object.FindObjectsOfType<RewardScreen>().Single();
+        Host.Click(Game.Child(reward.screen, "Close"));
+        Assert.Equal("rank_up", ProgressionScene.Message);
+        Host.Frames(1);
+        Assert.Equal((2, 1, 2, 5), (stars.rank, player.spellPoints, player.statusPoints, stars.stars));
+        Assert.Equal((104, 20, 104), (player.maxHP, player.maxMP, player.hp));
+        Assert.True(player.notification.activeSelf);
+        Assert.Equal(("2", "5/90"), (stars.numberText.text, stars.text.text));
+
+        ClassViewManager view = Object.FindObjectsOfType<ClassViewManager>().Single();
+        Host.Click(Game.Child(stars.gameObject, "StarsButton"));
+        Assert.True(view.screen.activeSelf && view.xpView.activeSelf && !view.maxRankView.activeSelf);
+        Assert.Equal(new[] { "0", "90", "5", "85" }, new[] { view.minText, view.maxText, view.fillText, view.emptyText }.Select(t => t.text));
+        Game.NoErrors();
+        Application.Quit();
+        Assert.Equal(new[] { 5, 2, 1, 2, 104 }, new[] { "xp=", "lv=", "psp=", "pstp=", "pmh=" }.Select(ProgressionScene.Saved));
+    }
 }
