@@ -190,4 +190,33 @@ public class ProgressionTests
         Application.Quit();
         Assert.Equal(new[] { 5, 2, 1, 2, 104 }, new[] { "xp=", "lv=", "psp=", "pstp=", "pmh=" }.Select(ProgressionScene.Saved));
     }
+
+    [Fact]
+    public void StatusPointsRaiseTwoStatsUntilTheCapOrNoPointsAndAreSaved()
+    {
+        ProgressionScene.Boot(ProgressionScene.Status);
+        Player player = Player.instance;
+        Host.Do(() => Stars.instance.addStars(160, "Mission"));
+        ProgressionScene.Ok();
+        Host.Frames(1);
+        Assert.Equal((3, 3), (Stars.instance.rank, player.statusPoints));
+        Assert.True(player.notification.activeSelf);
+
+        Host.Click(Game.Child(player.gameObject, "PlayerButton"));
+        GameObject screen = PlayerScreen.instance.screen;
+        Assert.True(screen.activeSelf);
+        Assert.False(player.notification.activeSelf);
+        GameObject strength = Game.Child(screen, "Strength"), speed = Game.Child(screen, "Speed"), lucky = Game.Child(screen, "Lucky");
+        for (int i = 0; i < 3; i++) Host.Click(Game.Child(strength, "Add"));
+        Host.Click(Game.Child(speed, "Add"));
+        Host.Click(Game.Child(lucky, "Add"));
+        Host.Frames(1);
+        Assert.Equal(new[] { "status_strength: 2", "status_speed: 1", "status_lucky: 0" },
+            new[] { strength, speed, lucky }.Select(g => g.GetComponent<StatusItem>().text.text));
+        Assert.Equal(0, player.statusPoints);
+        Assert.Equal(1.2f, player.getDamage(), 4);
+        Game.NoErrors();
+        Application.Quit();
+        Assert.Equal(new[] { 2, 0, 1, 0, 0 }, new[] { "psst=", "psi=", "pss=", "psl=", "pstp=" }.Select(ProgressionScene.Saved));
+    }
 }
