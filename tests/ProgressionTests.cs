@@ -12,6 +12,8 @@ public class ProgressionTests
 {
     static bool Interactable(GameObject go) { return go.GetComponent<Selectable>().interactable; }
 
+    // Step 1 waits for the shop screen (a screen opened another way reports another id), step 2 is
+    // passed with Next; finishing saves Tutorial=1, so the next start does not wipe the save.
     [Fact]
     public void TutorialStepsLockAllButTheirButtonAdvanceOnTheirWaitAndFinishForGood()
     {
@@ -61,6 +63,8 @@ public class ProgressionTests
         Game.NoErrors();
     }
 
+    // Skip asks first; answered yes it hands over what the tutorial would have (the ship, which is
+    // not owned at the start, the weapon and the craft table) and the next start keeps them.
     [Fact]
     public void SkippingTheTutorialGrantsTheStarterShipWeaponAndTableAndKeepsThem()
     {
@@ -95,6 +99,7 @@ public class ProgressionTests
         Game.NoErrors();
     }
 
+    // A sub-menu hidden some other way (not through hide) brings the social buttons back.
     [Fact]
     public void OptionsToggleTheMusicForGoodAndShowTheirPanelsAndMessages()
     {
@@ -154,6 +159,8 @@ public class ProgressionTests
         Game.NoErrors();
     }
 
+    // Rank 1 needs 70 stars: the 10-coin crate gives 25 (a second buy, past its limit, none) and the
+    // mission's reward 50, so the player reaches rank 2 with 5 of 90 stars.
     [Fact]
     public void XPFromABuyAndAMissionRewardRanksUpWithPointsAndHPAndIsSaved()
     {
@@ -191,6 +198,7 @@ public class ProgressionTests
         Assert.Equal(new[] { 5, 2, 1, 2, 104 }, new[] { "xp=", "lv=", "psp=", "pstp=", "pmh=" }.Select(ProgressionScene.Saved));
     }
 
+    // Two ranks up give 3 status points; strength stops at its cap of 2, luck finds no points left.
     [Fact]
     public void StatusPointsRaiseTwoStatsUntilTheCapOrNoPointsAndAreSaved()
     {
@@ -218,5 +226,94 @@ public class ProgressionTests
         Game.NoErrors();
         Application.Quit();
         Assert.Equal(new[] { 2, 0, 1, 0, 0 }, new[] { "psst=", "psi=", "pss=", "psl=", "pstp=" }.Select(ProgressionScene.Saved));
+    }
+
+    // At rank 1 there are 2 slots and Thunder holds one; Cure's first level costs 5 credits (2 are
+    // not enough), Fire's costs a spell point and its second needs rank 3.
+    [Fact]
+    public void SpellsAreLearntWithPointsOrCreditsEquippedWithinTheSlotsAndSaved()
+    {
+        ProgressionScene.Boot(ProgressionScene.Spells);
+        SpellsScreen screen = SpellsScreen.instace;
+        GameObject menu = screen.transform.parent.gameObject;
+        void Press(string spell, string button)
+        {
+            if (spell != null) Host.Click(Game.Child(Game.Child(menu, spell + "Item"), "Info"));
+            Host.Click(Game.Child(screen.gameObject, button));
+            Host.Frames(1);
+        }
+        Assert.Equal(2, Spells.instance.getSlots());
+        Press("Cure", "Upgrade");
+        Assert.Equal("no_coins", ProgressionScene.Message);
+        ProgressionScene.Ok();
+        Assert.Equal(("cure", "not_learned"), (screen.nameText.text, screen.levelText.text));
+        Host.Do(() => PremiumMoney.instance.add(10));
+        Press(null, "Upgrade");
+        Assert.Equal("rank 1", screen.levelText.text);
+        Assert.Equal(7, PremiumMoney.instance.money);
+
+        Host.Click(Game.Child(Game.Child(menu, "SkillPoints"), "Trade"));
+        Host.Frames(1);
+        Assert.Equal((4, 2), (PremiumMoney.instance.money, Player.instance.spellPoints));
+        Assert.Equal("2", Game.Child(menu, "SkillPoints").GetComponent<SkillPointsItem>().quantityText.text);
+        Press("Fire", "Upgrade");
+        Press(null, "Upgrade");
+        Assert.Equal("need_rank", ProgressionScene.Message);
+        ProgressionScene.Ok();
+        Assert.Equal((0, 1), (Spells.instance.get("Fire").level, Player.instance.spellPoints));
+        Assert.Equal(("rank 1", "Lv. 3"), (screen.levelText.text, screen.nextRankText.text));
+
+        Press(null, "Equip");
+        Assert.Equal("2/2", screen.slotsText.text);
+        Press("Cure", "Equip");
+        Assert.Equal("cannot_equip", ProgressionScene.Message);
+        ProgressionScene.Ok();
+        Press("Thunder", "Unequip");
+        Press("Cure", "Equip");
+        Assert.Equal(("2/2", false, true), (screen.slotsText.text, screen.equipButton.activeSelf, screen.unequipButton.activeSelf));
+        Assert.Equal(new[] { false, true, true }, new[] { "Thunder", "Fire", "Cure" }.Select(n => Game.Child(menu, n + "Item").GetComponent<SpellItem>().equipedCheck.activeSelf));
+        Assert.Equal(new[] { 0, 0, 0, 1, 0, 1, 1 }, new[] { "spThunder.l=", "spThunder.e=", "spFire.l=", "spFire.e=", "spCure.l=", "spCure.e=", "psp=" }.Select(ProgressionScene.Saved));
+        Game.NoErrors();
+    }
+
+    // Nothing to reset before a choice; the reset costs 3 credits and reopens the chooser.
+    [Fact]
+    public void TheAffinityIsChosenOnceResetForCreditsAndChosenAgain()
+    {
+        MenuManager menu = ProgressionScene.Boot(ProgressionScene.Affinity);
+        string folder = Application.persistentDataPath;
+        GameObject chooser = AffinityManager.instance.screen, reset = Game.Child(menu.playersMenu, "Buy");
+        var chosen = new List<Element>();
+        Host.Click(Game.Child(menu.mainMenu, "PlayersButton"));
+        Host.Frames(3);
+        Host.Click(reset);
+        Assert.Equal("already_reset", ProgressionScene.Message);
+        ProgressionScene.Ok();
+        Assert.Equal(2, PremiumMoney.instance.money);
+
+        Host.Do(() => AffinityManager.instance.get(e => chosen.Add(e)));
+        Assert.True(chooser.activeSelf);
+        Host.Click(Game.Child(Game.Child(chooser, "Fire"), "Select"));
+        Host.Do(() => AffinityManager.instance.get(e => chosen.Add(e)));
+        Assert.False(chooser.activeSelf);
+        Assert.Equal(new[] { Element.Fire, Element.Fire }, chosen);
+
+        Host.Do(() => PremiumMoney.instance.add(5));
+        Host.Click(reset);
+        Assert.Equal((4, Element.None), (PremiumMoney.instance.money, Player.instance.affinity));
+        Assert.True(chooser.activeSelf);
+        Host.Do(() => AffinityManager.instance.get(e => chosen.Add(e)));
+        Host.Click(Game.Child(Game.Child(chooser, "Water"), "Select"));
+        Assert.False(chooser.activeSelf);
+        Assert.Equal(new[] { Element.Fire, Element.Fire, Element.Water }, chosen);
+        Game.NoErrors();
+        Application.Quit();
+        Assert.Equal((int)Element.Water, ProgressionScene.Saved("pa="));
+
+        ProgressionScene.Boot(ProgressionScene.Affinity, folder);
+        Host.Do(() => AffinityManager.instance.get(e => chosen.Add(e)));
+        Assert.False(AffinityManager.instance.screen.activeSelf);
+        Assert.Equal(Element.Water, chosen.Last());
+        Game.NoErrors();
     }
 }
