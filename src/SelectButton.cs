@@ -9,8 +9,9 @@ public class SelectButton : MonoBehaviour {
 
     public GameObject borderImage;
 
-	// Use this for initialization
-	void Start () {
+	// Registers in its group when it wakes, so a button destroyed before its first frame (the
+	// floor buttons rebuilt as the ship screen opens) finds its group in OnDestroy.
+	void Awake () {
         if (!hash.ContainsKey(groupName))
         {
             hash[groupName] = new List<SelectButton>();
