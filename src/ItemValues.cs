@@ -326,13 +326,14 @@ public class ItemValues : MonoBehaviour
 
     public virtual void save()
     {
-        // A key is written only when the value is non-zero or was stored before. Untouched items
-        // therefore create no keys, yet a count that drops to 0 still overwrites the old value.
-        if(count > 0 || SecurePrefs.instance.hasKey("i" + name + ".c="))
+        // A key is written only when the value differs from startCount (what load reads for a
+        // missing key) or was stored before. Untouched items therefore create no keys, yet a
+        // count that drops to 0 still overwrites the old value.
+        if(count != startCount || SecurePrefs.instance.hasKey("i" + name + ".c="))
         {
             SecurePrefs.instance.set("i" + name + ".c=", count);
         }
-        if(globalCount > 0 || SecurePrefs.instance.hasKey("i" + name + ".gc="))
+        if(globalCount != startCount || SecurePrefs.instance.hasKey("i" + name + ".gc="))
         {
             SecurePrefs.instance.set("i" + name + ".gc=", globalCount);
         }
