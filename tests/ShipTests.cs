@@ -1,0 +1,72 @@
+// J16–J20: the base's jobs on the ship of the Game scene (ShipScene): editing the floors in
+// MySpaceshipManager's screen, buying and switching ships, crafting at the craft tables, pets in
+// the port, trophies with achievements and leaderboards on the Google Play Games stand-in.
+using System.Linq;
+using UnityEngine;
+using Xunit;
+using static ShipScene;
+
+public class ShipTests
+{
+    // J16: decor dragged from the list is placed through Manager.place (the count drops), refused
+    // on an occupied tile or off the floor; the sofa is moved by Manager's drag, rotated and
+    // recoloured, the chair removed (back in the inventory); the layout is saved and restored.
+    [Fact]
+    public void DecorIsPlacedMovedRotatedRecolouredRemovedAndRestored()
+    {
+        string folder = Game.NewFolder();
+        Boot(folder);
+        OpenEditor();
+        Game.NoErrors();
+        ItemValues chair = Item(Chair), sofa = Item(Sofa);
+        DragFromList(Chair, 1, 1);
+        DragFromList(Sofa, 2, 3);
+        TileMapLayer layer = Layer();
+        TileObject placedChair = layer.getObject(1, 1), placedSofa = layer.getObject(2, 3);
+        Assert.Equal(new[] { Chair, Sofa }, layer.getObjects().Select(o => o.id));
+        Assert.Same(placedSofa, layer.getObject(2, 4));
+        Assert.Equal(1, chair.count);
+        Assert.Equal(0, sofa.count);
+        Host.Frames(2);
+        Assert.DoesNotContain(Object.FindObjectsOfType<DragDropObject>(), icon => icon.name == Sofa);
+
+        DragFromList(Chair, 2, 3);
+        DragFromList(Chair, -1, 3);
+        Assert.Equal(2, layer.getObjects().Count);
+        Assert.Equal(1, chair.count);
+
+        Drag(manager.gameObject, Camera.main.WorldToScreenPoint(placedSofa.transform.position), TileOnScreen(4, 1));
+        Assert.Equal((4, 1), (placedSofa.i, placedSofa.j));
+        Assert.Null(layer.getObject(2, 3));
+        Host.Click(Game.Child(editor.gameObject, "Rotate"));
+        Assert.Equal(1, placedSofa.rotation);
+        Assert.Same(placedSofa, layer.getObject(5, 1));
+        Assert.Null(layer.getObject(4, 2));
+        Host.Click(Game.Child(editor.gameObject, "Colors"));
+        Host.Click(Game.Child(manager.colorsMenu, "Orange"));
+        Assert.Equal(new Color(1, 128 / 255f, 0), placedSofa.getBaseColor());
+        Assert.False(manager.colorsMenu.activeSelf);
+
+        Tap(Camera.main.WorldToScreenPoint(placedChair.transform.position));
+        Host.Click(Game.Child(editor.gameObject, "Remove"));
+        Host.Frames(1);
+        Assert.True(placedChair == null);
+        Assert.Null(layer.getObject(1, 1));
+        Assert.Equal(2, chair.count);
+        Game.NoErrors();
+
+        Application.Quit();
+        SecurePrefs prefs = SecurePrefs.instance;
+        Assert.Equal(1, prefs.getInt("ss0.n="));
+        Assert.Equal(Sofa, prefs.getString("ss0,0.n="));
+        Assert.Equal((4, 1, 1), (prefs.getInt("ss0,0.y="), prefs.getInt("ss0,0.x="), prefs.getInt("ss0,0.rot=")));
+
+        Boot(folder);
+        TileObject restored = Spaceships.instance.get().floors[0].GetComponentInChildren<TileMapLayer>().getObject(4, 1);
+        Assert.Equal(Sofa, restored.id);
+        Assert.Equal(1, restored.rotation);
+        Assert.Equal(new Color(1, 128 / 255f, 0), restored.getBaseColor());
+        Assert.Equal((2, 0), (Item(Chair).count, Item(Sofa).count));
+        Game.NoErrors();
+    }
+}
