@@ -1,7 +1,8 @@
 // Stand-in for the Firebase SDK's remote config (Firebase.RemoteConfig): FetchAsync reads
 // remote_config.json in the server folder (a flat JSON object of key -> value) and ActivateFetched
-// makes those values current; a key with no value reads empty ("", 0, false), as in a fresh
-// project. Values convert as the SDK converts them.
+// makes those values current; a key with no value reads empty ("", false), as in a fresh
+// project. Values convert as the SDK converts them (Convert.ToInt64/ToDouble of the text, so an
+// empty value throws FormatException, and the game's getInt/getFloat keep their defaults).
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -34,8 +35,8 @@ namespace Firebase.RemoteConfig
         internal string text;
 
         public string StringValue { get { return text ?? ""; } }
-        public long LongValue { get { return StringValue == "" ? 0 : long.Parse(StringValue, CultureInfo.InvariantCulture); } }
-        public double DoubleValue { get { return StringValue == "" ? 0 : double.Parse(StringValue, CultureInfo.InvariantCulture); } }
+        public long LongValue { get { return Convert.ToInt64(StringValue, CultureInfo.InvariantCulture); } }
+        public double DoubleValue { get { return Convert.ToDouble(StringValue, CultureInfo.InvariantCulture); } }
 
         public bool BooleanValue
         {
