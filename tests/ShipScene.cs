@@ -122,12 +122,25 @@ static class ShipScene
             size.ph.transform.position = new Vector3(1, -0.5f, 0);
             Game.Add<EditableLayers>("EditableLayers");
             Game.Add<ImageRequestManager>("ImageRequestManager");
+            Drops(One<Money>().dropsAnim);
             MenuManager m = One<MenuManager>();
             Editor(m.mySpaceshipMenu);
             Shop(m.shopMenu);
             Craft(m);
             Trophies();
         });
+    }
+
+    // The coin drops a purchase plays: the particle template, where they fly, how many at most.
+    static void Drops(DropsAnim drops)
+    {
+        drops.max = 10;
+        drops.view = drops.target = drops.transform;
+        GameObject drop = Host.Object("Drop", drops.transform);
+        drop.SetActive(false);
+        drops.dropBase = Host.Add<DropAnimParticle>(drop);
+        Host.Add<Image>(drop);
+        Host.Add<Animator>(drop);
     }
 
     // A decor item's TileObject: lines x cols tiles, one rotation per footprint (row by row).
@@ -267,7 +280,7 @@ static class ShipScene
             return ship;
         }
         Ship(Cruiser, 1500, 1, (Iron, 3), (Crystal, 1));
-        Ship(Frigate, 400, 3, (Iron, 2), (Gold, 1));
+        Ship(Frigate, 800, 3, (Iron, 2), (Gold, 1));
         foreach (string trophy in TrophyItems) Add<ItemValues>(trophy, ItemType.Object, MoneyType.None, 0).maxCount = 1;
 
         ItemsAttrs items = One<ItemsAttrs>();

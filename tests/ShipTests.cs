@@ -69,4 +69,70 @@ public class ShipTests
         Assert.Equal((2, 0), (Item(Chair).count, Item(Sofa).count));
         Game.NoErrors();
     }
+
+    // The XP earned since rank 1.
+    static int Xp() { return Enumerable.Range(1, Stars.instance.rank - 1).Sum(r => Stars.instance.ranks[r].maxStars) + Stars.instance.stars; }
+
+    // J17: in the shop, the Frigate is refused below its rank; the Cruiser is bought with coins and
+    // materials (available, both consumed, its XP added, its prefab shown, ass= saved), which lifts
+    // the rank; the Frigate, short of gold and coins, is bought through the Pay message for the
+    // credits calcCreditsRemaining gives; the ship list of the editor switches back to the Cruiser.
+    [Fact]
+    public void ShipsAreBoughtWithMaterialsOrCreditsAndSwitched()
+    {
+        string folder = Game.NewFolder();
+        Boot(folder);
+        Host.Click(Game.Child(menu.mainMenu, "ShopButton"));
+        Host.Frames(2);
+        SpaceshipItem cruiser = Find<SpaceshipItem>(Cruiser), frigate = Find<SpaceshipItem>(Frigate);
+        Host.Do(() => { Item(Iron).add(5, true, false); Item(Crystal).add(1, true, false); });
+
+        Host.Do(frigate.buy);
+        Assert.Equal("need_rank", Message());
+        Ok();
+        Assert.False(Item(Frigate).isAvailable());
+        Assert.Equal(2000, Money.instance.get());
+
+        int xp = Xp();
+        Host.Do(cruiser.buy);
+        Assert.True(Item(Cruiser).isAvailable());
+        Assert.Equal(500, Money.instance.get());
+        Assert.Equal((2, 0), (Item(Iron).count, Item(Crystal).count));
+        Assert.Equal(xp + 3750, Xp());
+        Assert.Equal("rank_up", Message());
+        Ok();
+        Host.Frames(1);
+        Spaceship ship = Spaceships.instance.get();
+        Assert.Equal(Cruiser, ship.name);
+        Assert.Equal(2, ship.getCraftTables().Count);
+        Assert.Equal(Cruiser, SecurePrefs.instance.getString("ass="));
+
+        Host.Do(frigate.buy);
+        Assert.Equal("no_resources", Message());
+        Assert.True(msg.payButton.activeSelf);
+        Assert.Equal(Item(Frigate).calcCreditsRemaining().ToString(), msg.moneyView.text.text);
+        Assert.Equal("2", msg.moneyView.text.text);
+        Host.Click(msg.payButton);
+        Assert.True(Item(Frigate).isAvailable());
+        Assert.Equal((0, 0, 0), (Money.instance.get(), PremiumMoney.instance.get(), Item(Iron).count));
+        Assert.Equal(Frigate, Spaceships.instance.get().name);
+        Assert.Equal(Frigate, SecurePrefs.instance.getString("ass="));
+        Host.Frames(2);
+        Assert.True(ship == null);
+
+        Host.Click(Game.Child(menu.shopMenu, "BackButton"));
+        Host.Frames(2);
+        OpenEditor();
+        Host.Click(editor.spaceshipsButton.gameObject);
+        Host.Frames(1);
+        Assert.True(editor.spaceshipsView.activeSelf);
+        Host.Do(Find<SpaceshipSelectItem>(Cruiser).select);
+        Host.Frames(2);
+        Assert.Equal(Cruiser, Spaceships.instance.get().name);
+        Assert.True(Find<SpaceshipSelectItem>(Cruiser).selectedView.activeSelf);
+        Assert.False(Find<SpaceshipSelectItem>(Frigate).selectedView.activeSelf);
+        Application.Quit();
+        Assert.Equal(Cruiser, SecurePrefs.instance.getString("ass="));
+        Game.NoErrors();
+    }
 }
