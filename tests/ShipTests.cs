@@ -135,4 +135,71 @@ public class ShipTests
         Assert.Equal(Cruiser, SecurePrefs.instance.getString("ass="));
         Game.NoErrors();
     }
+
+    // J18: with no craft table the craft button says so; on the Cruiser's two tables, the lamp
+    // (iron and crystal, 1 s) is crafted on the first and taken once it has run, the vase (no gold)
+    // does not start on the second, and the statue (2 minutes) started there is paid for.
+    [Fact]
+    public void ItemsAreCraftedTakenAndPaidForAtTheCraftTables()
+    {
+        Boot();
+        Host.Click(craftButton);
+        Assert.Equal("need_craft_table", Message());
+        Ok();
+        Assert.False(craft.screen.activeSelf);
+        Host.Do(() =>
+        {
+            Item(Cruiser).setAvailable(false);
+            Spaceships.instance.set(Cruiser);
+            Item(Iron).add(3, true, false);
+            Item(Crystal).add(2, true, false);
+            PremiumMoney.instance.add(100);
+        });
+        Host.Frames(1);
+
+        Host.Click(craftButton);
+        CraftItemView view = craft.itemView;
+        Assert.True(craft.screen.activeSelf);
+        Assert.Equal("craft_table: 1", craft.tableView.nameText.text);
+        Assert.False(view.gameObject.activeSelf);
+        Host.Do(Find<CraftRecipeItem>(Lamp).select);
+        Host.Click(view.craftButton);
+        Assert.Equal((1, 1), (Item(Iron).count, Item(Crystal).count));
+        CraftTable first = craft.getTable();
+        Assert.True(first.isCrafting(Lamp));
+
+        Host.Click(craft.tableView.nextButton);
+        Assert.Equal("craft_table: 2", craft.tableView.nameText.text);
+        Host.Do(Find<CraftRecipeItem>(Vase).select);
+        Host.Click(view.craftButton);
+        Assert.Equal("need_materials", Message());
+        Ok();
+        Assert.False(craft.getTable().isCrafting());
+        Assert.Equal(1, Item(Crystal).count);
+        Host.Do(Find<CraftRecipeItem>(Statue).select);
+        Host.Click(view.craftButton);
+        Host.Frames(2);
+        Assert.Equal(0, Item(Iron).count);
+        Assert.True(view.payButton.activeSelf);
+        Assert.Equal("60", view.moneyView.text.text);
+        Host.Click(view.payButton);
+        Assert.Equal(42, PremiumMoney.instance.get());
+        Assert.False(craft.getTable().isCrafting());
+        RewardScreen rewards = Object.FindObjectsOfType<RewardScreen>().Single();
+        Assert.True(rewards.screen.activeSelf);
+        Host.Do(rewards.hide);
+        Assert.Equal(1, Item(Statue).count);
+
+        Host.Click(craft.tableView.prevButton);
+        Assert.True(view.gameObject.activeSelf);
+        System.Threading.Thread.Sleep(1100);
+        Host.Frames(2);
+        Assert.True(view.takeButton.activeSelf);
+        Assert.True(Object.FindObjectsOfType<CraftButton>().Single().doneView.activeSelf);
+        Host.Click(view.takeButton);
+        Assert.False(first.isCrafting());
+        Host.Do(rewards.hide);
+        Assert.Equal(1, Item(Lamp).count);
+        Game.NoErrors();
+    }
 }
