@@ -202,4 +202,44 @@ public class ShipTests
         Assert.Equal(1, Item(Lamp).count);
         Game.NoErrors();
     }
+
+    static string[] Pets() { return Spaceships.instance.get().GetComponentsInChildren<SubShip>().Select(p => p.name).ToArray(); }
+
+    // J19: from the editor's pet list, a dragon and a drone go into the port (counts drop, the pets
+    // wander on the ship), four more fill it, a seventh is refused with pets_limit, one is taken
+    // back; the port's pets are saved and come back after a restart.
+    [Fact]
+    public void PetsGoIntoThePortUpToSixAndComeBack()
+    {
+        string folder = Game.NewFolder();
+        Boot(folder);
+        OpenEditor();
+        SubShipSelectItem dragon = Find<SubShipSelectItem>(Dragon), drone = Find<SubShipSelectItem>(Drone);
+        Host.Do(dragon.add);
+        Host.Do(drone.add);
+        Assert.Equal((3, 2), (Item(Dragon).count, Item(Drone).count));
+        Assert.Equal(new[] { Dragon, Drone }, Pets());
+        Host.Seconds(3);
+        Assert.True(dragon.removeButton.activeSelf);
+
+        for (int i = 0; i < 3; i++) Host.Do(dragon.add);
+        Host.Do(drone.add);
+        Host.Do(drone.add);
+        Assert.Equal("pets_limit", Message());
+        Ok();
+        Assert.Equal(6, Pets().Length);
+        Assert.Equal((0, 1), (Item(Dragon).count, Item(Drone).count));
+        Host.Do(dragon.remove);
+        Assert.Equal(new[] { Drone, Dragon, Dragon, Dragon, Drone }, Pets());
+        Assert.Equal(1, Item(Dragon).count);
+        Game.NoErrors();
+
+        Application.Quit();
+        Assert.Equal(5, SecurePrefs.instance.getInt("sspss.n="));
+        Assert.Equal(Drone, SecurePrefs.instance.getString("sspss0.i="));
+        Boot(folder);
+        Assert.Equal(new[] { Drone, Dragon, Dragon, Dragon, Drone }, Pets());
+        Assert.Equal((1, 1), (Item(Dragon).count, Item(Drone).count));
+        Game.NoErrors();
+    }
 }
