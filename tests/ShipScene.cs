@@ -125,7 +125,7 @@ static class ShipScene
             Drops(One<Money>().dropsAnim);
             MenuManager m = One<MenuManager>();
             Editor(m.mySpaceshipMenu);
-            Shop(m.shopMenu);
+            Shop(m.shopSwap);
             Craft(m);
             Trophies();
         });
@@ -368,9 +368,9 @@ static class ShipScene
         });
     }
 
-    static void Shop(GameObject screen)
+    static void Shop(SwapMenu tabs)
     {
-        List<SpaceshipItem>(One<MenuManager>().shopSwap.pages[0].transform, "Spaceships", new[] { Cruiser, Frigate }, ship =>
+        List<SpaceshipItem>(tabs.pages[0].transform, "Spaceships", new[] { Cruiser, Frigate }, ship =>
         {
             Host.Add<BlackWhiteGroup>(ship.gameObject);
             LockedView locked = Host.Add<LockedView>(ship.gameObject);

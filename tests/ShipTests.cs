@@ -242,4 +242,64 @@ public class ShipTests
         Assert.Equal((1, 1), (Item(Dragon).count, Item(Drone).count));
         Game.NoErrors();
     }
+
+    static bool Shelf(int i) { return Object.FindObjectsOfType<Trophy>().Single(t => t.i == i).GetComponent<Renderer>().enabled; }
+
+    // J20: a million coins shows the first trophy; all species known waits while its popup is open
+    // and shows the second once it is closed; both become owned and shown on the shelf, are reported
+    // to Play Games with the coin and monster scores, and saved. After a restart signed out, the
+    // show buttons sign in first, and an achievement already complete on Play Games unlocks its
+    // trophy.
+    [Fact]
+    public void TrophiesUnlockAndReachPlayGames()
+    {
+        string folder = Game.NewFolder();
+        Boot(folder);
+        TrophyManager trophies = TrophyManager.instance;
+        Host.Do(() => Money.instance.add(999000));
+        Host.Frames(10);
+        Assert.True(trophies.trophyScreen.activeSelf);
+        Assert.Equal("trophy_millionaire", trophies.text.text);
+        Host.Do(() => { MonsterAttrs.instance.get("Blob").add(2); MonsterAttrs.instance.get("Spike").add(1); });
+        Host.Frames(20);
+        Assert.Equal("trophy_millionaire", trophies.text.text);
+        Assert.False(trophies.isActive(1));
+        Host.Click(trophyClose);
+        Host.Frames(10);
+        Assert.True(trophies.trophyScreen.activeSelf);
+        Assert.Equal("trophy_collector", trophies.text.text);
+        Host.Click(trophyClose);
+        Host.Frames(10);
+        Assert.True(Item(TrophyItems[0]).isAvailable() && Item(TrophyItems[1]).isAvailable());
+        Assert.Equal(new[] { true, true, false }, new[] { Shelf(0), Shelf(1), Shelf(3) });
+
+        var achievements = GooglePlayGames.PlayGamesPlatform.Achievements();
+        Assert.Equal(100, achievements["YOUR_GOOGLE_ACHIEVEMENT_ID_0"]);
+        Assert.Equal(100, achievements["YOUR_GOOGLE_ACHIEVEMENT_ID_1"]);
+        var scores = GooglePlayGames.PlayGamesPlatform.Scores();
+        Assert.Equal(1001000, scores["YOUR_GOOGLE_LEADERBOARD_ID_0"]);
+        Assert.Equal(3, scores["YOUR_GOOGLE_LEADERBOARD_ID_1"]);
+        Social.ReportProgress("YOUR_GOOGLE_ACHIEVEMENT_ID_3", 100, null);
+        SecurePrefs.instance.set("SocialLogout", 1, false);
+        Application.Quit();
+        Assert.Equal((1, 1), (SecurePrefs.instance.getInt("tp0"), SecurePrefs.instance.getInt("tp1")));
+        Game.NoErrors();
+
+        Boot(folder);
+        Assert.False(Social.localUser.authenticated);
+        Assert.True(Shelf(1));
+        Host.Do(SocialController.instance.ShowAchievements2);
+        Host.Do(SocialController.instance.ShowLeaderboard2);
+        Assert.DoesNotContain(Host.log, l => l.StartsWith("Play Games:"));
+        Host.Frames(20);
+        Assert.True(Social.localUser.authenticated);
+        Assert.True(Item(TrophyItems[3]).isAvailable());
+        Assert.True(Shelf(3));
+        Host.Do(SocialController.instance.ShowAchievements2);
+        Host.Do(SocialController.instance.ShowLeaderboard2);
+        Assert.Equal(new[] { "Play Games: achievements UI", "Play Games: leaderboard UI" }, Host.log.Where(l => l.StartsWith("Play Games:")));
+        Application.Quit();
+        Assert.Equal(1, SecurePrefs.instance.getInt("tp3"));
+        Game.NoErrors();
+    }
 }
