@@ -2,6 +2,7 @@
 // static fields back to their first values, the engine stand-in reset), and builds the first
 // scene the way the start does.
 using System;
+using System.Collections;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
@@ -25,9 +26,27 @@ static class Game
         {
             RuntimeHelpers.RunClassConstructor(t.TypeHandle);
             foreach (FieldInfo f in t.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic))
-                if (!f.IsLiteral && !f.IsInitOnly) list.Add((f, f.GetValue(null)));
+                if (!f.IsLiteral && !f.IsInitOnly) list.Add((f, Copy(f.GetValue(null))));
         }
         return list;
+    }
+
+    // A static collection is restored as a new one with its first elements, as a new process has.
+    static object Copy(object value)
+    {
+        if (value is IDictionary d)
+        {
+            var copy = (IDictionary)Activator.CreateInstance(d.GetType());
+            foreach (DictionaryEntry e in d) copy[e.Key] = e.Value;
+            return copy;
+        }
+        if (value is IList l && !(value is Array))
+        {
+            var copy = (IList)Activator.CreateInstance(l.GetType());
+            foreach (object e in l) copy.Add(e);
+            return copy;
+        }
+        return value is Array a ? a.Clone() : value;
     }
 
     public static string NewFolder()
@@ -44,7 +63,7 @@ static class Game
         foreach (var (field, value) in statics)
         {
             if (field.GetValue(null) is IDisposable d && !ReferenceEquals(d, value)) d.Dispose();
-            field.SetValue(null, value);
+            field.SetValue(null, Copy(value));
         }
         Host.Start(folder);
         Environment.SetEnvironmentVariable("GAME_SERVER_DIR", Path.Combine(folder, "server"));

@@ -85,7 +85,7 @@ namespace UnityEngine
             var task = new Task(a);
             scheduler.inline = task;
             task.RunSynchronously(scheduler);
-            if (task.Exception != null) throw task.Exception.InnerException;
+            if (task.Exception != null) System.Runtime.ExceptionServices.ExceptionDispatchInfo.Capture(task.Exception.InnerException).Throw();
         }
 
         // Runs a call on the frame loop, at the start or the end of the next frame (stand-ins of

@@ -57,11 +57,19 @@ namespace UnityEngine
         public int sortingLayerID { set { layerID = value; layerName = SortingLayer.IDToName(value); } }
         public string sortingLayerName { set { layerName = value; layerID = SortingLayer.NameToID(value); } }
 
-        // A renderer with no material gets a default one to change.
+        [System.NonSerialized] internal bool own;
+
+        // The renderer's own material: the first read copies the shared one (or makes a default),
+        // so that changing it changes this renderer only, as in the engine.
         public Material material
         {
-            get { return mat != null ? mat : (mat = new Material(Shader.Find("Sprites/Default"))); }
-            set { mat = value; }
+            get
+            {
+                if (!own) mat = mat == null ? new Material(Shader.Find("Sprites/Default")) : new Material(mat);
+                own = true;
+                return mat;
+            }
+            set { mat = value; own = true; }
         }
 
         public Bounds bounds { get { return Measure(); } }
@@ -123,7 +131,16 @@ namespace UnityEngine
         internal readonly Dictionary<string, object> values = new Dictionary<string, object>();
         internal readonly Dictionary<string, Vector2> offsets = new Dictionary<string, Vector2>();
 
+        Material() { }
         public Material(Shader shader) { this.shader = shader; }
+
+        internal Material(Material source)
+        {
+            shader = source.shader;
+            name = source.name;
+            foreach (var p in source.values) values[p.Key] = p.Value;
+            foreach (var p in source.offsets) offsets[p.Key] = p.Value;
+        }
 
         public void SetColor(string name, Color value) { values[name] = value; }
         public void SetFloat(string name, float value) { values[name] = value; }
