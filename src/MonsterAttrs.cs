@@ -1,5 +1,5 @@
 /*
- * Holds all monster species and per-rarity settings, and answers lookups by name through a static
+ * Holds all monster species and per-rarity settings, and answers lookups by name through a
  * dictionary built on first use. Awake derives each species' XP, base value and area bitmask from
  * the shared award settings. get loads saved state first if no load has happened yet. The queries
  * count known species, test collection goals and pick random monsters by rarity.
@@ -32,7 +32,7 @@ public class MonsterAttrs : SaveLoad
     [Space]
     public MonsterValues[] monstersAttrs;
     public MonsterRarityAttrs[] monsterRarityAttrs;
-    static Dictionary<string, MonsterValues> monstersHash;
+    Dictionary<string, MonsterValues> monstersHash;
     bool loaded;
 
 
@@ -94,8 +94,8 @@ public class MonsterAttrs : SaveLoad
             instance.load();
         }
 
-        // The dictionary is static and built once from the instance's list; a duplicate name makes
-        // Add throw.
+        // The dictionary is built once per MonsterAttrs (so once per scene) from the instance's
+        // list; a duplicate name makes Add throw.
         if(monstersHash == null)
         {
             monstersHash = new Dictionary<string, MonsterValues>();
