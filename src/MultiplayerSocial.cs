@@ -197,7 +197,7 @@ public class MultiplayerSocial : MonoBehaviour {
                     setUser(info);
                 });
             }
-            return true;
+            return output.HasValues;
         }
         return false;
     }
