@@ -348,6 +348,9 @@ public class MultiplayerSocial : MonoBehaviour {
 
     public void cancelCreate () {
         loading = false;
+        if (showLoading) {
+            LoadingManager.instance.hide();
+        }
         if (loginAction != null) {
             loginAction(false);
         }
