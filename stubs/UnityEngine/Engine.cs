@@ -246,6 +246,9 @@ namespace UnityEngine
         internal static void Frame()
         {
             if (quit) return;
+            // A load asked for between frames (the host's tap) ends the frame that handled the tap,
+            // so it comes before this frame's coroutines resume, as the engine orders it.
+            if (pendingScene != null) { Action early = pendingScene; pendingScene = null; early(); }
             inFrame = true;
             Time.BeginFrame();
             Context(() =>
