@@ -10,7 +10,7 @@ public class SelectButton : MonoBehaviour {
     public GameObject borderImage;
 
 	// Use this for initialization
-	void Start () {
+	void Awake () {
         if (!hash.ContainsKey(groupName))
         {
             hash[groupName] = new List<SelectButton>();
