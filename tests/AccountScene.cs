@@ -3,7 +3,7 @@
 // run through, rebuilt on every load of "Game" as the scene holds them: the nickname screen of
 // MultiplayerSocial, an Online button (loginAndShowScreen), CloudView with its Redeem button and
 // the WriteTextScreen prompt, PlayersFindScreen with its item template, a Leave button shown by
-// ShowHideMultiplayer in view mode, a second ship (Cruiser) and a shop item (Lamp) with its Item.
+// ShowHideMultiplayer in view mode, a second ship (Cruiser) and a skin (Robot) for sale in the shop (SkinItem).
 using System;
 using System.IO;
 using System.Linq;
@@ -12,7 +12,7 @@ using UnityEngine.UI;
 
 static class AccountScene
 {
-    public const string Ship = "Cruiser", Lamp = "Lamp";
+    public const string Ship = "Cruiser", Robot = "Robot";
 
     public static string server;
     public static MenuManager menu;
@@ -23,7 +23,8 @@ static class AccountScene
     public static CloudView cloud;
     public static WriteTextScreen prompt;
     public static PlayersFindScreen find;
-    public static Item lampItem;
+    public static SkinItem robotItem;
+    public static MySpaceshipManager shipScreen;
     public static GameObject online, redeem, okCode, confirmNick, cancelNick, findButton, leave;
 
     // A fresh start of a device over a new data folder, with the server folder shared by every
@@ -57,11 +58,12 @@ static class AccountScene
         ship.maxCount = 1;
         ship.floors = 1;
         ship.capacity = 20;
-        ItemValues lamp = Host.Add<ItemValues>(Host.Object(Lamp, items.transform));
-        lamp.type = ItemType.Object;
-        lamp.moneyType = MoneyType.Money;
-        lamp.value = 50;
-        lamp.showName = "lamp";
+        Skin robot = Host.Add<Skin>(Host.Object(Robot, items.transform));
+        robot.type = ItemType.Object;
+        robot.moneyType = MoneyType.Money;
+        robot.value = 50;
+        robot.showName = "robot";
+        robot.maxCount = 1;
         items.itemsAttrs = items.GetComponentsInChildren<ItemValues>(true);
 
         nick = Host.Add<PlayerCreateScreen>(Host.Object("NickScreen"));
@@ -91,10 +93,26 @@ static class AccountScene
         template.SetActive(false);
         findButton = Game.Button(Host.Object("FindButton", find.transform), find.find);
 
-        GameObject page = menu.shopSwap.pages[0];
-        lampItem = Host.Add<Item>(Host.Object("LampItem", page.transform));
-        Host.Add<LockedView>(lampItem.gameObject);
-        lampItem.name = Lamp;
+        // The ship screen's edit tabs and floor buttons (MySpaceshipManager); both ships have one floor.
+        foreach (string name in new[] { GameScene.StarterShip, Ship })
+            Resources.Load<GameObject>("Objects/Spaceships/" + name).GetComponent<Spaceship>().floorsLayout = new[] { 1 };
+        shipScreen = Host.Add<MySpaceshipManager>(Host.Object("ShipScreen", menu.mySpaceshipMenu.transform));
+        shipScreen.floorButtons = Host.Add<FloorButtons>(Host.Object("Floors", shipScreen.transform));
+        shipScreen.floorButtons.ListBase = Host.Object("FloorList", shipScreen.floorButtons.transform);
+        shipScreen.floorButtons.ListBase.SetActive(false);
+        GameObject floor = Host.Object("FloorButton", shipScreen.floorButtons.transform);
+        Host.Add<FloorButton>(floor).text = Host.Add<Text>(Host.Object("Text", floor.transform));
+        Host.Add<SelectButton>(floor);
+        floor.SetActive(false);
+        shipScreen.floorButtons.buttonBase = floor;
+        shipScreen.itemsButton = Host.Add<SelectButton>(Host.Object("ItemsTab", shipScreen.transform));
+        shipScreen.spaceshipsButton = Host.Add<SelectButton>(Host.Object("ShipsTab", shipScreen.transform));
+        shipScreen.itemsList = Host.Add<DynamicList>(Host.Object("ItemsList"));
+        shipScreen.itemsList.gameObject.SetActive(false);
+
+        robotItem = Host.Add<SkinItem>(Host.Object("RobotItem", menu.shopSwap.pages[0].transform));
+        robotItem.name = Robot;
+        robotItem.moneyView = Host.Add<MoneyView>(Host.Object("Price", robotItem.transform));
     }
 
     // The device's own player: the Online button, the first message's OK, the nickname typed and
@@ -107,6 +125,26 @@ static class AccountScene
         nick.nickInput.text = nickname;
         Host.Click(confirmNick);
         Game.Until(() => menu.playersMenu.activeSelf, 2);
+    }
+
+    // Bea_7 plays on a device of her own (a second ship bought and set, two Spikes caught, the
+    // save written) and goes online, which uploads her save; answers her uid and the code her
+    // CloudView shows. The device then quits.
+    public static (string uid, string code) Bea()
+    {
+        Device(first: true);
+        Host.Do(() =>
+        {
+            ItemsAttrs.instance.get(Ship).setAvailable(false);
+            Spaceships.instance.set(Ship);
+            MonsterAttrs.instance.get("Spike").add(2);
+            SecurePrefs.instance.forceSave();
+        });
+        Login("Bea_7");
+        Host.Frames(2);
+        var bea = (Uid, Code());
+        Application.Quit();
+        return bea;
     }
 
     // The code CloudView shows on the options screen ("Code: ..."), after which the main menu shows.
