@@ -3,7 +3,8 @@
 // run through, rebuilt on every load of "Game" as the scene holds them: the nickname screen of
 // MultiplayerSocial, an Online button (loginAndShowScreen), CloudView with its Redeem button and
 // the WriteTextScreen prompt, PlayersFindScreen with its item template, a Leave button shown by
-// ShowHideMultiplayer in view mode, a second ship (Cruiser) and a skin (Robot) for sale in the shop (SkinItem).
+// ShowHideMultiplayer in view mode, a second ship (Cruiser), a skin (Robot) for sale in the shop
+// (SkinItem) and the ship screen's edit tabs and floor buttons (MySpaceshipManager).
 using System;
 using System.IO;
 using System.Linq;
