@@ -9,8 +9,7 @@ public class SelectButton : MonoBehaviour {
 
     public GameObject borderImage;
 
-	// Registers in its group when it wakes, so a button destroyed before its first frame (the
-	// floor buttons rebuilt as the ship screen opens) finds its group in OnDestroy.
+	// Use this for initialization
 	void Awake () {
         if (!hash.ContainsKey(groupName))
         {
