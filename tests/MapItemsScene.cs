@@ -93,6 +93,7 @@ static class MapItemsScene
         w.primary.name = skill;
         w.primary.effect = EffectType.Normal;
         w.primary.power = 1;
+        w.primary.accuracy = 1;
         return w;
     }
 
@@ -121,7 +122,7 @@ static class MapItemsScene
     public static MonsterJump[] Spawned() { return Object.FindObjectsOfType<MonsterJump>().Where(j => j.gameObject.activeInHierarchy).ToArray(); }
 
     // One turn of the player in battle: attack, stop the bar in its perfect slice, then wait for
-    // the hit to show in the log.
+    // the player's hit to show in the log.
     public static void Hit()
     {
         MonsterCatchManager m = battle;
@@ -129,7 +130,7 @@ static class MapItemsScene
         Host.Do(() => m.startAttack(true));
         Assert(Game.Until(() => m.bar.get() == 4, 60), "the bar never reached its perfect slice");
         Host.Do(m.endAttack);
-        Assert(Game.Until(() => m.log.gameObject.activeSelf && m.log.text.text.Contains("log_damage"), 15), "no hit was logged");
+        Assert(Game.Until(() => m.log.gameObject.activeSelf && m.log.text.text.StartsWith(Player.instance.getName() + " "), 15), "no hit was logged");
     }
 
     static void Assert(bool ok, string what) { if (!ok) throw new System.Exception(what); }

@@ -114,6 +114,152 @@ public class MapItemsTests
         Game.NoErrors();
     }
 
-    static void Dbg(string s) { File.AppendAllText("/tmp/m2dbg.txt", s + "\n"); }
-    static bool RewardScreenShown() { return Object.FindObjectsOfType<RewardScreen>()[0].screen.activeSelf; }
+    // J13: consumables used from the map bag on a map whose clock reads night (it runs 3.5 times
+    // as fast: 6:00 reads 21:00). A potion or bait in use holds its group's slot with a counter for
+    // its duration (seconds of the device's clock, 6 here).
+    [Fact]
+    public void ConsumablesFromTheBagTurnTheDayAndBaitTheSpawns()
+    {
+        MenuManager menu = MapScene.Boot(() =>
+        {
+            MapScene.Monster("Bat", Woods);
+            MapScene.Monster("Rat", Woods);
+            MapScene.Monster("Glow", Woods, MonsterRarity.Beta);
+            MapItemsScene.SpawnTile();
+            MapItemsScene.Consumable("Bait", 2, 0, ConsumableType.Bait, 6, MonsterRarity.Beta, 100000000);
+            MapItemsScene.Consumable("DayPotion", 1, 1, ConsumableType.Day, 6);
+            MapItemsScene.Consumable("NightPotion", 1, 2, ConsumableType.Night, 6);
+            MapItemsScene.Bag("Bait", "DayPotion", "NightPotion");
+            MapScene.Map("Cave", section: Woods, build: map => { map.spawner.minDelay = 0.2f; map.spawner.maxDelay = 0.4f; }).timeScale = 3.5f;
+        });
+        MapScreen screen = MapScene.screen;
+        ItemValues bait = ItemsAttrs.instance.get("Bait"), day = ItemsAttrs.instance.get("DayPotion"), night = ItemsAttrs.instance.get("NightPotion");
+        Host.Click(Game.Child(menu.mainMenu, "TravelButton"));
+        Host.Frames(3);
+        Host.Click(MapScene.cards["Cave"].gameObject);
+        Host.Frames(3);
+        Assert.True(TimeSystem.isNight());
+
+        BagUseItem Open(ItemValues item)
+        {
+            if (!screen.dropsView.activeSelf) { Host.Click(screen.dropsButton); Host.Frames(1); }
+            return screen.dropsView.GetComponentsInChildren<BagUseItem>().Single(b => b.name == item.name);
+        }
+        ConsumableCounter[] Counters() => MapItemsScene.consumables.view.GetComponentsInChildren<ConsumableCounter>();
+        // The monsters spawned in the next seconds.
+        string[] Spawns(float seconds)
+        {
+            var seen = new Dictionary<MonsterJump, string>();
+            var there = MapItemsScene.Spawned();
+            for (float t = 0; t < seconds; t += Time.deltaTime) { Host.Frames(1); foreach (MonsterJump j in MapItemsScene.Spawned().Except(there)) seen[j] = j.monsterName; }
+            return seen.Values.ToArray();
+        }
+        Assert.Empty(Spawns(2));    // the species come out by day only
+
+        // A night potion by night is refused: its count stays and the bag stays open.
+        Host.Do(Open(night).use);
+        Host.Frames(1);
+        Assert.Equal(1, night.count);
+        Assert.True(screen.dropsView.activeSelf);
+        Assert.Empty(Counters());
+
+        // The day potion turns the map's clock to 6:00; its counter shows; the bag closes.
+        Host.Do(Open(day).use);
+        Host.Frames(1);
+        Assert.Equal(0, day.count);
+        Assert.False(TimeSystem.isNight());
+        Assert.Equal(6, TimeSystem.getTime(), 1);
+        Assert.False(screen.dropsView.activeSelf);
+        Assert.Equal(new[] { day.getSprite() }, Counters().Select(c => c.image.sprite));
+        string[] before = Spawns(3);
+        Assert.Contains(before, m => m != "Glow");
+
+        // The bait of rarity Beta: every monster spawned now is the Beta one; a second bait waits
+        // for the slot, which the first holds.
+        Host.Do(Open(bait).use);
+        Assert.Equal(1, bait.count);
+        Assert.Equal(2, Counters().Length);
+        string[] baited = Spawns(2);
+        Assert.True(baited.Length >= 3);
+        Assert.All(baited, m => Assert.Equal("Glow", m));
+        BagUseItem row = Open(bait);
+        Host.Do(row.use);
+        Host.Frames(1);
+        Assert.Equal(("1", 2), (row.quantityText.text, Counters().Length));
+
+        // Their time up, the counters go and the slots are free.
+        for (var end = System.DateTime.Now.AddSeconds(7); Counters().Length > 0 && System.DateTime.Now < end; Host.Frames(1)) System.Threading.Thread.Sleep(20);
+        Assert.Empty(Counters());
+        Assert.Null(ConsumableManager.inUse(0));
+        Game.NoErrors();
+    }
+
+    // J14: with two weapons owned the map screen offers the weapon panel; the weapon picked there
+    // is the one the next battle (a wild monster tapped on the map) shows and hits with.
+    [Fact]
+    public void TheWeaponPickedOnTheMapIsTheOneTheNextBattleHitsWith()
+    {
+        MenuManager menu = MapScene.Boot(() =>
+        {
+            MonsterValues crab = MapScene.Monster("Crab", Woods);
+            crab.maxHP = 200;
+            crab.element = Element.Water;
+            MapItemsScene.Weapon("Harpoon", true, 6, 12, 3, 5, "harpoon_throw");
+            MapItemsScene.Weapon("Laser", true, 20, 30, 25, 40, "laser_beam");
+            MapItemsScene.Weapon("Cannon", false, 50, 60, 50, 60, "cannon_ball");
+            MapItemsScene.WeaponPanel("Harpoon", "Laser", "Cannon");
+            MapItemsScene.Battle();
+            MapScene.Map("Reef", section: Woods, build: map =>
+            {
+                MapItemsScene.Wild(map.Add<MonsterJump>("Crab", 1, 1), "Crab");
+                MapItemsScene.Wild(map.Add<MonsterJump>("Crab", 3, 3), "Crab");
+            });
+        });
+        MapScreen screen = MapScene.screen;
+        MonsterCatchManager battle = MapItemsScene.battle;
+        Host.Click(Game.Child(menu.mainMenu, "TravelButton"));
+        Host.Frames(3);
+        Host.Click(MapScene.cards["Reef"].gameObject);
+        Host.Frames(3);
+
+        WeaponSelectItem Pick(string weapon)
+        {
+            if (!screen.weaponsView.activeSelf) { Host.Click(screen.weaponsButton); Host.Frames(2); }
+            WeaponSelectItem row = screen.weaponsView.transform.GetComponentsInChildren<WeaponSelectItem>(true).Single(w => w.name == weapon);
+            Host.Do(row.select);
+            Host.Frames(1);
+            return row;
+        }
+        string Fight(int i, int j)
+        {
+            MapScene.Tap(MapScene.At(i, j).gameObject);
+            Assert.True(battle.screen.activeSelf);
+            MapItemsScene.Hit();
+            string seen = string.Join(" | ", battle.weaponView.nameText.text, battle.normalSkillView.nameText.text, battle.normalSkillView.damageText.text, battle.log.text.text);
+            Host.Do(battle.forceExit);
+            Host.Frames(1);
+            Assert.False(battle.screen.activeSelf);
+            return seen;
+        }
+
+        // The panel lists the weapons owned; one not owned is not taken.
+        Assert.True(screen.weaponsButton.activeSelf);
+        WeaponSelectItem cannon = Pick("Cannon");
+        Assert.False(cannon.gameObject.activeSelf);
+        Assert.True(string.IsNullOrEmpty(Weapons.instance.actual));
+        Assert.True(screen.weaponsView.activeSelf);
+
+        Pick("Laser");
+        Assert.False(screen.weaponsView.activeSelf);
+        Assert.Equal("Laser", Weapons.instance.actual);
+        Assert.Equal("laser | laser_beam | damage_short: 20-30 | player log_used laser_beam, log_critical: 45 log_damage", Fight(1, 1));
+
+        Pick("Harpoon");
+        Assert.Equal("harpoon | harpoon_throw | damage_short: 6-12 | player log_used harpoon_throw, log_critical: 18 log_damage", Fight(3, 3));
+
+        Application.Quit();
+        Assert.Equal("Harpoon", SecurePrefs.instance.getString("aw="));
+        Game.NoErrors();
+    }
+
 }
