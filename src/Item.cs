@@ -19,7 +19,7 @@ public class Item : BaseItem
     private int lastQuantity = -1;
     private bool lastSubscribe;
     private bool lastFree;
-    private int subscribeID;
+    private int subscribeID = -1;
 
     void Start()
     {
