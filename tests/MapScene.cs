@@ -149,7 +149,7 @@ static class MapScene
         public T Add<T>(string id, int i, int j, bool onHit = false) where T : Component
         {
             T part = Tile<T>(id, true, onHit);
-            Place(objects, part.GetComponent<TileObject>(), i, j);
+            Place(objects, (onHit ? part.transform.parent : part.transform).GetComponent<TileObject>(), i, j);
             return part;
         }
 
