@@ -20,6 +20,20 @@ static class MapJobsScene
     {
         msg = MapScene.Find<MsgManager>();
         rewards = MapScene.Find<RewardScreen>();
+        Game.Button(Host.Object("Close", rewards.screen.transform), rewards.hide);
+        // The coins that fly from the wallet on a purchase (the Game scene leaves Money's DropsAnim
+        // without them).
+        DropsAnim drops = MapScene.Find<Money>().dropsAnim;
+        drops.max = 5;
+        drops.dropBase = Host.Prefab("Coin", go =>
+        {
+            Host.Add<Image>(go);
+            Host.Add<Animator>(go);
+            DropAnimParticle p = Host.Add<DropAnimParticle>(go);
+            p.minAcc = p.maxAcc = p.alphaSpeed = 1;
+            go.SetActive(false);
+        }).GetComponent<DropAnimParticle>();
+        MapScene.Find<Maps>().cards = new[] { Resources.Load<Sprite>("Dynamic/Card1"), Resources.Load<Sprite>("Dynamic/Card2") };
         Transform canvas = MapScene.menu.mapMenu.transform.parent;
 
         bossScreen = Host.Add<BossScreen>(Host.Object("BossScreen", canvas));
@@ -69,7 +83,8 @@ static class MapJobsScene
 
     static MissionRequire Require() { return Host.Prefab("RequireRow", go => Host.Add<MissionRequire>(go)).GetComponent<MissionRequire>(); }
 
-    // A shop row as the shop's lists make them: an inactive template with its price and buy button.
+    // A shop row as the shop's lists make them: an inactive template with its price and buy button
+    // (a clone's button calls its own Item.add; the stand-in copies no listener, so tests call add).
     static Item ShopRow()
     {
         Item row = null;
@@ -78,7 +93,6 @@ static class MapJobsScene
             row = Host.Add<Item>(go);
             row.moneyView = Host.Add<MoneyView>(Host.Object("Price", go.transform));
             row.availableView = null;
-            Game.Button(row.buyButton, row.add);
             Host.Add<BlackWhiteGroup>(go);
             Host.Add<LockedView>(go);
             go.SetActive(false);
@@ -100,6 +114,14 @@ static class MapJobsScene
         return npc;
     }
 
+    // An NPC's button on the map at (i, j) (on the tile's collider, which it switches).
+    public static DialogButton NpcAt(MapScene.MapParts map, string id, int i, int j)
+    {
+        DialogButton b = map.Add<DialogButton>(id, i, j, onHit: true);
+        b.id = id;
+        return b;
+    }
+
     // The map's boss at (i, j): the Boss on the tile, its figure (the sprite and the collider) the
     // object it shows and hides, the camera's target its centre.
     public static Boss Boss(MapScene.MapParts map, int i, int j)
@@ -113,25 +135,16 @@ static class MapJobsScene
         return boss;
     }
 
-    // A door of the area on the map at the tile's centre: one that plays its opening (an Animator
-    // on the door) or one that swaps its locked look for the unlocked one.
+    // A door of the area on the map at the tile's centre (its parts are the prefab's, under it): one
+    // that plays its opening (an Animator on the door) or one that swaps its locked look for the
+    // unlocked one.
     public static MapDoor Door(MapScene.MapParts map, int area, int i, int j, bool animated)
     {
         MapDoor door = Host.Add<MapDoor>(Host.Object("Door" + area + "_" + i + j, map.root.transform));
         door.area = area;
         door.transform.localPosition = MapScene.H * i + MapScene.W * j + (MapScene.W + MapScene.H) / 2;
-        door.center.SetParent(door.transform, false);
-        if (animated)
-        {
-            door.door.transform.SetParent(door.transform, false);
-            Host.Add<Animator>(door.door);
-        }
-        else
-        {
-            door.door = null;
-            door.locked.transform.SetParent(door.transform, false);
-            door.unlocked.transform.SetParent(door.transform, false);
-        }
+        if (animated) Host.Add<Animator>(door.door);
+        else door.door = null;
         return door;
     }
 }

@@ -12,6 +12,10 @@ public class MapJobsTests
     static Dictionary<string, string> Texts() => new Dictionary<string, string>
     {
         ["boss_defeated"] = "{0} is beaten, the {1} is open",
+        ["area_unlocked"] = "A new area is open",
+        ["boss_available"] = "The boss is waiting",
+        ["area_locked"] = "This area is locked",
+        ["are_you_sure"] = "Sure?",
     };
 
     static string[] Rows(GameObject view) => view.GetComponentsInChildren<MissionRequire>().Select(r => r.quantity.activeSelf ? r.quantityText.text : r.check.activeSelf ? "ok" : "?").ToArray();
@@ -19,7 +23,6 @@ public class MapJobsTests
     [Fact]
     public void ABossTappedWithItsMissionMetIsFoughtAndBeatenWhichOpensTheNextMap()
     {
-        Boss boss = null;
         MenuManager menu = MapScene.Boot(() =>
         {
             MapJobsScene.Parts();
@@ -28,7 +31,7 @@ public class MapJobsTests
             MonsterValues kraken = MapScene.Monster("Kraken", Woods, MonsterRarity.Beta);
             kraken.boss = true;
             kraken.element = Element.Fire;
-            MapValues forest = MapScene.Map("Forest", boss: "Kraken", section: Woods, build: m => boss = MapJobsScene.Boss(m, 3, 3));
+            MapValues forest = MapScene.Map("Forest", boss: "Kraken", section: Woods, build: m => MapJobsScene.Boss(m, 3, 3));
             forest.bossMission = "Wisp = 2; Crystal = 2";
             MapScene.Map("Glacier", prev: "Forest");
         }, Texts());
@@ -43,7 +46,7 @@ public class MapJobsTests
         Host.Frames(3);
         Host.Click(MapScene.cards["Forest"].gameObject);
         Host.Frames(3);
-        boss = MapScene.At(3, 3).GetComponent<Boss>();
+        Boss boss = MapScene.At(3, 3).GetComponent<Boss>();
         Assert.True(boss.boss.activeSelf);
 
         // One Wisp short: the list shows it missing one and the Crystals there; no complete view.
@@ -59,6 +62,7 @@ public class MapJobsTests
         Host.Frames(1);
         Assert.False(screen.activeSelf);
 
+        // With a second Wisp, complete takes the mission's monsters and items and starts the battle.
         Host.Do(() => wisp.add(1, 1));
         MapScene.Tap(boss.gameObject);
         Assert.True(Game.Until(() => screen.activeSelf, 5));
@@ -70,6 +74,7 @@ public class MapJobsTests
         Assert.True(BattleScene.manager.screen.activeSelf);
         Assert.Equal("kraken", BattleScene.manager.monster.monsterView.nameText.text);
 
+        // Won: the boss goes, the message names the next map, the game saves and that map opens.
         BattleScene.Fight();
         Assert.True(BattleScene.manager.monster.isDead());
         Assert.True(Game.Until(() => !BattleScene.manager.screen.activeSelf, 5));
@@ -84,6 +89,100 @@ public class MapJobsTests
         Host.Frames(3);
         Assert.True(menu.worldMenu.activeSelf);
         Assert.False(MapScene.cards["Glacier"].lockImage.activeSelf);
+        Game.NoErrors();
+    }
+
+    [Fact]
+    public void ACardRewardOpensTheAreaItsDoorsAndItsBossAndTheAreaSpawnsMinesAndTalks()
+    {
+        MenuManager menu = MapScene.Boot(() =>
+        {
+            MapJobsScene.Parts();
+            MapScene.Item<ItemValues>("Crystal", ItemType.Material);
+            MapScene.Item<ItemValues>("Pickaxe", ItemType.Object);    // mines ask whether it is owned
+            MapScene.Monster("Wisp", Woods);
+            MonsterValues yeti = MapScene.Monster("Yeti", Woods);
+            yeti.area0 = false;
+            yeti.area1 = true;
+            yeti.night = true;
+            MapScene.Monster("Kraken", Woods, MonsterRarity.Beta).boss = true;
+            // The guide's only quest asks nothing and gives the card of area 1; the hermit, in
+            // area 1, keeps a shop.
+            MapJobsScene.Npc("Guide", new[] { new MissionAttrs { nameText = "gate", text = "gate_text", reward = "card = 1" } });
+            MapJobsScene.Npc("Hermit", new MissionAttrs[0], new ShopItem { itemName = "Crystal", value = 40 });
+            MapValues forest = MapScene.Map("Forest", boss: "Kraken", section: Woods, build: m =>
+            {
+                for (int i = 3; i < 6; i++) for (int j = 0; j < 6; j++) m.Area(1, i, j);
+                MapJobsScene.NpcAt(m, "Guide", 1, 1);
+                MapJobsScene.NpcAt(m, "Hermit", 4, 1);
+                m.Add<MineObject>("Rock", 5, 3).gameObject.AddComponent<Animator>();
+                MapJobsScene.Boss(m, 4, 4);
+                MapJobsScene.Door(m, 1, 3, 2, animated: true);
+                MapJobsScene.Door(m, 1, 3, 4, animated: false);
+            });
+            forest.bossArea = 1;
+        }, Texts());
+        Host.Click(Game.Child(menu.mainMenu, "TravelButton"));
+        Host.Frames(3);
+        Host.Click(MapScene.cards["Forest"].gameObject);
+        Host.Frames(3);
+        Map map = Maps.instance.getMap();
+        MapDoor[] doors = map.GetComponentsInChildren<MapDoor>();
+        Boss boss = MapScene.At(4, 4).GetComponent<Boss>();
+        DialogButton hermit = MapScene.At(4, 1).GetComponentInChildren<DialogButton>();
+        MineObject rock = MapScene.At(5, 3).GetComponent<MineObject>();
+        Assert.False(boss.boss.activeSelf);
+        Assert.True(doors[0].door.activeSelf);
+        Assert.Equal((true, false), (doors[1].locked.activeSelf, doors[1].unlocked.activeSelf));
+        Assert.False(hermit.GetComponent<Collider2D>().enabled);
+        Assert.Equal(new[] { "Wisp" }, MonsterMap.getMonsters(1, 0));
+        Assert.Empty(MonsterMap.getMonsters(4, 0));
+        // The rock beyond the doors cannot be mined yet.
+        MapScene.Tap(rock.gameObject);
+        Assert.Equal("This area is locked", MapJobsScene.msg.text.text);
+        Host.Click(MapJobsScene.msg.okButton);
+
+        // The guide's quest has no requirement: accept asks, then completes it with its card.
+        DialogNPC dialog = MapJobsScene.npcDialog;
+        MapScene.Tap(MapScene.At(1, 1).gameObject);
+        Assert.True(Game.Until(() => MapJobsScene.missionScreen.screen.activeSelf, 20));
+        Assert.True(dialog.dialogAcceptView.activeSelf);
+        Host.Click(Game.Child(dialog.gameObject, "Accept"));
+        Host.Click(MapJobsScene.msg.yesButton);
+        Host.Frames(1);
+        Assert.True(MapJobsScene.rewards.screen.activeSelf);
+        Assert.Equal(Maps.instance.cards[0], MapJobsScene.rewards.reward.itemImage.sprite);
+        Host.Click(Game.Child(MapJobsScene.rewards.screen, "Close"));
+        Assert.Equal(1, Maps.instance.get().areaUnlocked);
+
+        // The camera goes to the doors, they open, and the message tells of the new area.
+        Assert.True(menu.lockScreen.activeSelf);
+        Assert.True(Game.Until(() => MapJobsScene.msg.screen.activeSelf, 20));
+        Assert.Equal("A new area is open", MapJobsScene.msg.text.text);
+        Assert.True(doors[0].door.GetComponent<Animator>().GetCurrentAnimatorStateInfo(0).IsName("Open"));
+        Assert.Equal((false, true), (doors[1].locked.activeSelf, doors[1].unlocked.activeSelf));
+        Assert.False(boss.boss.activeSelf);
+        Host.Click(MapJobsScene.msg.okButton);
+        // It is the boss's area: the camera goes to the boss, which shows, and a message says so.
+        Assert.True(Game.Until(() => MapJobsScene.msg.screen.activeSelf, 20));
+        Assert.True(boss.boss.activeSelf);
+        Assert.Equal("The boss is waiting", MapJobsScene.msg.text.text);
+        Host.Click(MapJobsScene.msg.okButton);
+        Host.Frames(2);
+        Assert.False(menu.lockScreen.activeSelf);
+
+        // The new area spawns its species, its rock is mined, and its NPC talks.
+        Assert.Equal(new[] { "Yeti" }, MonsterMap.getMonsters(4, 0));
+        MapScene.Tap(rock.gameObject);
+        Assert.False(MapJobsScene.msg.screen.activeSelf);
+        Assert.True(rock.GetComponent<Animator>().GetCurrentAnimatorStateInfo(0).IsName("Mine"));
+        Assert.True(hermit.GetComponent<Collider2D>().enabled);
+        MapScene.Tap(hermit.gameObject);
+        Assert.True(Game.Until(() => MapJobsScene.missionScreen.screen.activeSelf, 20));
+        Assert.True(dialog.shopView.activeSelf);
+
+        Application.Quit();
+        Assert.Equal(1, SecurePrefs.instance.getInt("map0.au="));
         Game.NoErrors();
     }
 }
