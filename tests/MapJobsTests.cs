@@ -15,6 +15,8 @@ public class MapJobsTests
         ["area_unlocked"] = "A new area is open",
         ["boss_available"] = "The boss is waiting",
         ["area_locked"] = "This area is locked",
+        ["sage_hello"] = "Hello, hunter",
+        ["sage_need"] = "Bring me %q0 wisps",
         ["are_you_sure"] = "Sure?",
     };
 
@@ -183,6 +185,98 @@ public class MapJobsTests
 
         Application.Quit();
         Assert.Equal(1, SecurePrefs.instance.getInt("map0.au="));
+        Game.NoErrors();
+    }
+
+    [Fact]
+    public void AnNpcPagesItsQuestAcceptedThenCompletedForItsRewardsOffersTheNextRefusedAndSellsInItsShop()
+    {
+        MenuManager menu = MapScene.Boot(() =>
+        {
+            MapJobsScene.Parts();
+            MapScene.Item<ItemValues>("Crystal", ItemType.Material).value = 500;
+            MapScene.Item<ItemValues>("Bone", ItemType.Material).value = 80;
+            MapScene.Monster("Wisp", Woods);
+            MapJobsScene.Npc("Sage", new[]
+            {
+                new MissionAttrs { nameText = "wisps", text = "sage_hello;sage_need", mission = "Wisp = 2", reward = "coins = 100; Crystal = 2" },
+                new MissionAttrs { nameText = "crystals", text = "sage_crystals", mission = "Crystal = 3", reward = "coins = 50" },
+            }, new ShopItem { itemName = "Crystal", value = 40 }, new ShopItem { itemName = "Bone", value = 15 });
+            MapScene.Map("Forest", section: Woods, build: m => MapJobsScene.NpcAt(m, "Sage", 2, 2));
+        }, Texts());
+        MonsterValues wisp = MonsterAttrs.instance.get("Wisp");
+        ItemValues crystal = ItemsAttrs.instance.get("Crystal");
+        Host.Do(() => wisp.add(1, 1));
+        int coins = Money.instance.money;
+        DialogNPC d = MapJobsScene.npcDialog;
+        GameObject screen = MapJobsScene.missionScreen.screen;
+        GameObject Button(string name) => Game.Child(d.gameObject, name);
+        void Talk()
+        {
+            Host.Frames(1);
+            MapScene.Tap(MapScene.At(2, 2).gameObject);
+            Assert.True(Game.Until(() => screen.activeSelf, 20));
+        }
+        Host.Click(Game.Child(menu.mainMenu, "TravelButton"));
+        Host.Frames(3);
+        Host.Click(MapScene.cards["Forest"].gameObject);
+        Host.Frames(3);
+
+        // The quest's pages, then its task: one Wisp short, so it can be accepted but not completed.
+        Talk();
+        Assert.Equal(("sage", "wisps", "Hello, hunter"), (d.nameText.text, d.dialogNameText.text, d.dialogText.text));
+        Host.Click(Button("Next"));
+        Assert.Equal("Bring me 2 wisps", d.dialogText.text);
+        Host.Click(Button("Next"));
+        Assert.True(d.taskView.activeSelf);
+        Assert.Equal(new[] { "1" }, Rows(d.taskRequiresView));
+        Assert.Equal(new[] { "100", "2" }, d.taskRewardsView.GetComponentsInChildren<SpaceLife.Reward>().Select(r => r.quantityView.activeSelf ? r.quantityText.text : r.valueText.text));
+        Assert.True(d.missionNormalView.activeSelf);
+        Assert.False(d.missionEndView.activeSelf);
+        Host.Click(Button("Ok"));
+        Assert.False(screen.activeSelf);
+
+        // Accepted, the NPC opens on its task; with the second Wisp it completes.
+        Host.Do(() => wisp.add(1, 1));
+        Talk();
+        Assert.Equal("wisps (in_progress)", d.dialogNameText.text);
+        Assert.True(d.missionEndView.activeSelf);
+        Host.Click(Button("Complete"));
+        Assert.False(screen.activeSelf);
+        Assert.Equal(0, wisp.quantity);
+        RewardScreen rewards = MapJobsScene.rewards;
+        Assert.Equal("100", rewards.reward.valueText.text);
+        Host.Click(Game.Child(rewards.screen, "Close"));
+        Assert.Equal(coins + 100, Money.instance.money);
+        Assert.Equal("2", rewards.reward.quantityText.text);
+        Host.Click(Game.Child(rewards.screen, "Close"));
+        Assert.Equal(2, crystal.count);
+        Assert.False(rewards.screen.activeSelf);
+
+        // The next quest is offered; two Crystals of three: refused, it is skipped.
+        Talk();
+        Assert.Equal("crystals", d.dialogNameText.text);
+        Host.Click(Button("Next"));
+        Assert.Equal(new[] { "1" }, Rows(d.taskRequiresView));
+        Assert.False(d.missionEndView.activeSelf);
+        Host.Click(Button("Refuse"));
+        Host.Click(MapJobsScene.msg.yesButton);
+        Assert.False(screen.activeSelf);
+        Assert.Equal(2, crystal.count);
+
+        // No quest left: the NPC opens on its shop, which sells at its own prices.
+        Talk();
+        Assert.True(d.shopView.activeSelf);
+        Item[] rows = d.itemsView.GetComponentsInChildren<Item>();
+        Assert.Equal(new[] { ("Crystal", "40"), ("Bone", "15") }, rows.Select(r => (r.name, r.moneyView.text.text)));
+        Assert.True(rows[0].buyButton.activeSelf);
+        Host.Do(rows[0].add);
+        Assert.Equal((coins + 60, 3), (Money.instance.money, crystal.count));
+
+        Application.Quit();
+        SecurePrefs prefs = SecurePrefs.instance;
+        Assert.Equal((2, 0), (prefs.getInt("npcSage.am="), prefs.getInt("npcSage.a=")));
+        Assert.Equal(coins + 60, prefs.getInt("m="));
         Game.NoErrors();
     }
 }
