@@ -1,0 +1,45 @@
+// J6, J10, J11, J15 shared setup: the map builder's Game scene (tests/MapScene.cs) with what a
+// map's activities show on it: the toasts (NoticeList and its Notice prefab), the hunt's battle
+// screen and its catalogues (the pieces of tests/BattleScene.cs), and the way to a map as the
+// player goes (the main menu's Travel, then the map's card).
+using System;
+using System.Collections.Generic;
+using UnityEngine;
+
+static class MapActivityScene
+{
+    public static NoticeList notices;
+    public static RewardScreen rewards;
+    public static MonsterCatchManager battle;
+
+    // A fresh start (over folder, a new one when null) into the Game scene with the map parts, the
+    // toasts and the battle screen, and what scene adds.
+    public static MenuManager Boot(Action scene, string folder = null, Dictionary<string, string> texts = null)
+    {
+        return MapScene.Boot(() =>
+        {
+            GameObject notice = Host.Prefab("Notice", go => { Host.Add<NoticeItem>(go); Host.Add<Animator>(go); });
+            notices = Game.Add<NoticeList>("NoticeList");
+            notices.noticeBase = notice.GetComponent<NoticeItem>();
+            notices.maxChilds = 3;
+            rewards = MapScene.Find<RewardScreen>();
+            scene?.Invoke();
+        }, texts, folder);
+    }
+
+    // The player's way to a map: Travel on the main menu, then the map's card on the world screen.
+    public static Map Go(string name)
+    {
+        Host.Click(Game.Child(MapScene.menu.mainMenu, "TravelButton"));
+        Host.Frames(3);
+        Host.Click(MapScene.cards[name].gameObject);
+        Host.Frames(3);
+        return Maps.instance.getMap();
+    }
+
+    // Toasts shown, newest last: the count each one reads.
+    public static string[] Toasts()
+    {
+        return Array.ConvertAll(notices.GetComponentsInChildren<NoticeItem>(), n => n.quantity.text);
+    }
+}

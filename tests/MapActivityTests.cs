@@ -1,0 +1,90 @@
+// J6, J10, J11, J15: what the player does on a world map (tests/MapActivityScene.cs over the map
+// builder tests/MapScene.cs): hunt a wild monster that jumps up in view, mine a rock, open a loot
+// container, place a hunting trap and collect its catch.
+using System;
+using System.Diagnostics;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+public class MapActivityTests
+{
+    const MonsterSection Woods = (MonsterSection)1;
+
+    static int Count(string item) { return ItemsAttrs.instance.get(item).count; }
+
+    // Runs frames while real time passes (the game's timers read the clock), until done holds.
+    static bool Wait(Func<bool> done, double seconds)
+    {
+        var clock = Stopwatch.StartNew();
+        while (!done() && clock.Elapsed.TotalSeconds < seconds) { System.Threading.Thread.Sleep(20); Host.Frames(1); }
+        return done();
+    }
+
+    // J10: taps on a rock lower its capacity; the tap that empties it gives its drops, shown as
+    // toasts, and schedules the refill; the state outlives a restart; a rock in a locked area only
+    // says so.
+    [Fact]
+    public void TapsEmptyARockForItsDropsWhichRefillsAfterItsDelayAlsoAcrossARestart()
+    {
+        MineObject rock = null;
+        void Scene()
+        {
+            foreach (string m in new[] { "Crystal", "Stone" }) MapScene.Item<ItemValues>(m, ItemType.Material);
+            MapScene.Item<ItemValues>("Pickaxe", ItemType.Object);   // not owned: a tap takes one unit
+            MapScene.Map("Forest", section: Woods, build: map =>
+            {
+                rock = map.Add<MineObject>("Rock", 1, 1);
+                rock.drops.drops = new[] { new Drop { itemName = "Crystal", min = 2, max = 2 }, new Drop { itemName = "Stone" } };
+                rock.maxCapacity = 3;
+                rock.resetDelay = 2;
+                // The rock's look when full holds its collider; the empty look is another child.
+                rock.normal = Game.Child(rock.gameObject, "Click");
+                rock.empty = Host.Object("Empty", rock.transform);
+                map.Add<MineObject>("Ore", 4, 4).drops.drops = new[] { new Drop { itemName = "Stone" } };
+                map.Area(1, 4, 4);
+            });
+        }
+        string folder = Game.NewFolder();
+        MapActivityScene.Boot(Scene, folder);
+        MapActivityScene.Go("Forest");
+        MineObject Rock() => MapScene.At(1, 1).GetComponent<MineObject>();
+        Assert.True(Rock().normal.activeSelf);
+
+        MapScene.Tap(Rock().gameObject);
+        MapScene.Tap(Rock().gameObject);
+        Host.Frames(1);
+        Assert.Equal((0, 0), (Count("Crystal"), Count("Stone")));
+        Assert.Empty(MapActivityScene.Toasts());
+        MapScene.Tap(Rock().gameObject);
+        Host.Frames(1);
+        Assert.Equal((2, 1), (Count("Crystal"), Count("Stone")));
+        Assert.Equal(new[] { "2", "1" }, MapActivityScene.Toasts());
+        Assert.False(Rock().normal.activeSelf);
+        Assert.True(Rock().empty.activeSelf);
+
+        // The ore lies in area 1, still locked: the tap only says so.
+        MsgManager msg = MapScene.Find<MsgManager>();
+        MapScene.Tap(MapScene.At(4, 4).gameObject);
+        Host.Frames(1);
+        Assert.True(msg.screen.activeSelf);
+        Assert.Equal("area_locked", msg.text.text);
+        Assert.Equal((2, 1), (Count("Crystal"), Count("Stone")));
+        Host.Click(msg.okButton);
+
+        Application.Quit();
+        Assert.Equal(0, SecurePrefs.instance.getInt("mapForest,0.c="));
+        Assert.Equal(3, SecurePrefs.instance.getInt("mapForest,1.c="));
+
+        // After a restart the rock is still empty until its refill time, then full again.
+        MapActivityScene.Boot(Scene, folder);
+        MapActivityScene.Go("Forest");
+        Assert.Equal((2, 1), (Count("Crystal"), Count("Stone")));
+        Assert.True(Rock().empty.activeSelf);
+        Assert.True(Wait(() => Rock().normal.activeSelf, 5));
+        for (int i = 0; i < 3; i++) MapScene.Tap(Rock().gameObject);
+        Host.Frames(1);
+        Assert.Equal((4, 2), (Count("Crystal"), Count("Stone")));
+        Game.NoErrors();
+    }
+}
