@@ -87,4 +87,57 @@ public class MapActivityTests
         Assert.Equal((4, 2), (Count("Crystal"), Count("Stone")));
         Game.NoErrors();
     }
+
+    // J11: a loot container lands on the map on its first frame once the container timer has
+    // run out (a visit before that finds none, nor does the next one); a tap shows its one drop,
+    // which is added when the reward screen closes, and the container goes.
+    [Fact]
+    public void AContainerLandsOnAFreeTileAfterItsDelayAndATapGivesItsDrop()
+    {
+        MapActivityScene.Boot(() =>
+        {
+            foreach (string m in new[] { "Crystal", "Stone" }) MapScene.Item<ItemValues>(m, ItemType.Material);
+            MapScene.containers.spawnDelay = 30;
+            MapScene.containers.containerBase.GetComponent<Container>().drops.drops =
+                new[] { new Drop { itemName = "Crystal", min = 2, max = 2 }, new Drop { itemName = "Stone", chance = 3 } };
+            // A small camp whose tiles are all taken but (1, 2).
+            MapScene.Map("Camp", section: Woods, lines: 2, cols: 3, build: map =>
+            {
+                for (int i = 0; i < 2; i++) for (int j = 0; j < 3; j++) if ((i, j) != (1, 2)) map.Add<TileObject>("Bush", i, j);
+            });
+        });
+        MenuManager menu = MapScene.menu;
+        Container Found() => Maps.instance.getMap().objects.getObjects().Select(o => o.GetComponent<Container>()).SingleOrDefault(c => c != null);
+
+        MapActivityScene.Go("Camp");
+        Assert.Null(Found());
+        Host.Click(Game.Child(menu.mapMenu, "BackButton"));
+        Host.Seconds(30);
+        Host.Click(MapScene.cards["Camp"].gameObject);
+        Host.Frames(3);
+        Container box = Found();
+        Assert.NotNull(box);
+        Assert.Equal((1, 2), (box.GetComponent<TileObject>().i, box.GetComponent<TileObject>().j));
+
+        MapScene.Tap(box.gameObject);
+        Host.Frames(1);
+        Assert.True(box == null && Found() == null && MapScene.At(1, 2) == null);
+        RewardScreen rewards = MapActivityScene.rewards;
+        Assert.True(rewards.screen.activeSelf);
+        string item = rewards.reward.itemImage.sprite == ItemsAttrs.instance.get("Crystal").getSprite() ? "Crystal" : "Stone";
+        Assert.Equal(item == "Crystal" ? "2" : "1", rewards.reward.quantityText.text);
+        Assert.Equal(0, Count(item));
+        Host.Do(rewards.hide);
+        Assert.False(rewards.screen.activeSelf);
+        Assert.Equal((item == "Crystal" ? 2 : 0, item == "Stone" ? 1 : 0), (Count("Crystal"), Count("Stone")));
+        Assert.Equal(new[] { item == "Crystal" ? "2" : "1" }, MapActivityScene.Toasts());
+
+        // The timer started again: the next visit finds no container.
+        Host.Click(Game.Child(menu.mapMenu, "BackButton"));
+        Host.Frames(3);
+        Host.Click(MapScene.cards["Camp"].gameObject);
+        Host.Frames(3);
+        Assert.Null(Found());
+        Game.NoErrors();
+    }
 }
