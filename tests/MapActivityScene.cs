@@ -23,8 +23,20 @@ static class MapActivityScene
             notices.noticeBase = notice.GetComponent<NoticeItem>();
             notices.maxChilds = 3;
             rewards = MapScene.Find<RewardScreen>();
+            BattleScene.Effects();
+            battle = BattleScene.Battle();
             scene?.Invoke();
         }, texts, folder);
+    }
+
+    // The tile a wild monster jumps up on (MonsterAttrs' ground or water monster tile): MonsterJump,
+    // its look playing the jump (an Animator whose clip ends after a second).
+    public static TileObject JumpTile(string id)
+    {
+        MonsterJump jump = MapScene.Tile<MonsterJump>(id);
+        jump.sprite = Game.Child(jump.gameObject, "Look");
+        Host.Add<Animator>(jump.sprite);
+        return jump.GetComponent<TileObject>();
     }
 
     // The player's way to a map: Travel on the main menu, then the map's card on the world screen.

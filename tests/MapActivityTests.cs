@@ -140,4 +140,81 @@ public class MapActivityTests
         Assert.Null(Found());
         Game.NoErrors();
     }
+
+    // J6: wild monsters jump up on tiles in view, of the map's section and of the hour (day
+    // species by day, night ones by night; a water species only on water); a tap starts the hunt.
+    [Fact]
+    public void WildMonstersOfTheSectionAndHourJumpUpInViewAndATapStartsTheirHunt()
+    {
+        MapActivityScene.Boot(() =>
+        {
+            MapScene.Item<Weapon>("Rifle", ItemType.Weapon);
+            foreach (string day in new[] { "Wisp", "Toad" })
+            {
+                MonsterValues m = MapScene.Monster(day, Woods);
+                m.sprite = Resources.Load<Sprite>("Dynamic/" + day);
+                m.element = Element.Fire;
+            }
+            MonsterValues owl = MapScene.Monster("Owl", Woods);
+            owl.day = false;
+            owl.night = true;
+            MapScene.Monster("Eel", Woods).tile = MonsterTile.Water;   // no water on these maps
+            MapScene.Monster("Yeti", (MonsterSection)2);
+            MonsterAttrs monsters = MapScene.Find<MonsterAttrs>();
+            monsters.groundMonsterTile = MapActivityScene.JumpTile("Jump");
+            monsters.waterMonsterTile = MapActivityScene.JumpTile("Splash");
+            void Quick(MapScene.MapParts map) { map.spawner.minDelay = 0.5f; map.spawner.maxDelay = 1; }
+            MapScene.Map("Forest", section: Woods, build: Quick);
+            // The marsh's clock runs 3.5 times as fast: it is 9pm there.
+            MapScene.Map("Marsh", section: Woods, build: Quick).timeScale = 3.5f;
+        });
+        // The player owns a rifle and carries it.
+        Host.Do(() => { ItemsAttrs.instance.get("Rifle").add(1); Weapons.instance.select("Rifle"); });
+
+        // The next monsters that jump up, as they land; each stands on a tile in view.
+        MonsterJump[] Jumps(int count)
+        {
+            MonsterJump[] Shown() => Maps.instance.getMap().objects.getObjects().Select(o => o.GetComponent<MonsterJump>()).Where(j => j != null).ToArray();
+            var before = Shown();
+            var seen = new System.Collections.Generic.List<MonsterJump>();
+            for (float t = 0; t < 200 && seen.Count < count; t += Time.deltaTime)
+            {
+                Host.Frames(1);
+                foreach (MonsterJump j in Shown().Except(before).Except(seen).ToArray())
+                {
+                    Vector3 view = Camera.main.WorldToViewportPoint(j.transform.position);
+                    Assert.True(view.x >= 0 && view.x <= 1 && view.y >= 0 && view.y <= 1);
+                    seen.Add(j);
+                }
+            }
+            return seen.ToArray();
+        }
+
+        MapActivityScene.Go("Marsh");
+        Assert.True(TimeSystem.isNight());
+        Assert.Equal(new[] { "Owl", "Owl", "Owl" }, Jumps(3).Select(j => j.monsterName));
+        Host.Click(Game.Child(MapScene.menu.mapMenu, "BackButton"));
+        Host.Frames(3);
+
+        MapActivityScene.Go("Forest");
+        Assert.False(TimeSystem.isNight());
+        Assert.All(Jumps(4), j => Assert.Contains(j.monsterName, new[] { "Wisp", "Toad" }));
+
+        // A jump lasts its clip (a second); the player taps the next one as it lands.
+        MonsterJump jump = Jumps(1).Single();
+        Host.Frames(1);
+        TileObject tile = jump.GetComponent<TileObject>();
+        (int i, int j) at = (tile.i, tile.j);
+        string species = jump.monsterName;
+        MapScene.Tap(jump.gameObject);
+        Host.Frames(1);
+        MonsterCatchManager battle = MapActivityScene.battle;
+        Assert.True(battle.screen.activeSelf);
+        Assert.Equal(0, Time.timeScale);
+        Assert.Equal(MonsterAttrs.instance.get(species).sprite, battle.monster.monsterView.spriteImage.sprite);
+        Assert.Equal(species.ToLowerInvariant(), battle.monster.monsterView.nameText.text);
+        Assert.Null(MapScene.At(at.i, at.j));
+        Assert.True(jump == null);
+        Game.NoErrors();
+    }
 }
