@@ -124,6 +124,8 @@ namespace UnityEngine
         internal readonly Dictionary<string, Vector2> offsets = new Dictionary<string, Vector2>();
 
         public Material(Shader shader) { this.shader = shader; }
+        // The blank material a scene's unset reference gets (Host.Add's placeholder).
+        Material() { }
 
         public void SetColor(string name, Color value) { values[name] = value; }
         public void SetFloat(string name, float value) { values[name] = value; }
