@@ -73,7 +73,7 @@ public class DragDropObject : BaseItem, IBeginDragHandler, IDragHandler, IEndDra
 		TileObject o = i.o.GetComponent<TileObject>();
 		Vector2 origin = Vector2.zero;
 
-		origin = (o.getOriginPos() - o.rotations[0].o.GetComponentInChildren<SpriteRenderer>().transform.position) * baseImage.sprite.pixelsPerUnit;
+		origin = (o.getOriginPos() - o.rotations[0].o.GetComponentInChildren<SpriteRenderer>(true).transform.position) * baseImage.sprite.pixelsPerUnit;
 		Vector2 spritePivot = baseImage.sprite.pivot - (baseImage.sprite.rect.size * 0.5f);
 		originOffset = new Vector2((spritePivot.x + origin.x) / (baseImage.sprite.rect.width), (spritePivot.y + origin.y) / (baseImage.sprite.rect.height));
 	}
