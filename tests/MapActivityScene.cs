@@ -39,6 +39,40 @@ static class MapActivityScene
         return jump.GetComponent<TileObject>();
     }
 
+    // The map screen's trap list (MapScreen.huntCabinList) with a draggable entry for each item named:
+    // a DragDropObject on the map's touch surface (Manager), its picture and count, and the layer
+    // its picture is dragged on.
+    public static void TrapList(params string[] items)
+    {
+        DynamicList list = MapScene.screen.huntCabinList;
+        GameObject dragLayer = Host.Object("DragLayer", MapScene.screen.transform);
+        DragDropObject entry = Host.Add<DragDropObject>(Host.Object("Cabin", list.transform));
+        entry.gameObject.SetActive(false);
+        entry.m = MapScene.touch;
+        entry.baseImage = Host.Add<UnityEngine.UI.Image>(Host.Object("Image", entry.transform));
+        entry.countText = Host.Add<UnityEngine.UI.Text>(Host.Object("Count", entry.transform));
+        entry.controlBase = dragLayer;
+        list.itemBase = entry;
+        list.names = items;
+    }
+
+    // The player's drag of a list entry, as the pointer does it: pressed on its picture, moved to
+    // the screen point, released there.
+    public static void Drag(DragDropObject entry, Vector2 to)
+    {
+        Vector2 from = entry.baseImage.transform.position;
+        var data = new UnityEngine.EventSystems.PointerEventData(null) { position = from, button = UnityEngine.EventSystems.PointerEventData.InputButton.Left };
+        Host.Pointer<UnityEngine.EventSystems.IBeginDragHandler>(entry.gameObject, data, (h, d) => h.OnBeginDrag(d));
+        Host.Frames(1);
+        data.position = (from + to) / 2;
+        Host.Pointer<UnityEngine.EventSystems.IDragHandler>(entry.gameObject, data, (h, d) => h.OnDrag(d));
+        Host.Frames(1);
+        data.position = to;
+        Host.Pointer<UnityEngine.EventSystems.IDragHandler>(entry.gameObject, data, (h, d) => h.OnDrag(d));
+        Host.Pointer<UnityEngine.EventSystems.IEndDragHandler>(entry.gameObject, data, (h, d) => h.OnEndDrag(d));
+        Host.Frames(1);
+    }
+
     // The player's way to a map: Travel on the main menu, then the map's card on the world screen.
     public static Map Go(string name)
     {

@@ -27,14 +27,13 @@ public class MapActivityTests
     [Fact]
     public void TapsEmptyARockForItsDropsWhichRefillsAfterItsDelayAlsoAcrossARestart()
     {
-        MineObject rock = null;
         void Scene()
         {
             foreach (string m in new[] { "Crystal", "Stone" }) MapScene.Item<ItemValues>(m, ItemType.Material);
             MapScene.Item<ItemValues>("Pickaxe", ItemType.Object);   // not owned: a tap takes one unit
             MapScene.Map("Forest", section: Woods, build: map =>
             {
-                rock = map.Add<MineObject>("Rock", 1, 1);
+                MineObject rock = map.Add<MineObject>("Rock", 1, 1);
                 rock.drops.drops = new[] { new Drop { itemName = "Crystal", min = 2, max = 2 }, new Drop { itemName = "Stone" } };
                 rock.maxCapacity = 3;
                 rock.resetDelay = 2;
@@ -148,7 +147,7 @@ public class MapActivityTests
     {
         MapActivityScene.Boot(() =>
         {
-            MapScene.Item<Weapon>("Rifle", ItemType.Weapon);
+            MapScene.Item<Weapon>("Rifle", ItemType.Weapon).startCount = 1;
             foreach (string day in new[] { "Wisp", "Toad" })
             {
                 MonsterValues m = MapScene.Monster(day, Woods);
@@ -168,8 +167,8 @@ public class MapActivityTests
             // The marsh's clock runs 3.5 times as fast: it is 9pm there.
             MapScene.Map("Marsh", section: Woods, build: Quick).timeScale = 3.5f;
         });
-        // The player owns a rifle and carries it.
-        Host.Do(() => { ItemsAttrs.instance.get("Rifle").add(1); Weapons.instance.select("Rifle"); });
+        // The player carries the rifle (as the weapon panel's choice does).
+        Host.Do(() => Weapons.instance.select("Rifle"));
 
         // The next monsters that jump up, as they land; each stands on a tile in view.
         MonsterJump[] Jumps(int count)
@@ -215,6 +214,88 @@ public class MapActivityTests
         Assert.Equal(species.ToLowerInvariant(), battle.monster.monsterView.nameText.text);
         Assert.Null(MapScene.At(at.i, at.j));
         Assert.True(jump == null);
+        Game.NoErrors();
+    }
+
+    // J15: a trap dragged from the map's list onto a tile hunts a species of its rarity from the
+    // tiles around it; once its time has passed, unloading it adds the monsters and starts again;
+    // its timer and species are saved with the map. A trap dropped off the map goes back.
+    [Fact]
+    public void ATrapDraggedOntoTheMapHuntsASpeciesOfItsRarityAndIsUnloadedForItsCatch()
+    {
+        void Scene()
+        {
+            MapScene.Monster("Wisp", Woods);
+            MapScene.Monster("Toad", Woods, MonsterRarity.Beta);
+            MonsterValues owl = MapScene.Monster("Owl", Woods);
+            owl.day = false;
+            owl.night = true;
+            MapScene.Monster("Yeti", (MonsterSection)2);
+            // A trap for common species, full in two seconds (startValue 100 / huntSpeed 3000
+            // minutes), that scans the 3 x 3 tiles around it.
+            WorkerObject trap = MapScene.Tile<WorkerObject>("Trap");
+            trap.o = trap.GetComponent<TileObject>();
+            trap.o.canSave = true;
+            Host.Add<Animator>(Game.Child(trap.gameObject, "Look"));
+            trap.rarity = MonsterRarity.Common;
+            trap.capacity = 2;
+            trap.huntSpeed = 3000;
+            trap.i = trap.j = 1;
+            trap.lines = trap.cols = 3;
+            ItemValues item = MapScene.Item<ItemValues>("Trap", ItemType.Object);
+            item.o = trap.gameObject;
+            item.startCount = 2;
+            MapScene.Map("Forest", section: Woods);
+            MapActivityScene.TrapList("Trap");
+        }
+        string folder = Game.NewFolder();
+        MapActivityScene.Boot(Scene, folder);
+        MapActivityScene.Go("Forest");
+        MapScreen screen = MapScene.screen;
+        Host.Do(screen.selectSpaceships);
+        Host.Frames(1);
+        Assert.True(screen.cabinsView.activeSelf);
+        DragDropObject entry = screen.huntCabinList.GetComponentsInChildren<DragDropObject>().Single();
+        Assert.Equal("x2", entry.countText.text);
+        Vector2 Screen(int i, int j) => Camera.main.WorldToScreenPoint(Maps.instance.getMap().objects.tileMap.tileToPoint(i, j));
+
+        // Dropped off the map, the trap's picture flies back to the list.
+        MapActivityScene.Drag(entry, new Vector2(2, 2));
+        Host.Frames(10);
+        Assert.True(entry.baseImage.enabled);
+        Assert.Empty(Maps.instance.getMap().objects.getObjects());
+        Assert.Equal("x2", entry.countText.text);
+
+        MapActivityScene.Drag(entry, Screen(2, 2));
+        Host.Frames(1);
+        Assert.Equal("x1", entry.countText.text);
+        WorkerObject placed = MapScene.At(2, 2).GetComponent<WorkerObject>();
+        Assert.True(placed.hasMonsters());
+        Assert.True(placed.getBarFill() < 1);
+        Assert.True(Wait(placed.complete, 5));
+        Host.Frames(1);
+        Assert.True(placed.o.rotations[0].o.GetComponentInChildren<Animator>().GetBool("Idle"));
+
+        MonsterValues wisp = MonsterAttrs.instance.get("Wisp");
+        Host.Click(Game.Button(Host.Object("Unload", placed.transform), placed.unload));
+        Assert.Equal(2, wisp.quantity);
+        Assert.Equal(new[] { "2" }, MapActivityScene.Toasts());
+        Assert.True(placed.getBarFill() < 1);
+        System.DateTime started = placed.t;
+
+        Application.Quit();
+        SecurePrefs prefs = SecurePrefs.instance;
+        Assert.Equal("Trap", prefs.getString("mapForest,0.n="));
+        Assert.Equal((2, 2), (prefs.getInt("mapForest,0.y="), prefs.getInt("mapForest,0.x=")));
+        Assert.Equal("Wisp", prefs.getString("mapForest,0.m"));
+        Assert.Equal(started.ToBinary().ToString(), prefs.getString("mapForest,0.t"));
+
+        // After a restart the trap stands where it was, its hunt going on.
+        MapActivityScene.Boot(Scene, folder);
+        MapActivityScene.Go("Forest");
+        placed = MapScene.At(2, 2).GetComponent<WorkerObject>();
+        Assert.Equal(started, placed.t);
+        Assert.Equal((1, 2), (ItemsAttrs.instance.get("Trap").count, MonsterAttrs.instance.get("Wisp").quantity));
         Game.NoErrors();
     }
 }
