@@ -133,6 +133,8 @@ namespace UnityEngine
 
         Material() { }
         public Material(Shader shader) { this.shader = shader; }
+        // The blank material a scene's unset reference gets (Host.Add's placeholder).
+        Material() { }
 
         internal Material(Material source)
         {
