@@ -131,10 +131,9 @@ namespace UnityEngine
         internal readonly Dictionary<string, object> values = new Dictionary<string, object>();
         internal readonly Dictionary<string, Vector2> offsets = new Dictionary<string, Vector2>();
 
-        Material() { }
-        public Material(Shader shader) { this.shader = shader; }
         // The blank material a scene's unset reference gets (Host.Add's placeholder).
         Material() { }
+        public Material(Shader shader) { this.shader = shader; }
 
         internal Material(Material source)
         {
