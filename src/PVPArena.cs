@@ -15,6 +15,7 @@ public class PVPArena : MonsterJumpGenerator {
         instance = this;
     }
     private void OnEnable() {
+        instance = this;
         skulls.Clear();
     }
 

@@ -110,7 +110,7 @@ static class BattleScene
         };
     }
 
-    static void Effects()
+    public static void Effects()
     {
         Effect Make(EffectType type, Element element, float damage, float poison) => new Effect
         {
@@ -172,7 +172,7 @@ static class BattleScene
         return e;
     }
 
-    static MonsterCatchManager Battle()
+    public static MonsterCatchManager Battle()
     {
         MonsterCatchManager m = Game.Add<MonsterCatchManager>("MonsterCatchManager");
         Transform screen = Host.Object("BattleScreen", m.transform).transform;
