@@ -162,8 +162,7 @@ public class BattleEventManager : SaveLoad
             try{
                 BattleEventReward reward = new BattleEventReward();
                 reward.points = (int)data["reward_" + i].Value<long>("points");
-                // Each reward is built from the text "type=item", the same "name=value" form that
-                // load rebuilds from stored item name and count.
+                // Each reward is built from the text "type=item" ("coins=500", "<item name>=2").
                 reward.reward = RewardAttr.build(data["reward_" + i].Value<string>("type") + "=" + data["reward_" + i].Value<string>("item"));
                 info.rewards.Add(reward);
             }catch(Exception e) { print(e.Message); }
@@ -360,8 +359,8 @@ public class BattleEventManager : SaveLoad
     }
 
     /// <summary>
-    /// Each reward is stored as its item name and count, and the expiry as a DateTime binary value
-    /// kept as text.
+    /// Each reward is stored as its kind, item name and count, and the expiry as a DateTime binary
+    /// value kept as text.
     /// </summary>
     public override void save()
     {
@@ -382,6 +381,7 @@ public class BattleEventManager : SaveLoad
                 SecurePrefs.instance.set("ber" + i + ".p=", actual.rewards[i].points);
                 SecurePrefs.instance.set("ber" + i + ".c=", actual.rewards[i].reward.count);
                 SecurePrefs.instance.set("ber" + i + ".n=", actual.rewards[i].reward.itemName);
+                SecurePrefs.instance.set("ber" + i + ".t=", (int)actual.rewards[i].reward.type);
             }
 
             SecurePrefs.instance.set("bee=", actual.expireDate.ToBinary().ToString());
@@ -407,7 +407,7 @@ public class BattleEventManager : SaveLoad
             {
                 BattleEventReward reward = new BattleEventReward();
                 reward.points = SecurePrefs.instance.getInt("ber" + i + ".p=", 0);
-                reward.reward = RewardAttr.build(SecurePrefs.instance.getString("ber" + i + ".n=", string.Empty) + "=" + SecurePrefs.instance.getInt("ber" + i + ".c=", 1));
+                reward.reward = new RewardAttr { type = (RewardType)SecurePrefs.instance.getInt("ber" + i + ".t=", 0), itemName = SecurePrefs.instance.getString("ber" + i + ".n=", string.Empty), count = SecurePrefs.instance.getInt("ber" + i + ".c=", 1) };
                 actual.rewards.Add(reward);
             }
 

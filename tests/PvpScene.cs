@@ -18,6 +18,7 @@ static class PvpScene
 {
     public const string Arena = "Arena", Nick = "Ana_42";
 
+    public static string folder;
     public static MenuManager menu;
     public static MonsterCatchManager battle;
     public static MsgManager msg;
@@ -29,10 +30,11 @@ static class PvpScene
 
     // A fresh start over the folder (a new one: also the weapon and the profile are made) into the
     // Game scene, then onto the Arena (its king's welcome read).
-    public static void Boot(string folder = null)
+    public static void Boot(string over = null)
     {
-        bool first = folder == null;
-        menu = MapScene.Boot(Build, folder: folder);
+        bool first = over == null;
+        menu = MapScene.Boot(Build, folder: over);
+        folder = Environment.GetEnvironmentVariable("GAME_DATA_DIR");
         msg = MapScene.Find<MsgManager>();
         reward = MapScene.Find<RewardScreen>();
         BattleScene.manager = battle;
@@ -73,10 +75,13 @@ static class PvpScene
 
         events = MapScene.Find<BattleEventManager>();
         events.rewardsView.SetParent(events.screen.transform, false);
-        events.baseItem = Host.Add<BattleEventRewardItem>(Host.Object("RewardItem", events.screen.transform));
-        Host.Add<BlackWhiteGroup>(events.baseItem.gameObject);
-        events.baseItem.reward = Host.Add<SpaceLife.Reward>(Host.Object("Reward", events.baseItem.transform));
-        events.baseItem.gameObject.SetActive(false);
+        // The list items are prefabs (their parts inside them, cloned with them).
+        Host.Prefab("EventRewardItem", go =>
+        {
+            events.baseItem = Host.Add<BattleEventRewardItem>(go);
+            Host.Add<BlackWhiteGroup>(go);
+            events.baseItem.reward = Host.Add<SpaceLife.Reward>(Host.Object("Reward", go.transform));
+        });
         foreach (var (button, call) in new (GameObject, UnityEngine.Events.UnityAction)[] { (events.enterButton, events.enterEvent), (events.battleButton, events.battle), (events.exitButton, events.exitEvent) })
         {
             button.transform.SetParent(events.screen.transform, false);
@@ -86,9 +91,7 @@ static class PvpScene
 
         records = MapScene.Find<BattleRecordsManager>();
         records.contentArea.SetParent(records.screen.transform, false);
-        records.itemBase = Host.Add<BattleRecordItem>(Host.Object("RecordItem", records.screen.transform));
-        Game.Button(records.itemBase.gameObject, records.itemBase.press);
-        records.itemBase.gameObject.SetActive(false);
+        Host.Prefab("RecordItem", go => Game.Button(go, (records.itemBase = Host.Add<BattleRecordItem>(go)).press));
 
         MapScene.Map(Arena, lines: 6, cols: 6, build: m =>
         {
