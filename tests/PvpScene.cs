@@ -1,18 +1,18 @@
 // J40..J42 shared setup: the Game scene of the map builder (MapScene) with what online battles run
-// on: the battle screen and effects of BattleScene, the affinity screen (Water and Fire), the
-// battle event screen and the records screen wired as the scene holds them, and the PvP map
-// "Arena": PVPArena spawning red PVP tiles, and gold PVP-Event tiles inside its event area (the
-// lower right corner), the king (PVPKing) and the skull (PVPSkull) a LastBattle drops. A saved game
-// with a weapon and an online profile (the nickname made through MultiplayerSocial.createPlayer as
-// its nickname screen does). The server's side: Db writes a value as another device would; Peer
-// plays the opponent's device through the real-time stand-in.
+// on: the battle screen and effects of BattleScene (the opponent's side also shows a player), the
+// affinity screen (Water and Fire), the battle event screen and the records screen wired as the
+// scene holds them (their list items are prefabs), and the PvP map "Arena": PVPArena spawning red
+// PVP tiles, and gold PVP-Event tiles inside its event area (tiles 3..5 x 3..5), the king (PVPKing)
+// and the skull (PVPSkull) a LastBattle drops. A saved game with a weapon (20 damage) and an online
+// profile (the nickname made through MultiplayerSocial.createPlayer as its nickname screen does).
+// The server's side: Db writes a value as another device would; Peer plays the opponent's device
+// through the real-time stand-in.
 using System;
 using System.Collections.Generic;
 using System.Linq;
 using Firebase.Database;
 using GooglePlayGames.BasicApi.Multiplayer;
 using UnityEngine;
-using UnityEngine.UI;
 
 static class PvpScene
 {
@@ -28,8 +28,8 @@ static class PvpScene
     public static BattleRecordsManager records;
     public static GameObject water;
 
-    // A fresh start over the folder (a new one: also the weapon and the profile are made) into the
-    // Game scene, then onto the Arena (its king's welcome read).
+    // A fresh start over the folder (over a new one: the weapon chosen, the profile made, the
+    // server's Config and BattleRecord/Enable written) into the Game scene, then onto the Arena.
     public static void Boot(string over = null)
     {
         bool first = over == null;
@@ -82,16 +82,16 @@ static class PvpScene
             Host.Add<BlackWhiteGroup>(go);
             events.baseItem.reward = Host.Add<SpaceLife.Reward>(Host.Object("Reward", go.transform));
         });
-        foreach (var (button, call) in new (GameObject, UnityEngine.Events.UnityAction)[] { (events.enterButton, events.enterEvent), (events.battleButton, events.battle), (events.exitButton, events.exitEvent) })
+        foreach (var (button, call) in new (GameObject, UnityEngine.Events.UnityAction)[] { (events.enterButton, events.enterEvent), (events.battleButton, events.battle) })
         {
             button.transform.SetParent(events.screen.transform, false);
             Game.Button(button, call);
         }
-        Game.Button(Host.Object("Cancel", events.screen.transform), events.cancel);
 
         records = MapScene.Find<BattleRecordsManager>();
         records.contentArea.SetParent(records.screen.transform, false);
-        Host.Prefab("RecordItem", go => Game.Button(go, (records.itemBase = Host.Add<BattleRecordItem>(go)).press));
+        Host.Prefab("RecordItem", go => records.itemBase = Host.Add<BattleRecordItem>(go));
+        records.itemBase.winColor = Color.green;
 
         MapScene.Map(Arena, lines: 6, cols: 6, build: m =>
         {
@@ -140,8 +140,6 @@ static class PvpScene
         MapScene.Tap(Tile().gameObject);
     }
 
-    public static bool Ended() { return battle.win.activeSelf || battle.loose.activeSelf; }
-
     // The opponent's device: it answers the player's START with its own player's info, and on each
     // of its turns (the player's pass) attacks for hit and passes. Its bytes are the game's own
     // messages: a kind (MultiplayerBattleManager's START_MSG 0, ACTION_MSG 2) and the serialized
@@ -150,15 +148,16 @@ static class PvpScene
     {
         public const byte Start = 0, Action = 2;
         public readonly RealTimePeer peer;
-        public BattleEntityInfo info;
-        public int hit;
+        readonly BattleEntityInfo info;
+        readonly int hit;
         public bool answer = true;
         public BattleEntityInfo? player;
         public readonly List<BattleAction> got = new List<BattleAction>();
 
-        public Peer(string name, int maxHP, int hit, Element element = Element.None)
+        // rnd 0.5 and no speed: the player's side always starts (MonsterCatchManager's roll).
+        public Peer(string name, int maxHP, int hit)
         {
-            info = new BattleEntityInfo { playerName = name, playerSkin = "Woman", maxHP = maxHP, maxMP = 20, mp = 20, level = 3, e = element, rnd = 0.5f, damage = 1, power = 1 };
+            info = new BattleEntityInfo { playerName = name, playerSkin = "Woman", maxHP = maxHP, maxMP = 20, mp = 20, level = 3, rnd = 0.5f, damage = 1, power = 1 };
             this.hit = hit;
             peer = RealTimePeer.opponent = new RealTimePeer(name, "p_2");
             peer.onReceive = (reliable, data) =>
@@ -178,7 +177,7 @@ static class PvpScene
             };
         }
 
-        public void Turn()
+        void Turn()
         {
             Send(Action, new BattleAction { selfName = info.playerName, pd = hit, effect = new EffectSnapshot { e = EffectType.None }, effectName = "" }.serialize());
             Send(Action, new BattleAction { pass = true }.serialize());
