@@ -56,6 +56,7 @@ public class EventTests
         Assert.True(ev.screen.activeSelf && ev.enterButton.activeSelf && !ev.battleButton.activeSelf);
         Assert.Equal(("Galaxy Cup", "0"), (ev.titleText.text, ev.pointsText.text));
         Assert.Equal(new Color(1, 128 / 255f, 0), ev.titleImage.color);
+        Assert.StartsWith("util " + System.DateTime.Now.AddDays(3).ToShortDateString(), ev.expireText.text);
         Assert.Equal(new[] { ("100", "next"), ("200", "") }, Listed().Select(r => (r.pointsText.text, r.text.text)));
         Host.Click(ev.enterButton);
         Assert.False(ev.screen.activeSelf);
@@ -96,6 +97,7 @@ public class EventTests
         Host.Click(msg.okButton);
         Application.Quit();
         Assert.Equal((1, 200), (SecurePrefs.instance.getInt("be="), SecurePrefs.instance.getInt("bep=")));
+        Assert.InRange(System.DateTime.FromBinary(long.Parse(SecurePrefs.instance.getString("bee="))), System.DateTime.Now.AddDays(2.9), System.DateTime.Now.AddDays(3));
         Game.NoErrors();
 
         // A restart keeps the joined event, its points, the day's battles and its rewards' kinds.

@@ -131,13 +131,16 @@ static class PvpScene
         at.SetValueAsync(value);
     }
 
-    // Waits for a PVP tile of the kind ("PVP" or "PVP-Event") and taps it.
+    // Waits for a PVP tile of the kind ("PVP" or "PVP-Event") in the first half of its second of
+    // life, and taps it a few frames later.
     public static void TapTile(string kind)
     {
-        MonsterJump Tile() => UnityEngine.Object.FindObjectsOfType<MonsterJump>().FirstOrDefault(j => j.monsterName == kind);
+        MonsterJump Tile() => UnityEngine.Object.FindObjectsOfType<MonsterJump>()
+            .FirstOrDefault(j => j.monsterName == kind && j.sprite.GetComponent<Animator>().GetCurrentAnimatorStateInfo(0).normalizedTime < 0.5f);
         if (!Game.Until(() => Tile() != null, 20)) throw new Exception("no " + kind + " tile came");
+        MonsterJump tile = Tile();
         Host.Frames(5);
-        MapScene.Tap(Tile().gameObject);
+        MapScene.Tap(tile.gameObject);
     }
 
     // The opponent's device: it answers the player's START with its own player's info, and on each

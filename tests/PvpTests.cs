@@ -52,7 +52,8 @@ public class PvpTests
         TileObject at = skull.GetComponent<TileObject>();
         Assert.Equal("Bea", skull.playerName);
         Assert.False(at.i >= 3 && at.j >= 3);
-        Assert.Equal(1, FirebaseDatabase.DefaultInstance.RootReference.Child("BattleRecord").GetValueAsync().Result.ChildrenCount - 1);
+        // The world records: Enable and the battle's record, sent by the side that started.
+        Assert.Equal(2, FirebaseDatabase.DefaultInstance.RootReference.Child("BattleRecord").GetValueAsync().Result.ChildrenCount);
 
         // The next battle: the peer leaves on the player's first turn, which ends it as a win for
         // the one who stayed (paid), with no replay kept.
