@@ -139,6 +139,7 @@ public class MapItemsTests
         Host.Click(MapScene.cards["Cave"].gameObject);
         Host.Frames(3);
         Assert.True(TimeSystem.isNight());
+        UnityEngine.Random.InitState(7);    // the spawns below are drawn at random
 
         BagUseItem Open(ItemValues item)
         {

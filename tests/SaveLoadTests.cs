@@ -53,7 +53,7 @@ public class SaveLoadTests
     }
 
     [Fact]
-    public void GlobalsSavesEverySaveLoadWhenTheAppQuits()
+    public void GlobalsSavesEverySaveLoadWhenTheAppQuitsOrPauses()
     {
         Game.Start();
         Game.Boot(false);
@@ -69,6 +69,8 @@ public class SaveLoadTests
         Object.FindObjectsOfType<Globals>().Single().SendMessage("OnApplicationQuit", SendMessageOptions.DontRequireReceiver);
         Assert.Equal(before + 1, first.saves);
         Assert.Equal(before + 1, second.saves);
+        Host.Pause(true);
+        Assert.Equal(before + 2, second.saves);
         Game.NoErrors();
     }
 

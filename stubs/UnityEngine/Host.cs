@@ -1,9 +1,10 @@
 // The host's part of the engine stand-in (not an engine type): the calls the game never makes,
 // which the example and the tests use to play the engine's part: start afresh over a data
-// folder, run frames, register resources and prefabs, build a scene, add a component the way a
-// loaded scene holds it, run a call on the frame loop, read the log, set the screen size, touch,
-// hold an axis or press a button, tap or click an object through the pointer handlers, put an
-// object on a (named) layer and mark the main camera; and reset the outside services' stand-ins.
+// folder, run frames, pause the app, register resources and prefabs, build a scene, add a
+// component the way a loaded scene holds it, run a call on the frame loop, read the log, set the
+// screen size, touch, hold an axis or press a button, tap or click an object through the pointer
+// handlers, put an object on a (named) layer and mark the main camera; and reset the outside
+// services' stand-ins.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -50,6 +51,15 @@ namespace UnityEngine
         }
 
         public static bool quit { get { return Engine.quit; } }
+
+        // The device sends the app to the background (true) or brings it back (false).
+        public static void Pause(bool paused)
+        {
+            Engine.Context(() =>
+            {
+                foreach (Component c in Engine.Live().Where(c => c.go.activeInHierarchy).ToList()) Engine.Message(c, "OnApplicationPause", paused);
+            });
+        }
 
         public static void Frames(int count)
         {
