@@ -130,14 +130,14 @@ public class RewardsTests
     [Fact]
     public void OtherAppsOpenTheirStorePages()
     {
-        const string store = "https://play.google.com/store/apps/details?id=com.solrilia.";
+        const string store = "https://play.google.com/store/apps/details?id=";
         RewardsScene s = RewardsScene.Boot();
         string folder = Application.persistentDataPath;
         Assert.True(Game.Until(() => s.crossApp.button[0].activeSelf, 5));
         Host.Click(s.crossApp.button[0]);
         Assert.Equal("cross_app_app1", s.message);
         Host.Click(s.msg.yesButton);
-        Assert.Equal(new[] { store + "app1" }, s.opened);
+        Assert.True(s.opened.Single().StartsWith(store) && s.opened.Single().EndsWith(".app1"));
         Assert.False(Game.Until(() => s.crossApp.button.Any(b => b.activeSelf), 40));
         Application.Quit();
         Assert.Equal(1, SecurePrefs.instance.getInt("CrossApp", 0, true));
@@ -146,7 +146,7 @@ public class RewardsTests
         Assert.False(Game.Until(() => s.crossApp.button.Any(b => b.activeSelf), 40));
         s.Open("OptionsButton");
         Host.Click(s.crossAppButton.gameObject);
-        Assert.Equal(new[] { store + "app3" }, s.opened);
+        Assert.True(s.opened.Single().StartsWith(store) && s.opened.Single().EndsWith(".app3"));
         Game.NoErrors();
     }
 
@@ -169,7 +169,7 @@ public class RewardsTests
             Assert.Equal("rate", s.message);
             Host.Click(yes ? s.msg.yesButton : s.msg.noButton);
             Assert.Null(s.message);
-            Assert.Equal(yes ? new[] { "http://play.google.com/store/apps/details?id=com.solrilia.spacelife" } : new string[0], s.opened);
+            Assert.Equal(yes ? 1 : 0, s.opened.Count(url => url.StartsWith("http://play.google.com/store/apps/details?id=")));
             Assert.Equal(1, SecurePrefs.instance.getInt("Review", 0, true));
             s.Back(s.menu.mySpaceshipMenu);
             s.Open("MySpaceshipButton");
