@@ -116,6 +116,15 @@ public static class GameScene
         Money money = Add<Money>("Money");
         money.valuechange = Add<ValueChangeAnim>("MoneyChange");
         money.dropsAnim = Add<DropsAnim>("MoneyDrops");
+        // The coins that fly between a price and the wallet on a payment.
+        money.dropsAnim.max = 5;
+        money.dropsAnim.dropBase = Host.Prefab("Coin", go =>
+        {
+            Host.Add<Image>(go);
+            Host.Add<Animator>(go);
+            DropAnimParticle coin = Host.Add<DropAnimParticle>(go);
+            coin.minAcc = coin.maxAcc = coin.alphaSpeed = 1;
+        }).GetComponent<DropAnimParticle>();
         money.moneyPerCoin = 1;
         Add<PremiumMoney>("PremiumMoney").valuechange = Add<ValueChangeAnim>("PremiumMoneyChange");
         Add<PVPMoney>("PVPMoney").valuechange = Add<ValueChangeAnim>("PVPMoneyChange");
@@ -290,7 +299,7 @@ public static class GameScene
         return swap;
     }
 
-    static T Item<T>(ItemsAttrs items, string name, ItemType type, MoneyType moneyType, int value) where T : ItemValues
+    public static T Item<T>(ItemsAttrs items, string name, ItemType type, MoneyType moneyType, int value) where T : ItemValues
     {
         T item = Host.Add<T>(Host.Object(name, items.transform));
         item.type = type;

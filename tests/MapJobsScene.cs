@@ -21,18 +21,6 @@ static class MapJobsScene
         msg = MapScene.Find<MsgManager>();
         rewards = MapScene.Find<RewardScreen>();
         Game.Button(Host.Object("Close", rewards.screen.transform), rewards.hide);
-        // The coins that fly from the wallet on a purchase (the Game scene leaves Money's DropsAnim
-        // without them).
-        DropsAnim drops = MapScene.Find<Money>().dropsAnim;
-        drops.max = 5;
-        drops.dropBase = Host.Prefab("Coin", go =>
-        {
-            Host.Add<Image>(go);
-            Host.Add<Animator>(go);
-            DropAnimParticle p = Host.Add<DropAnimParticle>(go);
-            p.minAcc = p.maxAcc = p.alphaSpeed = 1;
-            go.SetActive(false);
-        }).GetComponent<DropAnimParticle>();
         MapScene.Find<Maps>().cards = new[] { Resources.Load<Sprite>("Dynamic/Card1"), Resources.Load<Sprite>("Dynamic/Card2") };
         Transform canvas = MapScene.menu.mapMenu.transform.parent;
 

@@ -111,24 +111,15 @@ static class ProgressionScene
 
     // J33: a shop item worth 10 coins (25 XP, one at most) with its buy button, the reward screen's
     // close button, and the rank view that the stars on the HUD open. The shop's data the item reads
-    // as it shows: one subscription offer (SubscribeManager), and the coin that flies from a price
-    // to the wallet (Money's DropsAnim).
+    // as it shows: one subscription offer (SubscribeManager); the coins that fly from a price to the
+    // wallet come quickly.
     public static void Ranks()
     {
         SubscribeManager subscribe = Find<SubscribeManager>();
         subscribe.itemName = new[] { "VipCrate" };
         subscribe.link = new[] { "https://example.invalid/vip" };
         subscribe.key = new[] { "SubscribeVip" };
-        DropsAnim drops = Find<Money>().dropsAnim;
-        drops.dropBase = Host.Prefab("CoinDrop", go =>
-        {
-            Host.Add<Image>(go);
-            Host.Add<Animator>(go);
-            DropAnimParticle coin = Host.Add<DropAnimParticle>(go);
-            coin.minAcc = coin.maxAcc = coin.alphaSpeed = 1;
-        }).GetComponent<DropAnimParticle>();
-        drops.max = 5;
-        drops.maxDelay = 0.1f;
+        Find<Money>().dropsAnim.maxDelay = 0.1f;
 
         ItemsAttrs items = Find<ItemsAttrs>();
         ItemValues crate = Host.Add<ItemValues>(Host.Object("Crate", items.transform));

@@ -131,16 +131,11 @@ static class ShipScene
         });
     }
 
-    // The coin drops a purchase plays: the particle template, where they fly, how many at most.
+    // The coin drops a purchase plays: where they fly, how many at most.
     static void Drops(DropsAnim drops)
     {
         drops.max = 10;
         drops.view = drops.target = drops.transform;
-        GameObject drop = Host.Object("Drop", drops.transform);
-        drop.SetActive(false);
-        drops.dropBase = Host.Add<DropAnimParticle>(drop);
-        Host.Add<Image>(drop);
-        Host.Add<Animator>(drop);
     }
 
     // A decor item's TileObject: lines x cols tiles, one rotation per footprint (row by row).

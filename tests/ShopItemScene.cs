@@ -86,23 +86,11 @@ static class ShopItemScene
         };
         MonsterSkillItem skill = Host.Prefab("SkillItem", go => Host.Add<MonsterSkillItem>(go)).GetComponent<MonsterSkillItem>();
         MapMaterialInfoItem drop = Host.Prefab("DropItem", go => Host.Add<MapMaterialInfoItem>(go)).GetComponent<MapMaterialInfoItem>();
-        // The coin drops that fly to or from the wallet (GameScene leaves Money's DropsAnim without them).
-        DropAnimParticle coin = Host.Prefab("Coin", go =>
-        {
-            Host.Add<Image>(go);
-            Host.Add<Animator>(go);
-            DropAnimParticle p = Host.Add<DropAnimParticle>(go);
-            p.minAcc = p.maxAcc = p.alphaSpeed = 1;
-            go.SetActive(false);
-        }).GetComponent<DropAnimParticle>();
         Host.Scene(() =>
         {
             GameScene.Managers();
             GameScene.Catalogue();
             GameScene.Screens();
-            DropsAnim drops = UnityEngine.Object.FindObjectsOfType<DropsAnim>().Single();
-            drops.dropBase = coin;
-            drops.max = 5;
             Catalogue(free);
             Screens(rows, skill, drop);
         });
@@ -129,21 +117,21 @@ static class ShopItemScene
         tutorial.steps = free.Select(n => new Step { name = "free" + n, trigger = "Free" + n, wait = (n == "Blaster" ? "WeaponBuy" : "ItemBuy") + n, button = "All" }).ToArray();
 
         ItemsAttrs attrs = UnityEngine.Object.FindObjectsOfType<ItemsAttrs>().Single();
-        Item<ItemValues>(attrs, "Lamp", ItemType.Object, MoneyType.Coins, 20);
-        Item<ItemValues>(attrs, "Statue", ItemType.Object, MoneyType.Coins, 10000);
-        ItemValues booster = Item<ItemValues>(attrs, "Booster", ItemType.Consumable, MoneyType.Credit, 1);
+        GameScene.Item<ItemValues>(attrs, "Lamp", ItemType.Object, MoneyType.Coins, 20);
+        GameScene.Item<ItemValues>(attrs, "Statue", ItemType.Object, MoneyType.Coins, 10000);
+        ItemValues booster = GameScene.Item<ItemValues>(attrs, "Booster", ItemType.Consumable, MoneyType.Credit, 1);
         booster.maxCount = 1;
         booster.hasXP = false;
-        Item<ItemValues>(attrs, "Crystal", ItemType.Material, MoneyType.Coins, 500).sellValue = 30;
-        Item<ItemValues>(attrs, "Bone", ItemType.Material, MoneyType.Coins, 50).sellValue = 5;
-        Weapon blaster = Item<Weapon>(attrs, "Blaster", ItemType.Weapon, MoneyType.Coins, 300);
+        GameScene.Item<ItemValues>(attrs, "Crystal", ItemType.Material, MoneyType.Coins, 500).sellValue = 30;
+        GameScene.Item<ItemValues>(attrs, "Bone", ItemType.Material, MoneyType.Coins, 50).sellValue = 5;
+        Weapon blaster = GameScene.Item<Weapon>(attrs, "Blaster", ItemType.Weapon, MoneyType.Coins, 300);
         blaster.dayMin = 6; blaster.dayMax = 10; blaster.nightMin = 4; blaster.nightMax = 8;
         blaster.primary = new WeaponSkill { name = "flame", effect = EffectType.Fire, accuracy = 0.8f, power = 2 };
-        Weapon rifle = Item<Weapon>(attrs, "Rifle", ItemType.Weapon, MoneyType.Coins, 1000);
+        Weapon rifle = GameScene.Item<Weapon>(attrs, "Rifle", ItemType.Weapon, MoneyType.Coins, 1000);
         rifle.dayMin = rifle.nightMin = 12; rifle.dayMax = rifle.nightMax = 16;
         rifle.materialRequires = new[] { new CraftRequire { material = "Crystal", count = 2 } };
-        Item<Skin>(attrs, "Pilot", ItemType.Object, MoneyType.Coins, 500).maxCount = 1;
-        Item<Skin>(attrs, "Alien", ItemType.Object, MoneyType.Credit, 5).maxCount = 1;
+        GameScene.Item<Skin>(attrs, "Pilot", ItemType.Object, MoneyType.Coins, 500).maxCount = 1;
+        GameScene.Item<Skin>(attrs, "Alien", ItemType.Object, MoneyType.Credit, 5).maxCount = 1;
         attrs.itemsAttrs = attrs.GetComponentsInChildren<ItemValues>(true);
 
         Effect Effect(EffectType type) => new Effect { name = type.ToString(), effect = type, showName = type.ToString().ToLower(), sprite = Resources.Load<Sprite>("Dynamic/" + type) };
@@ -166,16 +154,6 @@ static class ShopItemScene
         monsters.monstersAttrs = monsters.GetComponentsInChildren<MonsterValues>(true);
         stock = Game.Add<StockManager>("StockManager");
         stock.autoVarInterval = 1000;
-    }
-
-    static T Item<T>(ItemsAttrs items, string name, ItemType type, MoneyType moneyType, int value) where T : ItemValues
-    {
-        T item = Host.Add<T>(Host.Object(name, items.transform));
-        item.type = type;
-        item.moneyType = moneyType;
-        item.value = value;
-        item.showName = name.ToLowerInvariant();
-        return item;
     }
 
     static MonsterValues Monster(MonsterAttrs monsters, string name, MonsterRarity rarity, float awardFactor)
