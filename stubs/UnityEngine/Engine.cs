@@ -255,10 +255,7 @@ namespace UnityEngine
             Context(() =>
             {
                 scheduler.RunQueued();
-                foreach (Component c in Live().ToList())
-                {
-                    if (c.live && !c.started && !c.destroyed && c is MonoBehaviour) { c.started = true; Message(c, "Start"); }
-                }
+                StartPass();
                 if (Time.timeScale > 0) Each("FixedUpdate");
                 Each("Update");
                 RunRoutines(false);
@@ -273,10 +270,23 @@ namespace UnityEngine
                 RunRoutines(true);
                 foreach (Object o in pendingDestroy.ToList()) DestroyNow(o);
                 pendingDestroy.Clear();
+                StartPass();
             });
             if (pendingScene != null) { Action load = pendingScene; pendingScene = null; load(); }
             inFrame = false;
             if (quitRequested) Quit();
+        }
+
+        // Start runs again for what a Start made, until nothing new waits; what the rest of the
+        // frame made is started before the frame ends.
+        static void StartPass()
+        {
+            for (bool more = true; more;)
+            {
+                more = false;
+                foreach (Component c in Live().ToList())
+                    if (c.live && !c.started && !c.destroyed && c is MonoBehaviour) { c.started = more = true; Message(c, "Start"); }
+            }
         }
 
         static void Each(string message)

@@ -3,8 +3,8 @@
 // folder, run frames, pause the app, register resources and prefabs, build a scene, add a
 // component the way a loaded scene holds it, run a call on the frame loop, read the log, set the
 // screen size, touch, hold an axis or press a button, tap or click an object through the pointer
-// handlers, put an object on a (named) layer and mark the main camera; and reset the outside
-// services' stand-ins.
+// handlers, wire a listener as a scene or prefab does, put an object on a (named) layer and mark
+// the main camera; and reset the outside services' stand-ins.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -94,6 +94,13 @@ namespace UnityEngine
                 return root;
             }
             finally { Engine.buildingAsset = was; }
+        }
+
+        // Wires a listener as a scene or prefab does: a method of an object, kept with the event, so
+        // that Instantiate copies it pointed at the copy's counterpart of the target.
+        public static void Wire(Events.UnityEventBase onEvent, Object target, string method)
+        {
+            onEvent.persistent.Add(new Events.PersistentCall { target = target, method = method });
         }
 
         public static GameObject Object(string name, Transform parent = null)
