@@ -11,6 +11,7 @@ public static class GameScene
 {
     public const string StarterShip = "Spaceship";
     public const string ShipFloor = "ss0";
+    public static readonly string[] TrophyItems = { "TrophyCoins", "TrophyCollector", "TrophyHunter", "TrophyShips", "TrophyAll" };
 
     // The whole scene: the ship prefab, then the managers, the catalogues and the screens.
     public static void Build()
@@ -126,7 +127,10 @@ public static class GameScene
             coin.minAcc = coin.maxAcc = coin.alphaSpeed = 1;
         }).GetComponent<DropAnimParticle>();
         money.moneyPerCoin = 1;
-        Add<PremiumMoney>("PremiumMoney").valuechange = Add<ValueChangeAnim>("PremiumMoneyChange");
+        PremiumMoney credits = Add<PremiumMoney>("PremiumMoney");
+        credits.valuechange = Add<ValueChangeAnim>("PremiumMoneyChange");
+        // Room for the largest pack ShopController sells (15000 credits).
+        credits.max = 99999;
         Add<PVPMoney>("PVPMoney").valuechange = Add<ValueChangeAnim>("PVPMoneyChange");
 
         Stars stars = Add<Stars>("Stars");
@@ -169,20 +173,23 @@ public static class GameScene
         daily.screen.SetActive(false);
         daily.scroll.transform.SetParent(daily.screen.transform, false);
         daily.view.SetParent(daily.scroll.transform, false);
-        daily.baseItem = Add<DailyRewardItem>("DailyRewardItem", null, false);
-        daily.baseItem.blackWhite = Host.Add<BlackWhiteGroup>(daily.baseItem.gameObject);
-        daily.baseItem.reward = Add<SpaceLife.Reward>("Reward", daily.baseItem.transform);
+        daily.baseItem = Host.Prefab("DailyRewardItem", go =>
+        {
+            DailyRewardItem day = Host.Add<DailyRewardItem>(go);
+            day.blackWhite = Host.Add<BlackWhiteGroup>(go);
+            day.reward = Add<SpaceLife.Reward>("Reward", go.transform);
+        }).GetComponent<DailyRewardItem>();
         Button(Host.Object("Take", daily.screen.transform), daily.take);
         daily.rewards = "coins=100;coins=250;credits=1";
         TrophyManager trophies = Add<TrophyManager>("TrophyManager");
         trophies.trophyScreen.SetActive(false);
         trophies.trophys = new TrophyAttrs[5];
         string[] trophyNames = { "millionaire", "collector", "hunter", "spaceship_collector", "trophy_collector" };
-        for (int i = 0; i < trophies.trophys.Length; i++) trophies.trophys[i] = new TrophyAttrs { text = "trophy_" + trophyNames[i] };
+        for (int i = 0; i < trophies.trophys.Length; i++) trophies.trophys[i] = new TrophyAttrs { text = "trophy_" + trophyNames[i], itemName = TrophyItems[i] };
     }
 
     // The catalogue entries the start chain reads: the starter ship (owned from the start), the
-    // two skins Skins.load makes available, two monster species with their rarities (TrophyManager
+    // two skins Skins.load makes available, the trophies' items, two monster species with their rarities (TrophyManager
     // counts known species), and the starter spell Spells.load equips. No map is needed to reach
     // the main menu.
     public static void Catalogue()
@@ -197,6 +204,7 @@ public static class GameScene
         ship.materials = 40;
         Item<Skin>(items, "Man", ItemType.Object, MoneyType.None, 0).maxCount = 1;
         Item<Skin>(items, "Woman", ItemType.Object, MoneyType.None, 0).maxCount = 1;
+        foreach (string trophy in TrophyItems) Item<ItemValues>(items, trophy, ItemType.Object, MoneyType.None, 0).maxCount = 1;
         items.itemsAttrs = items.GetComponentsInChildren<ItemValues>(true);
 
         MonsterAttrs monsters = Add<MonsterAttrs>("MonsterAttrs");

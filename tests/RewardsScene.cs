@@ -2,8 +2,7 @@
 // apps) and J32 (rating): the start's Game scene (GameScene) with, added as the scene holds them,
 // the remote config the test writes (the ads and free-credit amounts), a close button on the
 // reward popup, the free-credit button and a FreeItem in the shop, the daily rewards string the
-// test gives (its day item a prefab: GameScene's is an inactive scene object whose placeholder
-// Text every copy would share), two subscribe items and a plain one in the catalogue and the shop (their popup and
+// test gives, two subscribe items and a plain one in the catalogue and the shop (their popup and
 // sub buttons wired to the game's calls), the other apps' promo buttons and a CrossAppButton in
 // the options, a ReviewManager on the ship screen and a second ship in the catalogue.
 using System;
@@ -78,12 +77,6 @@ class RewardsScene
 
         daily = Find<DailyRewardManager>();
         daily.rewards = dailyRewards;
-        daily.baseItem = Host.Prefab("DailyRewardItem", go =>
-        {
-            DailyRewardItem day = Host.Add<DailyRewardItem>(go);
-            day.blackWhite = Host.Add<BlackWhiteGroup>(go);
-            day.reward = Host.Add<Reward>(Host.Object("Reward", go.transform));
-        }).GetComponent<DailyRewardItem>();
         takeDaily = Game.Child(daily.screen, "Take");
 
         ItemsAttrs catalogue = Find<ItemsAttrs>();

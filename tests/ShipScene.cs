@@ -1,7 +1,7 @@
 // J16–J20 shared setup: the start's Game scene (GameScene) with what the base jobs add to it, built
 // as a scene holds it: ship prefabs with two editable floors (TileMap, TileMapLayer, EditableLayer,
 // MapPersistence), a pet port and the trophy shelf, the Cruiser with a craft table on each floor;
-// the catalogue's decor, materials, recipes, pets, ships and trophy items; the iso tile size, the
+// the catalogue's decor, materials, recipes, pets and ships; the iso tile size, the
 // editable layers and the image loader; MySpaceshipManager's screen (Manager on the map view, the
 // floor buttons, the decor, pet and ship lists), the shop's ship list, the craft button and
 // CraftScreen, the trophy shelf and the trophy popup's close button. Pointer input goes through
@@ -19,7 +19,6 @@ static class ShipScene
     public const string Iron = "Iron", Crystal = "Crystal", Gold = "Gold";
     public const string Lamp = "Lamp", Statue = "Statue", Vase = "Vase";
     public const string Dragon = "Dragon", Drone = "Drone";
-    public static readonly string[] TrophyItems = { "TrophyCoins", "TrophyCollector", "TrophyHunter", "TrophyShips", "TrophyAll" };
 
     public static MenuManager menu;
     public static MsgManager msg;
@@ -235,8 +234,8 @@ static class ShipScene
     }
 
     // The catalogue's additions: two decor items owned (2 chairs, 1 sofa) and the craft table,
-    // three materials, three recipes, two pets (4 dragons, 3 drones), the two ships the shop sells
-    // and the trophy items; the starter ship's entry points at the prefab registered here.
+    // three materials, three recipes, two pets (4 dragons, 3 drones) and the two ships the shop
+    // sells; the starter ship's entry points at the prefab registered here.
     static void Catalogue(GameObject chair, GameObject sofa, GameObject bench, GameObject dragon, GameObject drone)
     {
         ItemValues Decor(string name, GameObject o, int owned)
@@ -276,7 +275,6 @@ static class ShipScene
         }
         Ship(Cruiser, 1500, 1, (Iron, 3), (Crystal, 1));
         Ship(Frigate, 800, 3, (Iron, 2), (Gold, 1));
-        foreach (string trophy in TrophyItems) Add<ItemValues>(trophy, ItemType.Object, MoneyType.None, 0).maxCount = 1;
 
         ItemsAttrs items = One<ItemsAttrs>();
         ((SpaceshipValues)items.itemsAttrs.Single(i => i.name == Starter)).o = Resources.Load<GameObject>("Objects/Spaceships/" + Starter);
@@ -420,11 +418,10 @@ static class ShipScene
         Game.Button(Host.Object("Close", s), craft.hide);
     }
 
-    // The trophy popup's close button, the trophy items and the trophy shelf the ship places.
+    // The trophy popup's close button and the trophy shelf the ship places.
     static void Trophies()
     {
         TrophyManager trophies = One<TrophyManager>();
-        for (int i = 0; i < trophies.trophys.Length; i++) trophies.trophys[i].itemName = TrophyItems[i];
         trophies.trophyScreen.transform.SetParent(One<MenuManager>().transition.transform.parent, false);
         Disable close = Host.Add<Disable>(trophies.trophyScreen);
         trophyClose = Game.Button(Host.Object("Close", trophies.trophyScreen.transform), close.disable);
@@ -432,7 +429,7 @@ static class ShipScene
         for (int i = 0; i < trophies.trophys.Length; i++)
         {
             GameObject cup = Host.Object("Trophy" + i, shelf.transform);
-            Host.Add<SpriteRenderer>(cup).sprite = Resources.Load<Sprite>("Dynamic/" + TrophyItems[i]);
+            Host.Add<SpriteRenderer>(cup).sprite = Resources.Load<Sprite>("Dynamic/" + GameScene.TrophyItems[i]);
             Host.Add<Trophy>(cup).i = i;
         }
     }

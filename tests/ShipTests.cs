@@ -270,7 +270,7 @@ public class ShipTests
         Assert.Equal("trophy_collector", trophies.text.text);
         Host.Click(trophyClose);
         Host.Frames(10);
-        Assert.True(Item(TrophyItems[0]).isAvailable() && Item(TrophyItems[1]).isAvailable());
+        Assert.True(Item(GameScene.TrophyItems[0]).isAvailable() && Item(GameScene.TrophyItems[1]).isAvailable());
         Assert.Equal(new[] { true, true, false }, new[] { Shelf(0), Shelf(1), Shelf(3) });
 
         var achievements = GooglePlayGames.PlayGamesPlatform.Achievements();
@@ -293,7 +293,7 @@ public class ShipTests
         Assert.DoesNotContain(Host.log, l => l.StartsWith("Play Games:"));
         Host.Frames(20);
         Assert.True(Social.localUser.authenticated);
-        Assert.True(Item(TrophyItems[3]).isAvailable());
+        Assert.True(Item(GameScene.TrophyItems[3]).isAvailable());
         Assert.True(Shelf(3));
         Host.Do(SocialController.instance.ShowAchievements2);
         Host.Do(SocialController.instance.ShowLeaderboard2);
