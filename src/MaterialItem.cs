@@ -52,8 +52,8 @@ public class MaterialItem : BaseItem
         {
             return;
         }
-        moneyView.sell(MoneyType.Coins, attrs.sellValue * mult);
-        attrs.add(-mult);
+        if (moneyView.sell(MoneyType.Coins, attrs.sellValue * mult))
+            attrs.add(-mult);
     }
     void OnEnable()
     {

@@ -78,7 +78,8 @@ public class MonsterItem : BaseItem
         MonsterValues attrs = MonsterAttrs.instance.get(name);
         int value = attrs.getValue();
 
-        sellMoneyView.sell(MoneyType.Coins, value * attrs.quantity);
+        if (!sellMoneyView.sell(MoneyType.Coins, value * attrs.quantity))
+            return;
 
         Analytics.LogEvent("Sell_Monster_Section", attrs.section.ToString(), attrs.name, value * attrs.quantity);
         Analytics.LogEvent("Sell_Monster_Rarity", attrs.rarity.ToString(), attrs.name, value * attrs.quantity);
