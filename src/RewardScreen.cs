@@ -81,7 +81,7 @@ public class RewardScreen : MonoBehaviour
         {
             actual.action?.Invoke();
         }
-        if (r.rewards.Count > 0)
+        if (r.rewards.Count > 0 && !screen.activeSelf)
         {
             this.actual = r.rewards.Dequeue();
             this.show(this.actual);
