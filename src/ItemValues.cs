@@ -206,12 +206,9 @@ public class ItemValues : MonoBehaviour
 		if(_off == 0)
         {
             _off = RemoteConfig.instance.getFloat("item_" + getAnalitycsName() + "_off", off);
-			// Credit items add the remote category discount to the serialized off; other items use
-			// off directly.
+			// Credit items add the remote category discount to the item's own.
 			if(moneyType == MoneyType.Credit)
-				_off = RemoteConfig.instance.getFloat("category_" + type + "_off", 0f) + off;
-			else
-				_off = off;
+				_off += RemoteConfig.instance.getFloat("category_" + type + "_off", 0f);
         }
 		
 		return _off;
