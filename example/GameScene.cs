@@ -286,9 +286,7 @@ public static class GameScene
         state.background = background;
         if (back != null)
         {
-            GameObject button = Host.Object("BackButton", screen.transform);
-            Host.Add<Button>(button).onClick.AddListener(back);
-            Host.Add<BackButton>(button);
+            Host.Add<BackButton>(Button(Host.Object("BackButton", screen.transform), back));
         }
     }
 
@@ -330,9 +328,14 @@ public static class GameScene
         monster.area0 = true;
     }
 
-    static void Button(GameObject go, UnityEngine.Events.UnityAction click)
+    // A button on go whose onClick calls the game's method, wired as a scene or prefab wires it
+    // (so copies of a prefab call their own object's method); a lambda is a run-time listener.
+    public static GameObject Button(GameObject go, UnityEngine.Events.UnityAction click)
     {
-        Host.Add<Button>(go).onClick.AddListener(click);
+        Button button = Host.Add<Button>(go);
+        if (click.Target is Object target) Host.Wire(button.onClick, target, click.Method.Name);
+        else button.onClick.AddListener(click);
+        return go;
     }
 
     static GameObject Off(string name, Transform parent = null)

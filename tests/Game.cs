@@ -101,12 +101,8 @@ static class Game
         return done();
     }
 
-    // A button on go whose onClick calls the game's method, as a scene wires it.
-    public static GameObject Button(GameObject go, UnityAction call)
-    {
-        Host.Add<Button>(go).onClick.AddListener(call);
-        return go;
-    }
+    // A button on go whose onClick calls the game's method, as a scene or prefab wires it.
+    public static GameObject Button(GameObject go, UnityAction call) { return GameScene.Button(go, call); }
 
     // The object named so under parent, active or not.
     public static GameObject Child(GameObject parent, string name)
