@@ -50,7 +50,7 @@ static class MapItemsScene
     }
 
     // The map bag: the map screen's drops panel lists the named items (BagUseItem rows, shown
-    // while owned), opened by its button; the counters of consumables in use sit in their HUD view.
+    // while owned, a row a button: use), opened by its button; the counters of consumables in use sit in their HUD view.
     public static void Bag(params string[] names)
     {
         MapScreen screen = MapScene.screen;
@@ -58,6 +58,7 @@ static class MapItemsScene
         screen.dropsView = list.gameObject;
         list.names = names;
         BagUseItem row = Host.Add<BagUseItem>(Host.Object("Row", list.transform));
+        Game.Button(row.gameObject, row.use);
         row.gameObject.SetActive(false);
         list.itemBase = row;
         Button(screen, screen.dropsButton, screen.selectDrops);
@@ -69,8 +70,8 @@ static class MapItemsScene
         consumables.counterBase = counter;
     }
 
-    // The map screen's weapon panel: a row (WeaponSelectItem with its WeaponView) per weapon named,
-    // shown while owned, opened by its button.
+    // The map screen's weapon panel: a row (WeaponSelectItem with its WeaponView, a button: select)
+    // per weapon named, shown while owned, opened by its button.
     public static void WeaponPanel(params string[] names)
     {
         MapScreen screen = MapScene.screen;
@@ -79,6 +80,7 @@ static class MapItemsScene
         list.names = names;
         WeaponSelectItem row = Host.Add<WeaponSelectItem>(Host.Object("Row", list.transform));
         row.weaponView = Host.Add<WeaponView>(Host.Object("View", row.transform));
+        Game.Button(row.gameObject, row.select);
         row.gameObject.SetActive(false);
         list.itemBase = row;
         Button(screen, screen.weaponsButton, screen.selectWeapons);

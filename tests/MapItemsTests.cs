@@ -158,14 +158,14 @@ public class MapItemsTests
         Assert.Empty(Spawns(2));    // the species come out by day only
 
         // A night potion by night is refused: its count stays and the bag stays open.
-        Host.Do(Open(night).use);
+        Host.Click(Open(night).gameObject);
         Host.Frames(1);
         Assert.Equal(1, night.count);
         Assert.True(screen.dropsView.activeSelf);
         Assert.Empty(Counters());
 
         // The day potion turns the map's clock to 6:00; its counter shows; the bag closes.
-        Host.Do(Open(day).use);
+        Host.Click(Open(day).gameObject);
         Host.Frames(1);
         Assert.Equal(0, day.count);
         Assert.False(TimeSystem.isNight());
@@ -177,14 +177,14 @@ public class MapItemsTests
 
         // The bait of rarity Beta: every monster spawned now is the Beta one; a second bait waits
         // for the slot, which the first holds.
-        Host.Do(Open(bait).use);
+        Host.Click(Open(bait).gameObject);
         Assert.Equal(1, bait.count);
         Assert.Equal(2, Counters().Length);
         string[] baited = Spawns(2);
         Assert.True(baited.Length >= 3);
         Assert.All(baited, m => Assert.Equal("Glow", m));
         BagUseItem row = Open(bait);
-        Host.Do(row.use);
+        Host.Click(row.gameObject);
         Host.Frames(1);
         Assert.Equal(("1", 2), (row.quantityText.text, Counters().Length));
 
@@ -227,7 +227,7 @@ public class MapItemsTests
         {
             if (!screen.weaponsView.activeSelf) { Host.Click(screen.weaponsButton); Host.Frames(2); }
             WeaponSelectItem row = screen.weaponsView.transform.GetComponentsInChildren<WeaponSelectItem>(true).Single(w => w.name == weapon);
-            Host.Do(row.select);
+            Host.Click(row.gameObject);
             Host.Frames(1);
             return row;
         }

@@ -72,13 +72,14 @@ static class MapJobsScene
     static MissionRequire Require() { return Host.Prefab("RequireRow", go => Host.Add<MissionRequire>(go)).GetComponent<MissionRequire>(); }
 
     // A shop row as the shop's lists make them: an inactive template with its price and buy button
-    // (a clone's button calls its own Item.add; the stand-in copies no listener, so tests call add).
+    // (Item.add; a copy's button calls its own row).
     static Item ShopRow()
     {
         Item row = null;
         Host.Prefab("ShopRow", go =>
         {
             row = Host.Add<Item>(go);
+            Game.Button(row.buyButton, row.add);
             row.moneyView = Host.Add<MoneyView>(Host.Object("Price", go.transform));
             row.availableView = null;
             Host.Add<BlackWhiteGroup>(go);

@@ -270,7 +270,7 @@ public class MapJobsTests
         Item[] rows = d.itemsView.GetComponentsInChildren<Item>();
         Assert.Equal(new[] { ("Crystal", "40"), ("Bone", "15") }, rows.Select(r => (r.name, r.moneyView.text.text)));
         Assert.True(rows[0].buyButton.activeSelf);
-        Host.Do(rows[0].add);
+        Host.Click(rows[0].buyButton);
         Assert.Equal((coins + 60, 3), (Money.instance.money, crystal.count));
 
         Application.Quit();
