@@ -218,8 +218,9 @@ public class MapActivityTests
     }
 
     // J15: a trap dragged from the map's list onto a tile hunts a species of its rarity from the
-    // tiles around it; once its time has passed, unloading it adds the monsters and starts again;
-    // its timer and species are saved with the map. A trap dropped off the map goes back.
+    // tiles around it; once its time has passed, a tap on it unloads it: the monsters are added and
+    // it starts again; its timer and species are saved with the map. A trap dropped off the map
+    // goes back.
     [Fact]
     public void ATrapDraggedOntoTheMapHuntsASpeciesOfItsRarityAndIsUnloadedForItsCatch()
     {
@@ -232,8 +233,9 @@ public class MapActivityTests
             owl.night = true;
             MapScene.Monster("Yeti", (MonsterSection)2);
             // A trap for common species, full in two seconds (startValue 100 / huntSpeed 3000
-            // minutes), that scans the 3 x 3 tiles around it.
+            // minutes), that scans the 3 x 3 tiles around it; a tap on it unloads it (MapButton).
             WorkerObject trap = MapScene.Tile<WorkerObject>("Trap");
+            Host.Wire(Host.Add<MapButton>(trap.gameObject).onClick, trap, "unload");
             trap.o = trap.GetComponent<TileObject>();
             trap.o.canSave = true;
             Host.Add<Animator>(Game.Child(trap.gameObject, "Look"));
@@ -277,7 +279,7 @@ public class MapActivityTests
         Assert.True(placed.o.rotations[0].o.GetComponentInChildren<Animator>().GetBool("Idle"));
 
         MonsterValues wisp = MonsterAttrs.instance.get("Wisp");
-        Host.Click(Game.Button(Host.Object("Unload", placed.transform), placed.unload));
+        MapScene.Tap(placed.gameObject);
         Assert.Equal(2, wisp.quantity);
         Assert.Equal(new[] { "2" }, MapActivityScene.Toasts());
         Assert.True(placed.getBarFill() < 1);
