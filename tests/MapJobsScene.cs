@@ -1,5 +1,6 @@
 // J7-J9 shared setup, added to the map builder's Game scene (tests/MapScene.cs): the boss screen
-// (BossScreen, DialogBoss), the NPC dialog (MissionScreen, DialogNPC with its shop rows), the
+// (BossScreen, DialogBoss), the NPC dialog (MissionScreen, DialogNPC with its intro, quest and
+// task views and its shop rows), the
 // battle screen and effects of tests/BattleScene.cs with a weapon (the map builder's Pistol) to
 // fight with, NPCs the caller makes (under NPCS), and on a map a boss tile and area doors.
 using System.Linq;
@@ -42,6 +43,7 @@ static class MapJobsScene
         d.missionBase = Require();
         d.rewardBase = Host.Prefab("RewardRow", go => Host.Add<SpaceLife.Reward>(go)).GetComponent<SpaceLife.Reward>();
         d.baseItem = ShopRow();
+        Game.Button(Host.Object("Continue", d.dialogIntrolView.transform), d.next);
         Game.Button(Host.Object("Next", d.dialogNormalView.transform), d.next);
         Game.Button(Host.Object("Accept", d.dialogAcceptView.transform), d.accept);
         Game.Button(Host.Object("Ok", d.missionNormalView.transform), d.ok);

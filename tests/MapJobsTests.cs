@@ -15,6 +15,7 @@ public class MapJobsTests
         ["area_unlocked"] = "A new area is open",
         ["boss_available"] = "The boss is waiting",
         ["area_locked"] = "This area is locked",
+        ["sage_intro"] = "I am the sage",
         ["sage_hello"] = "Hello, hunter",
         ["sage_need"] = "Bring me %q0 wisps",
         ["are_you_sure"] = "Sure?",
@@ -201,8 +202,9 @@ public class MapJobsTests
             {
                 new MissionAttrs { nameText = "wisps", text = "sage_hello;sage_need", mission = "Wisp = 2", reward = "coins = 100; Crystal = 2" },
                 new MissionAttrs { nameText = "crystals", text = "sage_crystals", mission = "Crystal = 3", reward = "coins = 50" },
-            }, new ShopItem { itemName = "Crystal", value = 40 }, new ShopItem { itemName = "Bone", value = 15 });
-            MapScene.Map("Forest", section: Woods, build: m => MapJobsScene.NpcAt(m, "Sage", 2, 2));
+            }, new ShopItem { itemName = "Crystal", value = 40 }, new ShopItem { itemName = "Bone", value = 15 }).introText = "sage_intro";
+            MapJobsScene.Npc("Scout", new MissionAttrs[0]).introText = "scout_intro";
+            MapScene.Map("Forest", section: Woods, build: m => { MapJobsScene.NpcAt(m, "Sage", 2, 2); MapJobsScene.NpcAt(m, "Scout", 4, 4); });
         }, Texts());
         MonsterValues wisp = MonsterAttrs.instance.get("Wisp");
         ItemValues crystal = ItemsAttrs.instance.get("Crystal");
@@ -221,6 +223,17 @@ public class MapJobsTests
         Host.Frames(3);
         Host.Click(MapScene.cards["Forest"].gameObject);
         Host.Frames(3);
+
+        // The first visit: each NPC introduces itself in turn.
+        foreach (string intro in new[] { "sage:I am the sage", "scout:scout_intro" })
+        {
+            Assert.True(Game.Until(() => screen.activeSelf, 20));
+            Host.Seconds(3);    // the next waits for this one
+            Assert.True(d.dialogIntrolView.activeSelf);
+            Assert.Equal(("introduction:", intro), (d.dialogNameText.text, d.nameText.text + ":" + d.dialogText.text));
+            Host.Click(Button("Continue"));
+            Assert.False(screen.activeSelf);
+        }
 
         // The quest's pages, then its task: one Wisp short, so it can be accepted but not completed.
         Talk();
@@ -275,7 +288,7 @@ public class MapJobsTests
 
         Application.Quit();
         SecurePrefs prefs = SecurePrefs.instance;
-        Assert.Equal((2, 0), (prefs.getInt("npcSage.am="), prefs.getInt("npcSage.a=")));
+        Assert.Equal((2, 0, 1), (prefs.getInt("npcSage.am="), prefs.getInt("npcSage.a="), prefs.getInt("map0.i=")));
         Assert.Equal(coins + 60, prefs.getInt("m="));
         Game.NoErrors();
     }
