@@ -2,9 +2,10 @@
 // local server folder, each booting the start's Game scene (GameScene) plus the parts these jobs
 // run through, rebuilt on every load of "Game" as the scene holds them: the nickname screen of
 // MultiplayerSocial, an Online button (loginAndShowScreen), CloudView with its Redeem button and
-// the WriteTextScreen prompt, PlayersFindScreen with its item template, a Leave button shown by
-// ShowHideMultiplayer in view mode, a second ship (Cruiser), a skin (Robot) for sale in the shop
-// (SkinItem) and the ship screen's edit tabs and floor buttons (MySpaceshipManager).
+// the WriteTextScreen prompt, PlayersFindScreen with its item template (a row is its own button,
+// view), a Leave button shown by ShowHideMultiplayer in view mode, a second ship (Cruiser), a skin
+// (Robot) for sale in the shop (SkinItem) and the ship screen's edit tabs and floor buttons
+// (MySpaceshipManager).
 using System;
 using System.IO;
 using System.Linq;
@@ -89,6 +90,7 @@ static class AccountScene
         find.contentArea = Host.Object("Content", find.transform).transform;
         GameObject template = Host.Object("PlayerItem", find.transform);
         find.itemBase = Host.Add<FindPlayerItem>(template);
+        Game.Button(template, find.itemBase.view);
         find.itemBase.nameText = Host.Add<Text>(Host.Object("Name", template.transform));
         find.itemBase.background = Host.Add<Image>(template);
         template.SetActive(false);

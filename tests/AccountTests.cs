@@ -110,7 +110,7 @@ public class AccountTests
         Host.Click(findButton);
         Assert.Equal(new[] { "Bea_7", "Beatrix" }, Listed());
 
-        Host.Do(() => find.contentArea.GetComponentsInChildren<FindPlayerItem>()[0].view());
+        Host.Click(find.contentArea.GetComponentsInChildren<FindPlayerItem>()[0].gameObject);
         Host.Frames(5);
         Assert.True(social.isView());
         Assert.Equal("Bea_7", social.getNickName());

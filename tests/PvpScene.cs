@@ -1,12 +1,12 @@
 // J40..J42 shared setup: the Game scene of the map builder (MapScene) with what online battles run
 // on: the battle screen and effects of BattleScene (the opponent's side also shows a player), the
 // affinity screen (Water and Fire), the battle event screen and the records screen wired as the
-// scene holds them (their list items are prefabs), and the PvP map "Arena": PVPArena spawning red
-// PVP tiles, and gold PVP-Event tiles inside its event area (tiles 3..5 x 3..5), the king (PVPKing)
-// and the skull (PVPSkull) a LastBattle drops. A saved game with a weapon (20 damage) and an online
-// profile (the nickname made through MultiplayerSocial.createPlayer as its nickname screen does).
-// The server's side: Db writes a value as another device would; Peer plays the opponent's device
-// through the real-time stand-in.
+// scene holds them (their list items are prefabs; a record row is its own button, press), and the
+// PvP map "Arena": PVPArena spawning red PVP tiles, and gold PVP-Event tiles inside its event area
+// (tiles 3..5 x 3..5), the king (PVPKing) and the skull (PVPSkull) a LastBattle drops. A saved game
+// with a weapon (20 damage) and an online profile (the nickname made through
+// MultiplayerSocial.createPlayer as its nickname screen does). The server's side: Db writes a value
+// as another device would; Peer plays the opponent's device through the real-time stand-in.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -90,7 +90,7 @@ static class PvpScene
 
         records = MapScene.Find<BattleRecordsManager>();
         records.contentArea.SetParent(records.screen.transform, false);
-        Host.Prefab("RecordItem", go => records.itemBase = Host.Add<BattleRecordItem>(go));
+        Host.Prefab("RecordItem", go => Game.Button(go, (records.itemBase = Host.Add<BattleRecordItem>(go)).press));
         records.itemBase.winColor = Color.green;
 
         MapScene.Map(Arena, lines: 6, cols: 6, build: m =>

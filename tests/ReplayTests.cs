@@ -1,6 +1,6 @@
 // J42: battle replays: the records screen lists the last PvP battles (showLocal) and the server's
-// (showMultiplayer), a record's press replays it through MonsterCatchManager.replayHunt to the
-// same end with no reward, and a LastBattle written on the server drops a skull on the PvP map
+// (showMultiplayer), a tap on a record (press) replays it through MonsterCatchManager.replayHunt to
+// the same end with no reward, and a LastBattle written on the server drops a skull on the PvP map
 // whose tap replays it; a replay of a newer version asks for an update.
 using System;
 using System.Collections.Generic;
@@ -65,7 +65,7 @@ public class ReplayTests
         Assert.Matches(@"^0:\d+$", items[1].durationText.text);
 
         // The won battle plays again by itself to the same end, and pays nothing.
-        Host.Do(items[1].press);
+        Host.Click(items[1].gameObject);
         Assert.False(records.screen.activeSelf);
         Assert.True(m.screen.activeSelf && m.replayView.activeSelf);
         Assert.True(Game.Until(() => m.win.activeSelf, 60));
