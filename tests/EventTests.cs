@@ -12,11 +12,12 @@ public class EventTests
 {
     static Dictionary<string, object> Event(int days) => new Dictionary<string, object>
     {
-        ["enable"] = true, ["days"] = days, ["day_battles"] = 2, ["name"] = "Galaxy Cup", ["color"] = "#FF8000", ["rewards"] = 3,
-        ["reward_0"] = new Dictionary<string, object> { ["points"] = 100, ["type"] = "coins", ["item"] = "500" },
-        ["reward_1"] = new Dictionary<string, object> { ["points"] = 200, ["type"] = "pvp_coins", ["item"] = "5" },
+        ["enable"] = true, ["days"] = days, ["day_battles"] = 2, ["name"] = "Galaxy Cup", ["color"] = "#FF8000", ["rewards"] = 4,
+        ["reward_0"] = new Dictionary<string, object> { ["points"] = 50, ["type"] = "credits", ["item"] = "3" },
+        ["reward_1"] = new Dictionary<string, object> { ["points"] = 100, ["type"] = "coins", ["item"] = "250" },
+        ["reward_2"] = new Dictionary<string, object> { ["points"] = 200, ["type"] = "pvp_coins", ["item"] = "5" },
         // No kind: the event's reading skips it.
-        ["reward_2"] = new Dictionary<string, object> { ["points"] = 300 },
+        ["reward_3"] = new Dictionary<string, object> { ["points"] = 300 },
     };
 
     static BattleEventRewardItem[] Listed() => PvpScene.events.rewardsView.GetComponentsInChildren<BattleEventRewardItem>();
@@ -50,35 +51,37 @@ public class EventTests
         Assert.Equal("battle_event_end", msg.text.text);
         Host.Click(msg.okButton);
 
-        // The server's event of 3 days: its two rewards listed by threshold, the first one next.
+        // The server's event of 3 days: its three rewards listed by threshold, the first one next.
         PvpScene.Db("BattleEvent", Event(3));
         King();
         Assert.True(ev.screen.activeSelf && ev.enterButton.activeSelf && !ev.battleButton.activeSelf);
         Assert.Equal(("Galaxy Cup", "0"), (ev.titleText.text, ev.pointsText.text));
         Assert.Equal(new Color(1, 128 / 255f, 0), ev.titleImage.color);
         Assert.StartsWith("util " + System.DateTime.Now.AddDays(3).ToShortDateString(), ev.expireText.text);
-        Assert.Equal(new[] { ("100", "next"), ("200", "") }, Listed().Select(r => (r.pointsText.text, r.text.text)));
+        Assert.Equal(new[] { ("50", "next"), ("100", ""), ("200", "") }, Listed().Select(r => (r.pointsText.text, r.text.text)));
         Host.Click(ev.enterButton);
         Assert.False(ev.screen.activeSelf);
 
-        // A gold tile's battle: 100 points, which pay the 500 coins.
-        int coins = Money.instance.money;
+        // A gold tile's battle: 100 points cross two thresholds at once; both rewards show in turn.
+        (int coins, int credits) = (Money.instance.money, PremiumMoney.instance.money);
         PvpScene.TapTile("PVP-Event");
         Host.Click(PvpScene.water);
         Win();
         Assert.Equal(1, ev.dayBattles);
         Host.Do(reward.hide);
         Assert.Equal(100, ev.points);
-        Assert.Equal("500", reward.reward.valueText.text);
+        Assert.Equal("3", reward.reward.valueText.text);
+        Host.Do(reward.hide);
+        Assert.Equal("250", reward.reward.valueText.text);
         Host.Do(reward.hide);
         Assert.False(reward.screen.activeSelf);
-        Assert.Equal(coins + 500, Money.instance.money);
+        Assert.Equal((coins + 250, credits + 3), (Money.instance.money, PremiumMoney.instance.money));
 
         // The screen's battle button: the second of the day, 200 points pay the 5 PvP coins.
         King();
         Assert.True(ev.battleButton.activeSelf && !ev.enterButton.activeSelf);
         Assert.Equal(("100", "1"), (ev.pointsText.text, ev.battlesText.text));
-        Assert.Equal(new[] { ("100", "obtained"), ("200", "next") }, Listed().Select(r => (r.pointsText.text, r.text.text)));
+        Assert.Equal(new[] { ("50", "obtained"), ("100", "obtained"), ("200", "next") }, Listed().Select(r => (r.pointsText.text, r.text.text)));
         Host.Click(ev.battleButton);
         Win();
         Host.Do(reward.hide);
@@ -106,8 +109,8 @@ public class EventTests
         Assert.Equal(("Galaxy Cup", "200", "0"), (ev.titleText.text, ev.pointsText.text, ev.battlesText.text));
         Assert.True(ev.battleButton.activeSelf);
         Reward[] views = Listed().Select(r => r.reward).ToArray();
-        Assert.Equal(new[] { ("500", true, false), ("5", false, true) }, views.Select(v => (v.valueText.text, v.moneyImage.gameObject.activeSelf, v.pvpCoinImage.gameObject.activeSelf)));
-        Assert.Equal(new[] { "obtained", "obtained" }, Listed().Select(r => r.text.text));
+        Assert.Equal(new[] { ("3", "coinImage"), ("250", "moneyImage"), ("5", "pvpCoinImage") }, views.Select(v => (v.valueText.text, new[] { v.coinImage, v.moneyImage, v.pvpCoinImage }.Single(i => i.gameObject.activeSelf).name)));
+        Assert.Equal(new[] { "obtained", "obtained", "obtained" }, Listed().Select(r => r.text.text));
         Game.NoErrors();
     }
 }
