@@ -20,9 +20,9 @@ public class MarketTests
         Assert.Equal("4", crystal.quantityText.text);
         Assert.Equal("30", Price(crystal.moneyView));
 
-        Host.Do(crystal.sell);
-        Host.Do(bone.sell);
-        Host.Do(bone.sell);
+        Host.Click(crystal.gameObject);
+        Host.Click(bone.gameObject);
+        Host.Click(bone.gameObject);
         Host.Frames(1);
         Assert.Equal(2035, Money.instance.get());
         Assert.Equal(0, ItemsAttrs.instance.get("Bone").count);
@@ -31,7 +31,7 @@ public class MarketTests
         Host.Click(modeButton);
         Host.Frames(1);
         Assert.Equal("90", Price(crystal.moneyView));
-        Host.Do(crystal.sell);
+        Host.Click(crystal.gameObject);
         Host.Frames(1);
         Assert.Equal(2125, Money.instance.get());
         Assert.False(crystal.gameObject.activeSelf);
@@ -62,9 +62,9 @@ public class MarketTests
         Assert.False(slug.bossText.gameObject.activeSelf);
         Assert.False(gorgon.sellButton.activeSelf);
 
-        Host.Do(spike.showInfo);
+        Host.Click(spike.gameObject);
         Assert.False(monsterInfo.screen.activeSelf);
-        Host.Do(slug.showInfo);
+        Host.Click(slug.gameObject);
         Assert.True(monsterInfo.screen.activeSelf);
         Assert.Equal("slug", monsterInfo.monsterView.nameText.text);
         Assert.Equal(new[] { "HP: 30", "status_damage: 2-3", "status_defence: 25(20%)" },
@@ -75,7 +75,7 @@ public class MarketTests
         // A static marketplace (the debug switch) holds every price at its start value.
         Globals.instance.marketplaceStatic = true;
         Random.InitState(1);
-        Host.Do(blob.remove);
+        Host.Click(blob.sellButton);
         Host.Frames(12);
         Assert.Equal(2220, Money.instance.get());
         Assert.All(MonsterAttrs.instance.monstersAttrs, m => Assert.Equal(1f, m.oscillation));
@@ -85,7 +85,7 @@ public class MarketTests
         // and lifts Blob, the only other known Common species; the prices follow, and are saved.
         Globals.instance.marketplaceStatic = false;
         Random.InitState(1);
-        Host.Do(slug.remove);
+        Host.Click(slug.sellButton);
         Host.Frames(12);
         Assert.Equal(2880, Money.instance.get());
         Assert.Equal(0, MonsterAttrs.instance.get("Slug").quantity);

@@ -4,7 +4,8 @@
 // the catalogue's decor, materials, recipes, pets and ships; the iso tile size, the
 // editable layers and the image loader; MySpaceshipManager's screen (Manager on the map view, the
 // floor buttons, the decor, pet and ship lists), the shop's ship list, the craft button and
-// CraftScreen, the trophy shelf and the trophy popup's close button. Pointer input goes through
+// CraftScreen, the trophy shelf and the trophy popup's close button; the list templates' buttons are
+// wired to their row's method (a row's select on the row itself). Pointer input goes through
 // Host.Pointer at screen positions from Camera.main, as the EventSystem sends it.
 using System;
 using System.Linq;
@@ -329,6 +330,7 @@ static class ShipScene
         SelectButton select = Host.Add<SelectButton>(floors.buttonBase);
         select.groupName = "Floors";
         select.borderImage.transform.SetParent(floor.transform, false);
+        Game.Button(floors.buttonBase, floor.select);
         foreach (string mode in new[] { "Items", "Spaceships" })
         {
             SelectButton b = Host.Add<SelectButton>(Host.Object(mode + "Button", t));
@@ -350,14 +352,15 @@ static class ShipScene
         {
             pet.image = Part<Image>(pet, "Icon");
             pet.quantityText = Part<Text>(pet, "Count");
-            pet.addButton = Host.Object("Add", pet.transform);
-            pet.removeButton = Host.Object("Remove", pet.transform);
+            pet.addButton = Game.Button(Host.Object("Add", pet.transform), pet.add);
+            pet.removeButton = Game.Button(Host.Object("Remove", pet.transform), pet.remove);
         });
         editor.spaceshipsView = Host.Object("SpaceshipsView", t);
         List<SpaceshipSelectItem>(editor.spaceshipsView.transform, "Ships", new[] { Starter, Cruiser, Frigate }, ship =>
         {
             ship.image = Part<Image>(ship, "Image");
             ship.selectedView = Host.Object("Selected", ship.transform);
+            Game.Button(ship.gameObject, ship.select);
         });
     }
 
@@ -373,7 +376,7 @@ static class ShipScene
             ship.starsView = Part<StarsView>(ship, "XP");
             ship.buyView = Host.Object("Buy", ship.transform);
             ship.buyButton = Host.Object("BuyButton", ship.buyView.transform);
-            Host.Add<Button>(ship.buyButton);
+            Game.Button(ship.buyButton, ship.buy);
             ship.avalibleView = Host.Object("Owned", ship.transform);
             MaterialRequiresView needs = ship.materialsView = Part<MaterialRequiresView>(ship, "Materials");
             needs.view = Host.Object("Needs", needs.transform).transform;
@@ -399,6 +402,7 @@ static class ShipScene
         {
             recipe.image = Part<Image>(recipe, "Image");
             recipe.bar = Part<BarView>(recipe, "Progress");
+            Game.Button(recipe.gameObject, recipe.select);
         });
         CraftItemView item = craft.itemView = Part<CraftItemView>(s, "Item");
         item.itemAnim = Part<Animator>(item, "Anim");

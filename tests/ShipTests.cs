@@ -87,14 +87,14 @@ public class ShipTests
         SpaceshipItem cruiser = Find<SpaceshipItem>(Cruiser), frigate = Find<SpaceshipItem>(Frigate);
         Host.Do(() => { Item(Iron).add(5, true, false); Item(Crystal).add(1, true, false); });
 
-        Host.Do(frigate.buy);
+        Host.Click(frigate.buyButton);
         Assert.Equal("need_rank", Message());
         Ok();
         Assert.False(Item(Frigate).isAvailable());
         Assert.Equal(2000, Money.instance.get());
 
         int xp = Xp();
-        Host.Do(cruiser.buy);
+        Host.Click(cruiser.buyButton);
         Assert.True(Item(Cruiser).isAvailable());
         Assert.Equal(500, Money.instance.get());
         Assert.Equal((2, 0), (Item(Iron).count, Item(Crystal).count));
@@ -107,7 +107,7 @@ public class ShipTests
         Assert.Equal(2, ship.getCraftTables().Count);
         Assert.Equal(Cruiser, SecurePrefs.instance.getString("ass="));
 
-        Host.Do(frigate.buy);
+        Host.Click(frigate.buyButton);
         Assert.Equal("no_resources", Message());
         Assert.True(msg.payButton.activeSelf);
         Assert.Equal(Item(Frigate).calcCreditsRemaining().ToString(), msg.moneyView.text.text);
@@ -126,7 +126,7 @@ public class ShipTests
         Host.Click(editor.spaceshipsButton.gameObject);
         Host.Frames(1);
         Assert.True(editor.spaceshipsView.activeSelf);
-        Host.Do(Find<SpaceshipSelectItem>(Cruiser).select);
+        Host.Click(Find<SpaceshipSelectItem>(Cruiser).gameObject);
         Host.Frames(2);
         Assert.Equal(Cruiser, Spaceships.instance.get().name);
         Assert.True(Find<SpaceshipSelectItem>(Cruiser).selectedView.activeSelf);
@@ -162,7 +162,7 @@ public class ShipTests
         Assert.True(craft.screen.activeSelf);
         Assert.Equal("craft_table: 1", craft.tableView.nameText.text);
         Assert.False(view.gameObject.activeSelf);
-        Host.Do(Find<CraftRecipeItem>(Lamp).select);
+        Host.Click(Find<CraftRecipeItem>(Lamp).gameObject);
         Host.Click(view.craftButton);
         Assert.Equal((1, 1), (Item(Iron).count, Item(Crystal).count));
         CraftTable first = craft.getTable();
@@ -170,13 +170,13 @@ public class ShipTests
 
         Host.Click(craft.tableView.nextButton);
         Assert.Equal("craft_table: 2", craft.tableView.nameText.text);
-        Host.Do(Find<CraftRecipeItem>(Vase).select);
+        Host.Click(Find<CraftRecipeItem>(Vase).gameObject);
         Host.Click(view.craftButton);
         Assert.Equal("need_materials", Message());
         Ok();
         Assert.False(craft.getTable().isCrafting());
         Assert.Equal(1, Item(Crystal).count);
-        Host.Do(Find<CraftRecipeItem>(Statue).select);
+        Host.Click(Find<CraftRecipeItem>(Statue).gameObject);
         Host.Click(view.craftButton);
         Host.Frames(2);
         Assert.Equal(0, Item(Iron).count);
@@ -215,21 +215,21 @@ public class ShipTests
         Boot(folder);
         OpenEditor();
         SubShipSelectItem dragon = Find<SubShipSelectItem>(Dragon), drone = Find<SubShipSelectItem>(Drone);
-        Host.Do(dragon.add);
-        Host.Do(drone.add);
+        Host.Click(dragon.addButton);
+        Host.Click(drone.addButton);
         Assert.Equal((3, 2), (Item(Dragon).count, Item(Drone).count));
         Assert.Equal(new[] { Dragon, Drone }, Pets());
         Host.Seconds(3);
         Assert.True(dragon.removeButton.activeSelf);
 
-        for (int i = 0; i < 3; i++) Host.Do(dragon.add);
-        Host.Do(drone.add);
-        Host.Do(drone.add);
+        for (int i = 0; i < 3; i++) Host.Click(dragon.addButton);
+        Host.Click(drone.addButton);
+        Host.Click(drone.addButton);
         Assert.Equal("pets_limit", Message());
         Ok();
         Assert.Equal(6, Pets().Length);
         Assert.Equal((0, 1), (Item(Dragon).count, Item(Drone).count));
-        Host.Do(dragon.remove);
+        Host.Click(dragon.removeButton);
         Assert.Equal(new[] { Drone, Dragon, Dragon, Dragon, Drone }, Pets());
         Assert.Equal(1, Item(Dragon).count);
         Game.NoErrors();

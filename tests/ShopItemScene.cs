@@ -1,11 +1,13 @@
 // J21-J23, J25, J28, J29 shared setup: the start's Game scene (GameScene) with, in the same scene
 // (MonsterAttrs derives each species' value in Awake, so the catalogue entries must be there
 // then), the shop's lists (ItemGenerator rows of items on tab 1, weapons on tab 2, skins on tab 3;
-// two trade offers on the wallet tab 7), the craft screen with its materials list (opened by the
+// two trade offers, each a button, on the wallet tab 7), the craft screen with its materials list (opened by the
 // ship menu's craft button; the starter ship carries one CraftTable), the monsters menu's list,
 // the market (StockManager) and the info popups (WeaponInfoScreen, MonsterInfoScreen); the
 // catalogue entries those show; and, where a test asks, a saved game or tutorial steps whose
-// triggers make items free. Rows are made from inactive templates, as ItemGenerator expects.
+// triggers make items free. Rows are made from inactive templates, as ItemGenerator expects; their
+// buttons are wired there (buy, select and sell on those objects of the row, a material's sale and
+// the info popups on the row itself).
 using System;
 using System.Linq;
 using UnityEngine;
@@ -63,17 +65,19 @@ static class ShopItemScene
         var rows = new BaseItem[]
         {
             // Items stack, so their rows have no "owned" view and keep the buy button.
-            Template<Item>("ItemRow", (row, go) => { row.moneyView = View(go); row.availableView = null; Host.Add<Button>(row.buyButton); Locked(go); }),
+            Template<Item>("ItemRow", (row, go) => { row.moneyView = View(go); row.availableView = null; Game.Button(row.buyButton, row.add); Locked(go); }),
             Template<WeaponItem>("WeaponRow", (row, go) =>
             {
                 row.weaponView = Host.Add<WeaponView>(Host.Object("Weapon", go.transform));
                 row.moneyView = View(go);
                 row.materialsView = Host.Add<MaterialRequiresView>(Host.Object("Materials", go.transform));
                 row.materialsView.baseItem = Host.Prefab("Require", r => Host.Add<MaterialRequireItem>(r)).GetComponent<MaterialRequireItem>();
+                Game.Button(row.buyButton, row.buy);
+                Game.Button(go, row.showInfo);
                 Locked(go);
             }),
-            Template<SkinItem>("SkinRow", (row, go) => row.moneyView = View(go)),
-            Template<MaterialItem>("MaterialRow", (row, go) => row.moneyView = View(go)),
+            Template<SkinItem>("SkinRow", (row, go) => { row.moneyView = View(go); Game.Button(row.buyButton, row.buy); Game.Button(row.selectButton, row.select); }),
+            Template<MaterialItem>("MaterialRow", (row, go) => { row.moneyView = View(go); Game.Button(go, row.sell); }),
             Template<MonsterItem>("MonsterRow", (row, go) =>
             {
                 row.monsterView = Host.Add<MonsterView>(Host.Object("Monster", go.transform));
@@ -82,6 +86,8 @@ static class ShopItemScene
                 row.oscillationView = Host.Add<OscillationView>(Host.Object("Oscillation", go.transform));
                 row.oscillationView2 = Host.Add<OscillationView>(Host.Object("Oscillation2", go.transform));
                 Host.Add<BlackWhiteGroup>(go);
+                Game.Button(row.sellButton, row.remove);
+                Game.Button(go, row.showInfo);
             }),
         };
         MonsterSkillItem skill = Host.Prefab("SkillItem", go => Host.Add<MonsterSkillItem>(go)).GetComponent<MonsterSkillItem>();
@@ -187,6 +193,7 @@ static class ShopItemScene
             TradeItem trade = Host.Add<TradeItem>(Host.Object("Trade" + i, shop[7].transform));
             trade.credits = t.Item1;
             trade.coins = t.Item2;
+            Game.Button(trade.gameObject, trade.trade);
             return trade;
         }).ToArray();
         weaponInfo = Game.Add<WeaponInfoScreen>("WeaponInfoScreen");

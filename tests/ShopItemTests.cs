@@ -18,8 +18,8 @@ public class ShopItemTests
         Assert.True(statue.GetComponent<LockedView>().view.activeSelf);
         Assert.Equal("Lv. 14", statue.GetComponent<LockedView>().rankText.text);
 
-        Host.Do(lamp.add);
-        Host.Do(booster.add);
+        Host.Click(lamp.buyButton);
+        Host.Click(booster.buyButton);
         Host.Frames(1);
         Assert.Equal(1980, Money.instance.get());
         Assert.Equal(1, PremiumMoney.instance.get());
@@ -27,9 +27,9 @@ public class ShopItemTests
         Assert.Equal("1", booster.quantityText.text);
         Assert.Equal(50, Stars.instance.stars);
 
-        Host.Do(booster.add);
+        Host.Click(booster.buyButton);
         Assert.True(sounds.BuySellFailed.isPlaying);
-        Host.Do(statue.add);
+        Host.Click(statue.buyButton);
         Assert.Equal("need_rank", msg.text.text);
         Assert.Equal(1, PremiumMoney.instance.get());
         Assert.Equal(1980, Money.instance.get());
@@ -52,7 +52,7 @@ public class ShopItemTests
         Item lamp = Row<Item>(items, "Lamp");
         Assert.Equal("FREE", Price(lamp.moneyView));
         Assert.False(lamp.moneyView.normalImage.gameObject.activeSelf);
-        Host.Do(lamp.add);
+        Host.Click(lamp.buyButton);
         Host.Frames(2);
         Assert.Equal(1, ItemsAttrs.instance.get("Lamp").count);
         Assert.Equal("20", Price(lamp.moneyView));
@@ -60,7 +60,7 @@ public class ShopItemTests
         Shop(2);
         WeaponItem blaster = Row<WeaponItem>(weapons, "Blaster");
         Assert.Equal("FREE", Price(blaster.moneyView));
-        Host.Do(blaster.buy);
+        Host.Click(blaster.buyButton);
         Host.Frames(2);
         Assert.Equal("Blaster", Weapons.instance.actual);
         Assert.True(TutorialManager.isFinish());
@@ -78,7 +78,7 @@ public class ShopItemTests
         Assert.Equal("300", Price(blaster.moneyView));
         Assert.Equal("1,000", Price(rifle.moneyView));
         Assert.Equal("6-10", blaster.weaponView.dayText.text);
-        Host.Do(blaster.buy);
+        Host.Click(blaster.buyButton);
         Host.Frames(1);
         Assert.Equal(1700, Money.instance.get());
         Assert.Equal("Blaster", Weapons.instance.actual);
@@ -89,13 +89,13 @@ public class ShopItemTests
         Host.Click(msg.okButton);
 
         // One crystal short: the Pay popup asks 1 credit; OK declines, Pay buys.
-        Host.Do(rifle.buy);
+        Host.Click(rifle.buyButton);
         Assert.Equal("no_resources", msg.text.text);
         Assert.True(msg.payButton.activeSelf);
         Assert.Equal("1", Price(msg.moneyView));
         Host.Click(msg.okButton);
         Assert.False(ItemsAttrs.instance.get("Rifle").isAvailable());
-        Host.Do(rifle.buy);
+        Host.Click(rifle.buyButton);
         Host.Click(msg.payButton);
         Host.Frames(1);
         Assert.Equal(1, PremiumMoney.instance.get());
@@ -104,7 +104,7 @@ public class ShopItemTests
         Assert.True(rifle.availableView.activeSelf);
         Assert.Equal("Rifle", SecurePrefs.instance.getString("aw="));
 
-        Host.Do(blaster.showInfo);
+        Host.Click(blaster.gameObject);
         Assert.True(weaponInfo.screen.activeSelf);
         Assert.Equal(new[] { "blaster", "6-10", "4-8", "fire", "80%" },
             new[] { weaponInfo.nameText.text, weaponInfo.dayText.text, weaponInfo.nightText.text, weaponInfo.effectText.text, weaponInfo.accuracyText.text });
@@ -123,17 +123,17 @@ public class ShopItemTests
         Assert.True(woman.selectButton.activeSelf);
         Assert.False(woman.buyButton.activeSelf);
 
-        Host.Do(alien.buy);
+        Host.Click(alien.buyButton);
         Assert.Equal("no_coins", msg.text.text);
         Host.Click(msg.okButton);
-        Host.Do(pilot.buy);
+        Host.Click(pilot.buyButton);
         Host.Frames(1);
         Assert.Equal(1500, Money.instance.get());
         Assert.False(ItemsAttrs.instance.get("Alien").isAvailable());
         Assert.True(pilot.availableView.activeSelf);
         Assert.Equal("Pilot", SecurePrefs.instance.getString("psk="));
 
-        Host.Do(woman.select);
+        Host.Click(woman.selectButton);
         Host.Frames(1);
         Assert.True(woman.availableView.activeSelf);
         Assert.True(pilot.selectButton.activeSelf);
@@ -150,8 +150,8 @@ public class ShopItemTests
         Host.Frames(2);
         Assert.Equal("10,000", trades[0].coinsText.text);
         Assert.Equal("50", trades[1].creditsText.text);
-        Host.Do(trades[0].trade);
-        Host.Do(trades[1].trade);
+        Host.Click(trades[0].gameObject);
+        Host.Click(trades[1].gameObject);
         Host.Frames(1);
         Assert.True(sounds.BuySellFailed.isPlaying);
         Assert.Equal(12000, Money.instance.get());
