@@ -1,14 +1,15 @@
 // J21-J23, J25, J28, J29 shared setup: the start's Game scene (GameScene) with, in the same scene
 // (MonsterAttrs derives each species' value in Awake, so the catalogue entries must be there
 // then), the shop's lists (ItemGenerator rows of items on tab 1, weapons on tab 2, skins on tab 3;
-// two trade offers, each a button, on the wallet tab 7), the craft screen with its materials list (opened by the
-// ship menu's craft button; the starter ship carries one CraftTable), the monsters menu's list,
-// the market (StockManager) and the info popups (WeaponInfoScreen, MonsterInfoScreen); the
-// catalogue entries those show; and, where a test asks, a saved game or tutorial steps whose
-// triggers make items free. Rows are made from inactive templates, as ItemGenerator expects; their
-// buttons are wired there (buy, select and sell on those objects of the row, a material's sale and
-// the info popups on the row itself).
+// two trade offers, each a button, on the wallet tab 7), the craft screen with its materials list
+// (opened by the ship menu's craft button; the starter ship carries one CraftTable), the monsters
+// menu's list, the market (StockManager) and the info popups (WeaponInfoScreen,
+// MonsterInfoScreen); the catalogue entries those show; and, where a test asks, a saved game, a
+// remote config or tutorial steps whose triggers make items free. Rows are made from inactive
+// templates, as ItemGenerator expects, whose buttons call the row's methods (buy, select and sell
+// on those objects of the row; a material's sale and the info popups on the row itself).
 using System;
+using System.IO;
 using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
@@ -26,11 +27,14 @@ static class ShopItemScene
     public static MonsterInfoScreen monsterInfo;
     public static StockManager stock;
 
-    // A fresh start (over a saved game, tutorial done, when saved is given; with one tutorial
-    // step per item of free, each waiting for that item's purchase), run to the main menu.
-    public static void Start(Action<SecurePrefs> saved = null, params string[] free)
+    // A fresh start (over a saved game, tutorial done, when saved is given; with the remote config
+    // given (JSON) on the server; with one tutorial step per item of free, each waiting for that
+    // item's purchase), run to the main menu.
+    public static void Start(Action<SecurePrefs> saved = null, string remote = null, params string[] free)
     {
-        Game.Start();
+        string server = Path.Combine(Game.Start(), "server");
+        Directory.CreateDirectory(server);
+        if (remote != null) File.WriteAllText(Path.Combine(server, "remote_config.json"), remote);
         Host.OnSceneLoaded("Game", () => Build(free));
         Game.Boot();
         if (saved != null)

@@ -1,5 +1,6 @@
-// J21 shop items (ItemGenerator rows, Item.add), J22 weapons (WeaponItem.buy, its Pay popup,
-// showInfo), J23 skins (SkinItem.buy/select), J25 trade (TradeItem.trade). Scene: ShopItemScene.
+// J21 shop items (ItemGenerator rows, Item.add, a remote item discount), J22 weapons
+// (WeaponItem.buy, its Pay popup, showInfo), J23 skins (SkinItem.buy/select), J25 trade
+// (TradeItem.trade). Scene: ShopItemScene.
 using UnityEngine;
 using Xunit;
 using static ShopItemScene;
@@ -9,11 +10,12 @@ public class ShopItemTests
     [Fact]
     public void ItemRowsBuyOneEachAndRefuseALowRankOrAFullStock()
     {
-        Start();
+        Start(remote: "{\"item_Lamp_off\": 0.2}");
         Shop(1);
         Item lamp = Row<Item>(items, "Lamp"), statue = Row<Item>(items, "Statue"), booster = Row<Item>(items, "Booster");
         Assert.Equal(new[] { lamp, statue, booster }, items.group.GetComponentsInChildren<Item>());
-        Assert.Equal(new[] { "20", "10,000", "1" }, new[] { Price(lamp.moneyView), Price(statue.moneyView), Price(booster.moneyView) });
+        Assert.Equal(new[] { "16", "10,000", "1" }, new[] { Price(lamp.moneyView), Price(statue.moneyView), Price(booster.moneyView) });
+        Assert.True(lamp.moneyView.offView.activeSelf);
         Assert.True(booster.moneyView.specialImage.gameObject.activeSelf);
         Assert.True(statue.GetComponent<LockedView>().view.activeSelf);
         Assert.Equal("Lv. 14", statue.GetComponent<LockedView>().rankText.text);
@@ -21,7 +23,7 @@ public class ShopItemTests
         Host.Click(lamp.buyButton);
         Host.Click(booster.buyButton);
         Host.Frames(1);
-        Assert.Equal(1980, Money.instance.get());
+        Assert.Equal(1984, Money.instance.get());
         Assert.Equal(1, PremiumMoney.instance.get());
         Assert.Equal("1", lamp.quantityText.text);
         Assert.Equal("1", booster.quantityText.text);
@@ -32,13 +34,13 @@ public class ShopItemTests
         Host.Click(statue.buyButton);
         Assert.Equal("need_rank", msg.text.text);
         Assert.Equal(1, PremiumMoney.instance.get());
-        Assert.Equal(1980, Money.instance.get());
+        Assert.Equal(1984, Money.instance.get());
         Assert.Equal(0, ItemsAttrs.instance.get("Statue").count);
         Application.Quit();
         Assert.Equal(1, SecurePrefs.instance.getInt("iLamp.c=", -1));
         Assert.Equal(1, SecurePrefs.instance.getInt("iBooster.c=", -1));
         Assert.Equal(50, SecurePrefs.instance.getInt("xp=", -1));
-        Assert.Equal(1980, SecurePrefs.instance.getInt("m=", -1, true));
+        Assert.Equal(1984, SecurePrefs.instance.getInt("m=", -1, true));
         Game.NoErrors();
     }
 
@@ -47,7 +49,7 @@ public class ShopItemTests
     [Fact]
     public void TutorialFreeStepsGiveAnItemAndAWeaponForNothing()
     {
-        Start(null, "Lamp", "Blaster");
+        Start(null, null, "Lamp", "Blaster");
         Shop(1);
         Item lamp = Row<Item>(items, "Lamp");
         Assert.Equal("FREE", Price(lamp.moneyView));
