@@ -1,6 +1,6 @@
 // J28 selling materials (MaterialItem.sell in the craft screen, one or the whole stack) and J29 the
-// monster market (MonsterItem.remove, StockManager's prices, MonsterInfoScreen). Scene:
-// ShopItemScene over a saved game.
+// monster market (MonsterItem.remove, StockManager's prices, MonsterInfoScreen); both refused by a
+// full wallet. Scene: ShopItemScene over a saved game.
 using System.Linq;
 using UnityEngine;
 using Xunit;
@@ -8,6 +8,18 @@ using static ShopItemScene;
 
 public class MarketTests
 {
+    // A wallet with 10 coins of room refuses a sale: no_money, nothing paid, the goods stay.
+    static void FullWallet(GameObject sell, System.Func<int> goods)
+    {
+        int coins = Money.instance.money, had = goods();
+        Host.Do(() => Money.instance.money = Money.instance.max - 10);
+        Host.Click(sell);
+        Assert.Equal("no_money", msg.text.text);
+        Host.Click(msg.okButton);
+        Assert.Equal((Money.instance.max - 10, had), (Money.instance.money, goods()));
+        Host.Do(() => Money.instance.money = coins);
+    }
+
     [Fact]
     public void MaterialsSellOneOrTheWholeStackInTheCraftScreen()
     {
@@ -19,6 +31,7 @@ public class MarketTests
         MaterialItem crystal = Row<MaterialItem>(materials, "Crystal"), bone = Row<MaterialItem>(materials, "Bone");
         Assert.Equal("4", crystal.quantityText.text);
         Assert.Equal("30", Price(crystal.moneyView));
+        FullWallet(crystal.gameObject, () => ItemsAttrs.instance.get("Crystal").count);
 
         Host.Click(crystal.gameObject);
         Host.Click(bone.gameObject);
@@ -71,6 +84,8 @@ public class MarketTests
             new[] { monsterInfo.statusView.HPtext.text, monsterInfo.statusView.damageText.text, monsterInfo.statusView.defenceText.text });
         Assert.Equal(new[] { "Dynamic/Fire", "Dynamic/Water" }, monsterInfo.skillsView.GetComponentsInChildren<MonsterSkillItem>().Select(s => s.image.sprite.name));
         Assert.Equal(2, monsterInfo.dropsView.GetComponentsInChildren<MapMaterialInfoItem>().Length);
+
+        FullWallet(blob.sellButton, () => MonsterAttrs.instance.get("Blob").quantity);
 
         // A static marketplace (the debug switch) holds every price at its start value.
         Globals.instance.marketplaceStatic = true;
