@@ -1,6 +1,6 @@
 // J28 selling materials (MaterialItem.sell in the craft screen, one or the whole stack) and J29 the
-// monster market (MonsterItem.remove, StockManager's prices, MonsterInfoScreen). Scene:
-// ShopItemScene over a saved game.
+// monster market (MonsterItem.remove, StockManager's prices, MonsterInfoScreen); both refused by a
+// full wallet. Scene: ShopItemScene over a saved game.
 using System.Linq;
 using UnityEngine;
 using Xunit;
@@ -8,6 +8,18 @@ using static ShopItemScene;
 
 public class MarketTests
 {
+    // A wallet with 10 coins of room refuses a sale: no_money, nothing paid, the goods stay.
+    static void FullWallet(GameObject sell, System.Func<int> goods)
+    {
+        int coins = Money.instance.money, had = goods();
+        Host.Do(() => Money.instance.money = Money.instance.max - 10);
+        Host.Click(sell);
+        Assert.Equal("no_money", msg.text.text);
+        Host.Click(msg.okButton);
+        Assert.Equal((Money.instance.max - 10, had), (Money.instance.money, goods()));
+        Host.Do(() => Money.instance.money = coins);
+    }
+
     [Fact]
     public void MaterialsSellOneOrTheWholeStackInTheCraftScreen()
     {
@@ -19,10 +31,11 @@ public class MarketTests
         MaterialItem crystal = Row<MaterialItem>(materials, "Crystal"), bone = Row<MaterialItem>(materials, "Bone");
         Assert.Equal("4", crystal.quantityText.text);
         Assert.Equal("30", Price(crystal.moneyView));
+        FullWallet(crystal.gameObject, () => ItemsAttrs.instance.get("Crystal").count);
 
-        Host.Do(crystal.sell);
-        Host.Do(bone.sell);
-        Host.Do(bone.sell);
+        Host.Click(crystal.gameObject);
+        Host.Click(bone.gameObject);
+        Host.Click(bone.gameObject);
         Host.Frames(1);
         Assert.Equal(2035, Money.instance.get());
         Assert.Equal(0, ItemsAttrs.instance.get("Bone").count);
@@ -31,7 +44,7 @@ public class MarketTests
         Host.Click(modeButton);
         Host.Frames(1);
         Assert.Equal("90", Price(crystal.moneyView));
-        Host.Do(crystal.sell);
+        Host.Click(crystal.gameObject);
         Host.Frames(1);
         Assert.Equal(2125, Money.instance.get());
         Assert.False(crystal.gameObject.activeSelf);
@@ -62,9 +75,9 @@ public class MarketTests
         Assert.False(slug.bossText.gameObject.activeSelf);
         Assert.False(gorgon.sellButton.activeSelf);
 
-        Host.Do(spike.showInfo);
+        Host.Click(spike.gameObject);
         Assert.False(monsterInfo.screen.activeSelf);
-        Host.Do(slug.showInfo);
+        Host.Click(slug.gameObject);
         Assert.True(monsterInfo.screen.activeSelf);
         Assert.Equal("slug", monsterInfo.monsterView.nameText.text);
         Assert.Equal(new[] { "HP: 30", "status_damage: 2-3", "status_defence: 25(20%)" },
@@ -72,10 +85,12 @@ public class MarketTests
         Assert.Equal(new[] { "Dynamic/Fire", "Dynamic/Water" }, monsterInfo.skillsView.GetComponentsInChildren<MonsterSkillItem>().Select(s => s.image.sprite.name));
         Assert.Equal(2, monsterInfo.dropsView.GetComponentsInChildren<MapMaterialInfoItem>().Length);
 
+        FullWallet(blob.sellButton, () => MonsterAttrs.instance.get("Blob").quantity);
+
         // A static marketplace (the debug switch) holds every price at its start value.
         Globals.instance.marketplaceStatic = true;
         Random.InitState(1);
-        Host.Do(blob.remove);
+        Host.Click(blob.sellButton);
         Host.Frames(12);
         Assert.Equal(2220, Money.instance.get());
         Assert.All(MonsterAttrs.instance.monstersAttrs, m => Assert.Equal(1f, m.oscillation));
@@ -85,7 +100,7 @@ public class MarketTests
         // and lifts Blob, the only other known Common species; the prices follow, and are saved.
         Globals.instance.marketplaceStatic = false;
         Random.InitState(1);
-        Host.Do(slug.remove);
+        Host.Click(slug.sellButton);
         Host.Frames(12);
         Assert.Equal(2880, Money.instance.get());
         Assert.Equal(0, MonsterAttrs.instance.get("Slug").quantity);
