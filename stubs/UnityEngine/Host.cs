@@ -196,10 +196,12 @@ namespace UnityEngine
             return value;
         }
 
-        // Taps a UI object as a touch does: pointer down, up and click go to the first object up
-        // from target that handles each (a Button's onClick, a Toggle's flip, the game's handlers).
+        // Taps a UI object as a touch does (a hidden one gets no tap): pointer down, up and click
+        // go to the first object up from target that handles each (a Button's onClick, a
+        // Toggle's flip, the game's handlers).
         public static void Click(GameObject target)
         {
+            if (!target.activeInHierarchy) return;
             var data = new PointerEventData(null) { position = Vector2.zero, button = PointerEventData.InputButton.Left };
             Pointer<IPointerDownHandler>(target, data, (h, d) => h.OnPointerDown(d));
             Pointer<IPointerUpHandler>(target, data, (h, d) => h.OnPointerUp(d));
