@@ -189,9 +189,9 @@ public static class GameScene
     }
 
     // The catalogue entries the start chain reads: the starter ship (owned from the start), the
-    // two skins Skins.load makes available, the trophies' items, two monster species with their rarities (TrophyManager
-    // counts known species), and the starter spell Spells.load equips. No map is needed to reach
-    // the main menu.
+    // two skins Skins.load makes available, the trophies' items, two monster species with their
+    // rarities (TrophyManager counts known species), and the starter spell Spells.load equips. No
+    // map is needed to reach the main menu.
     public static void Catalogue()
     {
         ItemsAttrs items = Add<ItemsAttrs>("ItemsAttrs");

@@ -31,7 +31,7 @@ namespace UnityEngine.Events
         // A wired method gets the event's argument when it takes one.
         internal void InvokeWired(object[] args)
         {
-            foreach (PersistentCall call in (persistent ?? new List<PersistentCall>()).ToList())
+            foreach (PersistentCall call in persistent.ToList())
             {
                 if (call.target == null) continue;
                 MethodInfo m = call.target.GetType().GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)
