@@ -10,6 +10,7 @@ class AdInfo {
 	public bool end;
 	public bool reward;
 	public bool loadingAd;
+	public bool subscribed;
 	public Action<bool> action;
 	public RewardBasedVideoAd rewardVideo;
 	public InterstitialAd interstitial;
@@ -27,6 +28,7 @@ public class AdsManager : MonoBehaviour {
 	private bool reward, reload, started, loadingAd, loadingInterstitial;
 	private float interstitialTime;
 	private Action<bool> action;
+	private AdType shown;
 
 	Dictionary<AdType, AdInfo> hash;
 
@@ -92,7 +94,7 @@ public class AdsManager : MonoBehaviour {
 		}
 
 		info.loadingAd = true;
-		string rewardID = info.android_ID;
+		string rewardID = Application.platform == RuntimePlatform.IPhonePlayer ? info.iOS_ID : info.android_ID;
 
         if(debug) {
             request = new AdRequest.Builder()
@@ -125,19 +127,28 @@ public class AdsManager : MonoBehaviour {
 		} else{
 			info.rewardVideo = RewardBasedVideoAd.Instance;
 			info.rewardVideo.LoadAd(request, rewardID);
+			// The one rewarded video object serves every rewarded type: each type's handlers are
+			// added once, and only the type being shown takes its events.
+			if (info.subscribed) {
+				return;
+			}
+			info.subscribed = true;
 
 			info.rewardVideo.OnAdRewarded += (object o, Reward r) => {
+				if (shown != type) return;
 				reloadAd(type);
 				info.loadingAd = false;
 				info.reward = true;
 				info.end = true;
 			};
 			info.rewardVideo.OnAdClosed += (object o, EventArgs args) => {
+				if (shown != type) return;
 				reloadAd(type);
 				info.loadingAd = false;
 				info.end = true;
 			};
 			info.rewardVideo.OnAdLeavingApplication += (object o, EventArgs args) => {
+				if (shown != type) return;
 				reloadAd(type);
 				info.loadingAd = false;
 			};
@@ -150,6 +161,9 @@ public class AdsManager : MonoBehaviour {
 	}
 
 	void reloadAd(AdType type) {
+		if (hash[type].interstitial != null) {
+			hash[type].interstitial.Destroy();
+		}
 		hash[type].rewardVideo = null;
 		hash[type].interstitial = null;
 		StartCoroutine(_reloadAd(type));
@@ -168,6 +182,7 @@ public class AdsManager : MonoBehaviour {
 
 	public static void Show(AdType type, Action<bool> action = null) {
 		if(instance.hash[type].rewardVideo != null && instance.hash[type].rewardVideo.IsLoaded() ) {
+			instance.shown = type;
 			instance.hash[type].action = action;
 			instance.hash[type].rewardVideo.Show();
 		} else if(instance.hash[type].interstitial != null && instance.hash[type].interstitial.IsLoaded()) {

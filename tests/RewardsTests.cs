@@ -31,6 +31,9 @@ public class RewardsTests
 
         Assert.True(Game.Until(() => s.freeCoin.button.activeSelf, 30));
         Assert.Equal("10 free", s.freeCoin.valueText.text);
+        // Reloads add no handlers: the shared video object holds the one set of the only type loaded.
+        var rewarded = typeof(GoogleMobileAds.Api.RewardBasedVideoAd).GetField("OnAdRewarded", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance);
+        Assert.Single(((Delegate)rewarded.GetValue(GoogleMobileAds.Api.RewardBasedVideoAd.Instance)).GetInvocationList());
         Host.Click(s.freeCoin.button);
         Host.Click(s.msg.noButton);
         Host.Frames(3);

@@ -77,6 +77,8 @@ namespace GoogleMobileAds.Api
 
         public void LoadAd(AdRequest request) { loaded = true; }
 
+        public void Destroy() { loaded = false; }
+
         public bool IsLoaded() { return loaded; }
 
         public void Show()
