@@ -24,7 +24,7 @@ public class ButtonAnim : MonoBehaviour, IPointerClickHandler {
             if (x > 1)
                 x = 2 - x;
             transform.localScale = Vector3.Lerp(startScale, Vector3.one * toSize, x);
-            if (x > 2) {
+            if (t / duration > 2) {
                 anim = false;
             }
         }

@@ -50,7 +50,7 @@ public class DailyRewardManager : SaveLoad
 
 		LayoutRebuilder.ForceRebuildLayoutImmediate(scroll.GetComponent<RectTransform>());
 
-		if (days.Length > 0) {
+		if (days.Length > 1) {
 			this.scroll.normalizedPosition = new UnityEngine.Vector2((float)this.day / (float)(days.Length - 1), 0f);
 		}
 	}
@@ -78,7 +78,7 @@ public class DailyRewardManager : SaveLoad
 			return;
 		}
 
-		if (System.DateTime.Now.Day != this.date.Day && !this.screen.activeSelf) {
+		if (System.DateTime.Now.Date != this.date.Date && !this.screen.activeSelf) {
 			this.show();
 		}
 	}

@@ -210,7 +210,7 @@ public class MenuManager : MonoBehaviour
         string[] sp = location.Split(',');
         int screen = int.Parse(sp[0]);
         int tab = int.Parse(sp[1]);
-        float pos = float.Parse(sp[2]);
+        float pos = float.Parse(sp[2], System.Globalization.CultureInfo.InvariantCulture);
 
         switch (screen)
         {

@@ -10,7 +10,7 @@ public class MonsterMenuManager : MonoBehaviour {
           SecurePrefs.instance.set("MonstersMenuHint",1, true);
           MsgManager.show(TextLang.get("monster_menu_hint"),MsgMode.Ask, null, yes => {
             if(yes)
-              MenuManager.instance.goDirect(3 + "," + 2 + "," + 0.71f);
+              MenuManager.instance.goDirect(3 + "," + 2 + "," + 0.71f.ToString(System.Globalization.CultureInfo.InvariantCulture));
           });
       }
       else if(Random.Range(0, 10) > 7 && Stars.instance.rank >= 5 && SecurePrefs.instance.getInt("MonstersMenuHint2", true)==0) {

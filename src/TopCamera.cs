@@ -28,6 +28,11 @@ public class TopCamera : MonoBehaviour {
         cam.targetTexture = tex;
     }
 
+    private void OnDestroy()
+    {
+        Destroy(tex);
+    }
+
     public Texture getTexture()
     {
         return tex;

@@ -46,6 +46,11 @@ public class WeaponSelectItem : BaseItem
         }
     }
 
+    void OnDestroy()
+    {
+        Destroy(m);
+    }
+
     public void OnEnable()
     {
         Weapon attrs = (Weapon)ItemsAttrs.instance.get(name);
