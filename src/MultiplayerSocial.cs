@@ -178,7 +178,12 @@ public class MultiplayerSocial : MonoBehaviour {
             return false;
         }
 
-        string name = getNameFromCode(code);
+        string name;
+        try {
+            name = getNameFromCode(code);
+        } catch (FormatException) {
+            return false;
+        }
         print("code: " + code + " low_name: " + name);
         UnityWebRequest request = requestGet ("Users/.json?orderBy=\"low_name\"&equalTo=\"" + name + "\"");
         if (request != null) {

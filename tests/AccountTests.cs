@@ -14,9 +14,9 @@ public class AccountTests
     static JObject Users() { return (JObject)JObject.Parse(File.ReadAllText(Path.Combine(server, "database.json")))["Users"]; }
 
     // Bea_7 plays and goes online on her device. On device A (one Blob caught) the player starts
-    // to go online but cancels the nickname screen, then redeems a code that matches no one
-    // (Invalid Code), then Bea's: her user now points at A's device, and the Game scene reloads
-    // with her save (her ship, her monsters, not A's), where she is logged in.
+    // to go online but cancels the nickname screen, then redeems a code that matches no one and
+    // one that is no code (Invalid Code), then Bea's: her user now points at A's device, and the
+    // Game scene reloads with her save (her ship, her monsters, not A's), where she is logged in.
     [Fact]
     public void ARedeemedCodeBringsTheAccountAndItsSaveToThisDevice()
     {
@@ -45,6 +45,11 @@ public class AccountTests
         Host.Frames(3);
         Assert.Equal("Invalid Code", Message);
         Assert.Equal("", Uid);
+        Host.Click(msg.okButton);
+        Host.Click(redeem);
+        prompt.input.text = "Bea_7";
+        Host.Click(okCode);
+        Assert.Equal("Invalid Code", Message);
         Host.Click(msg.okButton);
 
         MenuManager before = menu;
