@@ -77,6 +77,7 @@ public class SecurePrefs : MonoBehaviour
 			}
 			file.Seek (0, SeekOrigin.Begin);
 			file.Write (data2, 0, data2.Length);
+			file.SetLength (data2.Length);
 			file.Flush ();
 		}
 	}
@@ -562,6 +563,6 @@ public class SecurePrefs : MonoBehaviour
 
 	public byte[] save()
 	{
-		return data.save().GetBuffer();
+		return data.save().ToArray();
 	}
 }
