@@ -185,7 +185,7 @@ public class MultiplayerSocial : MonoBehaviour {
             return false;
         }
         print("code: " + code + " low_name: " + name);
-        UnityWebRequest request = requestGet ("Users/.json?orderBy=\"low_name\"&equalTo=\"" + name + "\"");
+        UnityWebRequest request = requestGet ("Users/.json?orderBy=\"low_name\"&equalTo=" + Uri.EscapeDataString(JsonConvert.ToString(name)));
         if (request != null) {
             JToken output = JsonConvert.DeserializeObject<JToken>(((DownloadHandler)request.downloadHandler).text);
             foreach (JProperty p in output) {
@@ -458,7 +458,7 @@ public class MultiplayerSocial : MonoBehaviour {
     }
 
     public bool hasNickName (string name) {
-        UnityWebRequest request = requestGet("Users/.json?orderBy=\"low_name\"&equalTo=\"" + name.ToLower() + "\"");
+        UnityWebRequest request = requestGet("Users/.json?orderBy=\"low_name\"&equalTo=" + Uri.EscapeDataString(JsonConvert.ToString(name.ToLower())));
         if (request != null) {
             var output = JsonConvert.DeserializeObject<JToken>(((DownloadHandler)request.downloadHandler).text);
             print(output.HasValues);
@@ -471,7 +471,7 @@ public class MultiplayerSocial : MonoBehaviour {
         if (name == string.Empty || name.Length < 3) {
             return null;
         }
-        UnityWebRequest request = requestGet("Users/.json?orderBy=\"low_name\"&startAt=\"" + name.ToLower() + "\"&endAt=\"" + name.ToLower() + "\\uf8ff\"" + "&limitToLast=100");
+        UnityWebRequest request = requestGet("Users/.json?orderBy=\"low_name\"&startAt=" + Uri.EscapeDataString(JsonConvert.ToString(name.ToLower())) + "&endAt=" + Uri.EscapeDataString(JsonConvert.ToString(name.ToLower() + "\uf8ff")) + "&limitToLast=100");
         if (request != null) {
             string text = ((DownloadHandler)request.downloadHandler).text;
             players.Clear();
