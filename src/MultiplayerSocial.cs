@@ -225,8 +225,8 @@ public class MultiplayerSocial : MonoBehaviour {
 
     public void login (Action<bool> action = null, bool showLoading = true) {
         if (loading) {
-            if (loginAction != null) {
-                loginAction(false);
+            if (action != null) {
+                action(false);
             }
             return;
         }
@@ -298,6 +298,9 @@ public class MultiplayerSocial : MonoBehaviour {
                 }
                 if (task.IsFaulted || task.IsCanceled) {
                     print(task.Exception.ToString());
+                    if (loginAction != null) {
+                        loginAction(false);
+                    }
                     MsgManager.showError(TextLang.get("login_failed"));
                 } else if (task.Result == null || task.Result.ChildrenCount == 0 || !task.Result.HasChild("name")) {
                     startCreateNick();
