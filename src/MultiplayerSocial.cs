@@ -178,9 +178,14 @@ public class MultiplayerSocial : MonoBehaviour {
             return false;
         }
 
-        string name = getNameFromCode(code);
+        string name;
+        try {
+            name = getNameFromCode(code);
+        } catch (FormatException) {
+            return false;
+        }
         print("code: " + code + " low_name: " + name);
-        UnityWebRequest request = requestGet ("Users/.json?orderBy=\"low_name\"&equalTo=\"" + name + "\"");
+        UnityWebRequest request = requestGet ("Users/.json?orderBy=\"low_name\"&equalTo=" + Uri.EscapeDataString(JsonConvert.ToString(name)));
         if (request != null) {
             JToken output = JsonConvert.DeserializeObject<JToken>(((DownloadHandler)request.downloadHandler).text);
             foreach (JProperty p in output) {
@@ -220,8 +225,8 @@ public class MultiplayerSocial : MonoBehaviour {
 
     public void login (Action<bool> action = null, bool showLoading = true) {
         if (loading) {
-            if (loginAction != null) {
-                loginAction(false);
+            if (action != null) {
+                action(false);
             }
             return;
         }
@@ -293,6 +298,9 @@ public class MultiplayerSocial : MonoBehaviour {
                 }
                 if (task.IsFaulted || task.IsCanceled) {
                     print(task.Exception.ToString());
+                    if (loginAction != null) {
+                        loginAction(false);
+                    }
                     MsgManager.showError(TextLang.get("login_failed"));
                 } else if (task.Result == null || task.Result.ChildrenCount == 0 || !task.Result.HasChild("name")) {
                     startCreateNick();
@@ -453,7 +461,7 @@ public class MultiplayerSocial : MonoBehaviour {
     }
 
     public bool hasNickName (string name) {
-        UnityWebRequest request = requestGet("Users/.json?orderBy=\"low_name\"&equalTo=\"" + name.ToLower() + "\"");
+        UnityWebRequest request = requestGet("Users/.json?orderBy=\"low_name\"&equalTo=" + Uri.EscapeDataString(JsonConvert.ToString(name.ToLower())));
         if (request != null) {
             var output = JsonConvert.DeserializeObject<JToken>(((DownloadHandler)request.downloadHandler).text);
             print(output.HasValues);
@@ -466,7 +474,7 @@ public class MultiplayerSocial : MonoBehaviour {
         if (name == string.Empty || name.Length < 3) {
             return null;
         }
-        UnityWebRequest request = requestGet("Users/.json?orderBy=\"low_name\"&startAt=\"" + name.ToLower() + "\"&endAt=\"" + name.ToLower() + "\\uf8ff\"" + "&limitToLast=100");
+        UnityWebRequest request = requestGet("Users/.json?orderBy=\"low_name\"&startAt=" + Uri.EscapeDataString(JsonConvert.ToString(name.ToLower())) + "&endAt=" + Uri.EscapeDataString(JsonConvert.ToString(name.ToLower() + "\uf8ff")) + "&limitToLast=100");
         if (request != null) {
             string text = ((DownloadHandler)request.downloadHandler).text;
             players.Clear();
