@@ -122,6 +122,9 @@ public class MineObject : TileObjectSaveLoad {
                 sound.Stop();
                 sound.Play();
             }
+            if (capacity == 0) {
+                return;
+            }
             if (ItemsAttrs.instance.get("Pickaxe").isAvailable()) {
                 capacity = 0;
             } else {
