@@ -169,6 +169,7 @@ public class MapScreen : MonoBehaviour
             selectNone();
             instance.Update();
             instance.buttons.SetActive(false);
+            instance.mode = -1;
         }
     }
 
@@ -177,6 +178,7 @@ public class MapScreen : MonoBehaviour
         if (instance != null)
         {
             instance.buttons.SetActive(true);
+            if (instance.mode == -1) instance.mode = 0;
         }
     }
 
