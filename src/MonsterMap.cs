@@ -23,7 +23,7 @@ public class MonsterMap : MonoBehaviour {
                     nightMonsters[i, j] = new List<string>();
                     dayMonsters[i, j] = new List<string>();
                     int area = 1 << map.getArea(i, j);
-                    if (area != -1 && map.areaUnlocked(i, j)) {
+                    if (map.getArea(i, j) != -1 && map.areaUnlocked(i, j)) {
                         foreach (MonsterValues ma in MonsterAttrs.instance.monstersAttrs) {
                             if (ma.section == map.section && ma.dungeonLevel == dungeonLevel && !ma.boss) {
                                 if((ma.area & area) != 0 || ma.isLend()) {
