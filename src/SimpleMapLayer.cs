@@ -72,7 +72,7 @@ public class SimpleMapLayer : MapLayer
     public override void moveObject(TileObject o, int i, int j)
     {
         if (o == null || !canPlace(i, j)) return;
-        removeObject(o);
+        map[o.i, o.j] = null;
         setObject(o, i, j, o.rotation);
     }
 
