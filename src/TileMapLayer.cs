@@ -47,7 +47,7 @@ public class TileMapLayer: MapLayer
 
         int n = 0;
         int v;
-        for (v = 0; v <= 250; v++)
+        for (v = 0; v < objects.Count; v++)
         {
             int i;
             for (i = 0; i < objects.Count; i++)
@@ -101,7 +101,7 @@ public class TileMapLayer: MapLayer
             if (n >= objects.Count) break;
         }
 
-        if (v >= 250) print("draw order problem");
+        if (n < objects.Count) print("draw order problem");
     }
 
     void remove(TileObject o)
