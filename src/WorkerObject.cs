@@ -143,12 +143,14 @@ public class WorkerObject : TileObjectSaveLoad {
             Analytics.LogEvent("Hunt", "Trap", v.startValue * capacity);
         } else {
             // The coin value is floored. Example: getValue 12.5, capacity 3 and priceFactor 2 give
-            // 75 coins.
+            // 75 coins. If the balance cannot take them, the method returns before reset, so the
+            // trap stays full with the same monster.
             int money = Mathf.FloorToInt(v.getValue() * capacity * priceFactor);
 
-            if (Money.instance.canAdd(money)) {
-                Money.instance.add(money, transform);
+            if (!Money.instance.canAdd(money)) {
+                return;
             }
+            Money.instance.add(money, transform);
         }
         reset();
     }
