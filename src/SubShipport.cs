@@ -68,7 +68,7 @@ public class SubShipport : SaveLoad
 
         ItemValues v = ItemsAttrs.instance.get(name);
         dragon = GameObject.Instantiate(v.o).GetComponent<SubShip>();
-        dragon.transform.position = this.transform.position + UnityEngine.Random.Range(-1,1) * Vector3.right + UnityEngine.Random.Range(-1, 1) * Vector3.up; ;
+        dragon.transform.position = this.transform.position + UnityEngine.Random.Range(-1,2) * Vector3.right + UnityEngine.Random.Range(-1, 2) * Vector3.up; ;
         dragon.transform.rotation = this.transform.rotation;
         dragon.transform.SetParent(this.transform.parent , true);
         dragon.set(this , layerName , layerOffset + 1);
