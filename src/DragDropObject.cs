@@ -117,7 +117,7 @@ public class DragDropObject : BaseItem, IBeginDragHandler, IDragHandler, IEndDra
 		controlImage = Instantiate(baseImage).GetComponent<Image>();
 		controlImage.transform.SetParent(controlBase.transform, false);
 		controlImage.transform.position = baseImage.transform.position;
-		material = new Material(Shader.Find("UI/Default Outline"));
+		if (material == null) material = new Material(Shader.Find("UI/Default Outline"));
 		controlImage.material = material;
 		dragOffset = eventData.position - (Vector2)controlImage.transform.position;
 		Destroy(controlImage.GetComponent<ImageDynamicLoad>());
