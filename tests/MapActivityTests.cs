@@ -22,8 +22,8 @@ public class MapActivityTests
     }
 
     // J10: taps on a rock lower its capacity; the tap that empties it gives its drops, shown as
-    // toasts, and schedules the refill; the state outlives a restart; a rock in a locked area only
-    // says so.
+    // toasts, and schedules the refill; a tap on the empty rock does nothing; the state outlives a
+    // restart; a rock in a locked area only says so.
     [Fact]
     public void TapsEmptyARockForItsDropsWhichRefillsAfterItsDelayAlsoAcrossARestart()
     {
@@ -37,9 +37,9 @@ public class MapActivityTests
                 rock.drops.drops = new[] { new Drop { itemName = "Crystal", min = 2, max = 2 }, new Drop { itemName = "Stone" } };
                 rock.maxCapacity = 3;
                 rock.resetDelay = 2;
-                // The rock's look when full holds its collider; the empty look is another child.
+                // Each of the rock's looks, full and empty, holds a collider.
                 rock.normal = Game.Child(rock.gameObject, "Click");
-                rock.empty = Host.Object("Empty", rock.transform);
+                rock.empty = UnityEngine.Object.Instantiate(rock.normal, rock.transform);
                 map.Add<MineObject>("Ore", 4, 4).drops.drops = new[] { new Drop { itemName = "Stone" } };
                 map.Area(1, 4, 4);
             });
@@ -61,6 +61,9 @@ public class MapActivityTests
         Assert.Equal(new[] { "2", "1" }, MapActivityScene.Toasts());
         Assert.False(Rock().normal.activeSelf);
         Assert.True(Rock().empty.activeSelf);
+        MapScene.Tap(Rock().gameObject);
+        Host.Frames(1);
+        Assert.Equal((2, 1), (Count("Crystal"), Count("Stone")));
 
         // The ore lies in area 1, still locked: the tap only says so.
         MsgManager msg = MapScene.Find<MsgManager>();
@@ -87,9 +90,9 @@ public class MapActivityTests
         Game.NoErrors();
     }
 
-    // J11: a loot container lands on the map on its first frame once the container timer has
-    // run out (a visit before that finds none, nor does the next one); a tap shows its one drop,
-    // which is added when the reward screen closes, and the container goes.
+    // J11: a loot container (the map's own one) lands on the map on its first frame once the
+    // container timer has run out (a visit before that finds none, nor does the next one); a tap
+    // shows its one drop, which is added when the reward screen closes, and the container goes.
     [Fact]
     public void AContainerLandsOnAFreeTileAfterItsDelayAndATapGivesItsDrop()
     {
@@ -97,11 +100,16 @@ public class MapActivityTests
         {
             foreach (string m in new[] { "Crystal", "Stone" }) MapScene.Item<ItemValues>(m, ItemType.Material);
             MapScene.containers.spawnDelay = 30;
-            MapScene.containers.containerBase.GetComponent<Container>().drops.drops =
-                new[] { new Drop { itemName = "Crystal", min = 2, max = 2 }, new Drop { itemName = "Stone", chance = 3 } };
+            // The default container takes 2 x 2 tiles; the camp has its own crate, of one tile.
+            TileObject big = MapScene.containers.containerBase;
+            big.lines = big.cols = 2;
+            big.rotations[0].space = new[] { true, true, true, true };
+            Container crate = MapScene.Tile<Container>("Crate");
+            crate.drops.drops = new[] { new Drop { itemName = "Crystal", min = 2, max = 2 }, new Drop { itemName = "Stone", chance = 3 } };
             // A small camp whose tiles are all taken but (1, 2).
             MapScene.Map("Camp", section: Woods, lines: 2, cols: 3, build: map =>
             {
+                map.map.container = crate.GetComponent<TileObject>();
                 for (int i = 0; i < 2; i++) for (int j = 0; j < 3; j++) if ((i, j) != (1, 2)) map.Add<TileObject>("Bush", i, j);
             });
         });
@@ -116,7 +124,7 @@ public class MapActivityTests
         Host.Frames(3);
         Container box = Found();
         Assert.NotNull(box);
-        Assert.Equal((1, 2), (box.GetComponent<TileObject>().i, box.GetComponent<TileObject>().j));
+        Assert.Equal(("Crate", 1, 2), (box.GetComponent<TileObject>().id, box.GetComponent<TileObject>().i, box.GetComponent<TileObject>().j));
 
         MapScene.Tap(box.gameObject);
         Host.Frames(1);
@@ -217,10 +225,25 @@ public class MapActivityTests
         Game.NoErrors();
     }
 
+    // J6: a tile of no area (-1) lists no species, not even a legendary one, which others list.
+    [Fact]
+    public void ATileOfNoAreaListsNoSpecies()
+    {
+        MapActivityScene.Boot(() =>
+        {
+            MapScene.Monster("Drake", Woods, MonsterRarity.Lendary);
+            MapScene.Map("Forest", section: Woods, build: map => map.Area(-1, 2, 2));
+        });
+        MapActivityScene.Go("Forest");
+        Assert.Equal(new[] { "Drake" }, MonsterMap.getMonsters(1, 1));
+        Assert.Empty(MonsterMap.getMonsters(2, 2));
+        Game.NoErrors();
+    }
+
     // J15: a trap dragged from the map's list onto a tile hunts a species of its rarity from the
     // tiles around it; once its time has passed, a tap on it unloads it: the monsters are added and
     // it starts again; its timer and species are saved with the map. A trap dropped off the map
-    // goes back.
+    // goes back. A trap paying coins stays full while the wallet is full.
     [Fact]
     public void ATrapDraggedOntoTheMapHuntsASpeciesOfItsRarityAndIsUnloadedForItsCatch()
     {
@@ -298,6 +321,14 @@ public class MapActivityTests
         placed = MapScene.At(2, 2).GetComponent<WorkerObject>();
         Assert.Equal(started, placed.t);
         Assert.Equal((1, 2), (ItemsAttrs.instance.get("Trap").count, MonsterAttrs.instance.get("Wisp").quantity));
+
+        // A trap that pays coins instead stays full while the wallet cannot take them.
+        placed.convertToMoney = true;
+        Host.Do(() => Money.instance.money = Money.instance.max - 1);
+        Assert.True(Wait(placed.complete, 5));
+        MapScene.Tap(placed.gameObject);
+        Assert.Equal(Money.instance.max - 1, Money.instance.money);
+        Assert.True(placed.complete());
         Game.NoErrors();
     }
 }

@@ -58,6 +58,7 @@ public class MapItemsTests
         Host.Frames(3);
 
         MapScene.Tap(MapScene.At(2, 2).gameObject);
+        Host.Frames(2);
         Assert.True(r.screen.activeSelf);
         Assert.Equal(("Dynamic/Wheel", "1,500"), (r.roulette.sprite.name, r.moneyView.text.text));
         Assert.False(MapScene.screen.buttons.activeSelf);

@@ -76,4 +76,21 @@ public class MapTests
         Assert.True(map == null && Maps.instance.getMap() == null);
         Game.NoErrors();
     }
+
+    // Each object of a crowded map (over 250) is given its own draw order.
+    [Fact]
+    public void EachObjectOfACrowdedMapGetsItsOwnDrawOrder()
+    {
+        MenuManager menu = MapScene.Boot(() => MapScene.Map("Field", section: Woods, lines: 16, cols: 16, build: map =>
+        {
+            for (int i = 0; i < 16; i++) for (int j = 0; j < 16; j++) map.Add<TileObject>("Bush", i, j);
+        }));
+        Host.Click(Game.Child(menu.mainMenu, "TravelButton"));
+        Host.Frames(3);
+        Host.Click(MapScene.cards["Field"].gameObject);
+        Host.Frames(3);
+        var orders = Maps.instance.getMap().objects.getObjects().Select(o => o.GetComponentInChildren<SpriteRenderer>().sortingOrder);
+        Assert.Equal(256, orders.Distinct().Count());
+        Game.NoErrors();
+    }
 }
