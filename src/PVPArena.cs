@@ -44,7 +44,7 @@ public class PVPArena : MonsterJumpGenerator {
             for(int j = 0; j < objects.tileMap.cols; j++) {
                 if (objects.validObject(skull, i, j)) {
                     if (MainCamera.insideCamera(objects.tileMap.tileToPoint(i, j))) {
-                        if ((isEvent && battleEventMap.getObject(i, j) != null) || (!isEvent && battleEventMap.getObject(i, j) == null)) {
+                        if ((isEvent && battleEventMap != null && battleEventMap.getObject(i, j) != null) || (!isEvent && (battleEventMap == null || battleEventMap.getObject(i, j) == null))) {
                             validPos.Add(new Vector2Int(i, j));
                         }
                     }
