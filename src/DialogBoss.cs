@@ -31,11 +31,10 @@ public class DialogBoss : MonoBehaviour {
 
 		m = new MissionAttrs();
 		m.mission = map.bossMission;
+		while (taskRequiresView.transform.childCount > 0) {
+			DestroyImmediate(taskRequiresView.transform.GetChild(0).gameObject);
+		}
 		if (m.missionAttrs.requires.Length > 0) {
-			while (taskRequiresView.transform.childCount > 0) {
-				DestroyImmediate(taskRequiresView.transform.GetChild(0).gameObject);
-			}
-
 			foreach (MissionRequireAttr mr in m.missionAttrs.requires) {
 				print(mr.type + ", " + mr.name);
 				var go = Instantiate(missionBase.gameObject);

@@ -24,12 +24,12 @@ public class GenericNPC : MonoBehaviour {
         image.sprite = s;
         missionNameText.text = TextLang.get("Quests", ':', m.nameText);
         missionText.text = processText(m, TextLang.get("Quests", ':', m.text));
+        while (taskRequiresView.transform.childCount > 0)
+        {
+            DestroyImmediate(taskRequiresView.transform.GetChild(0).gameObject);
+        }
         if (m.missionAttrs.requires.Length > 0)
         {
-            while (taskRequiresView.transform.childCount > 0)
-            {
-                DestroyImmediate(taskRequiresView.transform.GetChild(0).gameObject);
-            }
             foreach (MissionRequireAttr attr in m.missionAttrs.requires)
             {
                 print(attr.type + ", " +attr.name);
@@ -40,12 +40,12 @@ public class GenericNPC : MonoBehaviour {
                 obj.GetComponent<MissionRequire>().set(attr);
             }
         }
+        while (taskRewardsView.transform.childCount > 0)
+        {
+            DestroyImmediate(taskRewardsView.transform.GetChild(0).gameObject);
+        }
         if (m.rewardAttrs.rewards.Length > 0)
         {
-            while (taskRewardsView.transform.childCount > 0)
-            {
-                DestroyImmediate(taskRewardsView.transform.GetChild(0).gameObject);
-            }
             foreach (RewardAttr attr in m.rewardAttrs.rewards)
             {
                 GameObject obj = Instantiate(rewardBase.gameObject);
