@@ -65,9 +65,12 @@ public class RewardAttr {
                 default:
                     type = RewardType.Item;
                     // Any other kind is read as an item name with its original case; the award is
-                    // divided by one item's award value, which gives an item count.
+                    // divided by one item's award value, which gives an item count. An unknown item
+                    // is skipped below and in process.
                     itemName = s[0].Trim();
-                    award /= ItemsAttrs.instance.get(itemName).getAward();
+                    if (ItemsAttrs.instance.get(itemName) != null) {
+                        award /= ItemsAttrs.instance.get(itemName).getAward();
+                    }
                     break;
             }
 

@@ -23,6 +23,8 @@ public class MapJobsTests
 
     static string[] Rows(GameObject view) => view.GetComponentsInChildren<MissionRequire>().Select(r => r.quantity.activeSelf ? r.quantityText.text : r.check.activeSelf ? "ok" : "?").ToArray();
 
+    static string[] Gains(GameObject view) => view.GetComponentsInChildren<SpaceLife.Reward>().Select(r => r.quantityView.activeSelf ? r.quantityText.text : r.valueText.text).ToArray();
+
     [Fact]
     public void ABossTappedWithItsMissionMetIsFoughtAndBeatenWhichOpensTheNextMap()
     {
@@ -201,7 +203,7 @@ public class MapJobsTests
             MapJobsScene.Npc("Sage", new[]
             {
                 new MissionAttrs { nameText = "wisps", text = "sage_hello;sage_need", mission = "Wisp = 2", reward = "coins = 100; Crystal = 2" },
-                new MissionAttrs { nameText = "crystals", text = "sage_crystals", mission = "Crystal = 3", reward = "coins = 50" },
+                new MissionAttrs { nameText = "crystals", text = "sage_crystals", mission = "Crystal = 3", reward = "coins = 50; Gem = 1" },
             }, new ShopItem { itemName = "Crystal", value = 40 }, new ShopItem { itemName = "Bone", value = 15 }).introText = "sage_intro";
             MapJobsScene.Npc("Scout", new MissionAttrs[0]).introText = "scout_intro";
             MapScene.Map("Forest", section: Woods, build: m => { MapJobsScene.NpcAt(m, "Sage", 2, 2); MapJobsScene.NpcAt(m, "Scout", 4, 4); });
@@ -243,7 +245,7 @@ public class MapJobsTests
         Host.Click(Button("Next"));
         Assert.True(d.taskView.activeSelf);
         Assert.Equal(new[] { "1" }, Rows(d.taskRequiresView));
-        Assert.Equal(new[] { "100", "2" }, d.taskRewardsView.GetComponentsInChildren<SpaceLife.Reward>().Select(r => r.quantityView.activeSelf ? r.quantityText.text : r.valueText.text));
+        Assert.Equal(new[] { "100", "2" }, Gains(d.taskRewardsView));
         Assert.True(d.missionNormalView.activeSelf);
         Assert.False(d.missionEndView.activeSelf);
         Host.Click(Button("Ok"));
@@ -266,11 +268,13 @@ public class MapJobsTests
         Assert.Equal(2, crystal.count);
         Assert.False(rewards.screen.activeSelf);
 
-        // The next quest is offered; two Crystals of three: refused, it is skipped.
+        // The next quest is offered (its reward names an item the game lacks); two Crystals of
+        // three: refused, it is skipped.
         Talk();
         Assert.Equal("crystals", d.dialogNameText.text);
         Host.Click(Button("Next"));
         Assert.Equal(new[] { "1" }, Rows(d.taskRequiresView));
+        Assert.Equal(new[] { "50", "1" }, Gains(d.taskRewardsView));
         Assert.False(d.missionEndView.activeSelf);
         Host.Click(Button("Refuse"));
         Host.Click(MapJobsScene.msg.yesButton);
