@@ -152,7 +152,7 @@ public class Spaceships : SaveLoad
         SecurePrefs.instance.editAuxData(null);
         MapsPersistenceManager.instance.editAuxData();
 
-        SecurePrefs.instance.set("ActualSpaceship", f.ReadString());
+        SecurePrefs.instance.set("ass=", f.ReadString());
 
         MapsPersistenceManager.instance.fromBinary(MapsPersistenceManager.instance.loadMapsData(f));
 

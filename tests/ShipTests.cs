@@ -134,6 +134,15 @@ public class ShipTests
         Application.Quit();
         Assert.Equal(Cruiser, SecurePrefs.instance.getString("ass="));
         Game.NoErrors();
+
+        // The Cruiser written to binary is the second ship built from it while the Frigate is shown.
+        var bin = new System.IO.MemoryStream();
+        Host.Do(() => Spaceships.instance.toBinary(new System.IO.BinaryWriter(bin)));
+        Host.Do(() => Spaceships.instance.set(Frigate));
+        bin.Position = 0;
+        Host.Do(() => Spaceships.instance.setSecSpaceship(1, new System.IO.BinaryReader(bin)));
+        Assert.Equal((Cruiser, Cruiser), (Spaceships.instance.get().name, Spaceships.instance.actualSpaceship[1]));
+        Game.NoErrors();
     }
 
     // J18: with no craft table the craft button says so; on the Cruiser's two tables, the lamp
