@@ -2,7 +2,7 @@
  * Owns the player's item catalogue, indexed by name and by type. Before an item is handed out, it
  * makes sure that item has loaded its data for the current SecurePrefs mode. CraftRequire compares
  * an owned count with this catalogue. Saving is skipped until load has been called; after that,
- * every item in the name index is brought up to date and then saved.
+ * every item in the catalogue is brought up to date and then saved.
  */
 using UnityEngine;
 using System.Collections.Generic;
@@ -110,9 +110,9 @@ public class ItemsAttrs : SaveLoad {
 		if (!loaded) {
 			return;
 		}
-		foreach (var item in itemsHash) {
-			instance.loadItem (item.Value);
-			item.Value.save ();
+		foreach (var item in itemsAttrs) {
+			instance.loadItem (item);
+			item.save ();
 		}
 	}
 
