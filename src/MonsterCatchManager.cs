@@ -75,7 +75,8 @@ public class MonsterCatchManager : MonoBehaviour {
 
     private void Update() {
         if (screen.activeSelf) {
-            Player.instance.mp = player.mpBar.value;
+            if (replay == null)
+                Player.instance.mp = player.mpBar.value;
             if (!end) {
                 if (replay != null) {
                     var r = replay.getActual();

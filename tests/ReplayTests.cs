@@ -92,10 +92,12 @@ public class ReplayTests
         Host.Frames(3);
         TileObject at = Skull("Eve").GetComponent<TileObject>();
         Assert.True(at.i >= 3 && at.j >= 3);
+        int mp = Player.instance.mp;
         MapScene.Tap(Skull("Eve").gameObject);
         Assert.True(m.screen.activeSelf);
         Assert.True(Game.Until(() => m.win.activeSelf, 20));
         Assert.Equal("Dan win", m.winText.text);
+        Assert.Equal(mp, Player.instance.mp);    // Dan's mana stays his
         Assert.Equal((0, 70), (m.monster.hpBar.value, m.player.hpBar.value));
         Assert.True(Game.Until(() => !m.screen.activeSelf, 5));
 
