@@ -125,7 +125,7 @@ public class DialogNPC : MonoBehaviour {
 	}
 
 	private void updateText() {
-		if (m != null) {
+		if (m != null && !intro) {
 			dialogText.text = processText(m, TextLang.get("Quests", ':', texts[actual].Trim()));
 		} else {
 			dialogText.text = TextLang.get(texts[actual].Trim());
@@ -264,7 +264,6 @@ public class DialogNPC : MonoBehaviour {
 		MsgManager.show(TextLang.get("are_you_sure"), MsgMode.Ask, null, delegate (bool yes) {
 			if (yes) {
 				complete();
-				hide();
 				
 				return;
 			}

@@ -16,6 +16,7 @@ public class MapJobsTests
         ["boss_available"] = "The boss is waiting",
         ["area_locked"] = "This area is locked",
         ["sage_intro"] = "I am the sage",
+        ["Quests:sage_intro"] = "a quest's line",
         ["sage_hello"] = "Hello, hunter",
         ["sage_need"] = "Bring me %q0 wisps",
         ["are_you_sure"] = "Sure?",
