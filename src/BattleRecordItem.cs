@@ -47,7 +47,7 @@ public class BattleRecordItem : MonoBehaviour
         Text text = this.durationText;
         string[] str = new string[] { Mathf.FloorToInt(duration / 60f).ToString(), ":", null };
         int num = Mathf.FloorToInt(Mathf.Repeat(duration, 60f));
-        str[2] = num.ToString();
+        str[2] = num.ToString("00");
         text.text = string.Concat(str);
         this.dateText.text = string.Concat(new string[] { info.date.ToShortDateString(), " ", info.date.ToShortTimeString() });
     }

@@ -69,7 +69,7 @@ public class CraftTable : TileObjectSaveLoad
         {
             return 0;
         }
-        return Mathf.Clamp01(1 - (float)t.Subtract(System.DateTime.Now).TotalSeconds / v.craftDuration);
+        return Mathf.Clamp01(1 - (float)t.Subtract(System.DateTime.Now).TotalSeconds / (TutorialManager.instance.hasTrigger("FastCrafting") ? 3 : v.craftDuration));
     }
 
     public override void load(string preName , DataHash d)

@@ -96,7 +96,7 @@ public class TimeSystem : SaveLoad
         int h = t / 60;
         int m = t % 60;
 
-        return h + ":" + m;
+        return h + ":" + m.ToString("00");
     }
 
     public static int getHour(float t, out bool am)

@@ -84,7 +84,7 @@ public class ReplayTests
         Host.Do(records.showMultiplayer);
         items = records.contentArea.GetComponentsInChildren<BattleRecordItem>();
         Assert.Equal(new[] { "Cid lv3", "Bea lv3", "Eve lv7" }, items.Select(i => i.player_B.text));
-        Assert.Equal("0:4", items[2].durationText.text);
+        Assert.Equal("0:04", items[2].durationText.text);
         Host.Do(records.hide);
 
         // Another device's event battle announced: Eve's skull in the event area replays it.
