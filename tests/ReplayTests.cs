@@ -84,7 +84,7 @@ public class ReplayTests
         Host.Do(records.showMultiplayer);
         items = records.contentArea.GetComponentsInChildren<BattleRecordItem>();
         Assert.Equal(new[] { "Cid lv3", "Bea lv3", "Eve lv7" }, items.Select(i => i.player_B.text));
-        Assert.Equal("0:4", items[2].durationText.text);
+        Assert.Equal("0:04", items[2].durationText.text);
         Host.Do(records.hide);
 
         // Another device's event battle announced: Eve's skull in the event area replays it.
@@ -92,10 +92,12 @@ public class ReplayTests
         Host.Frames(3);
         TileObject at = Skull("Eve").GetComponent<TileObject>();
         Assert.True(at.i >= 3 && at.j >= 3);
+        int mp = Player.instance.mp;
         MapScene.Tap(Skull("Eve").gameObject);
         Assert.True(m.screen.activeSelf);
         Assert.True(Game.Until(() => m.win.activeSelf, 20));
         Assert.Equal("Dan win", m.winText.text);
+        Assert.Equal(mp, Player.instance.mp);    // Dan's mana stays his
         Assert.Equal((0, 70), (m.monster.hpBar.value, m.player.hpBar.value));
         Assert.True(Game.Until(() => !m.screen.activeSelf, 5));
 
