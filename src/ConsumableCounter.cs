@@ -11,7 +11,7 @@ public class ConsumableCounter : MonoBehaviour
     void Update()
     {
         System.TimeSpan dif = t0.Subtract(System.DateTime.Now);
-        timeText.text = dif.Minutes + ":" + dif.Seconds;
+        timeText.text = dif.Minutes + ":" + dif.Seconds.ToString("00");
         if(dif.TotalSeconds <= 0)
         {
             ConsumableManager.useGroup[b.group] = null;

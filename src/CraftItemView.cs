@@ -67,7 +67,7 @@ public class CraftItemView : MonoBehaviour
             progressBar.Build(table != null ? table.getProgress() : 0);
             takeButton.gameObject.SetActive(isThis && isDone);
 
-            craftTimeText.text = (h > 0 ? h + ":" : string.Empty) + ((h > 0 || m > 0) ? m + ":" : string.Empty) + s;
+            craftTimeText.text = (h > 0 ? h + ":" : string.Empty) + ((h > 0 || m > 0) ? m.ToString(h > 0 ? "00" : "0") + ":" : string.Empty) + s.ToString(h > 0 || m > 0 ? "00" : "0");
 
             videoButton.SetActive(isThis && !isDone && t > minTimeToVideo && t < maxTimeToVideo && AdsManager.adLoaded(AdType.RewardedCraft));
 
