@@ -1,4 +1,4 @@
-// Test helper for J38 (account code) and J39 (find and visit players): devices that share one
+// Test helper for the account code and for finding and visiting players: devices that share one
 // local server folder, each booting the start's Game scene (GameScene) plus the parts these jobs
 // run through, rebuilt on every load of "Game" as the scene holds them: the nickname screen of
 // MultiplayerSocial, an Online button (loginAndShowScreen), CloudView with its Redeem button and

@@ -1,4 +1,4 @@
-// J38: moving an account to another device with the code CloudView shows; J39: finding players by
+// Moving an account to another device with the code CloudView shows; finding players by
 // name and visiting their base in view mode, then coming back to one's own. Each device is a fresh
 // start over its own data folder; the devices of a test share the local server (AccountScene).
 using System.IO;

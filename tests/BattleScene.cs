@@ -1,4 +1,4 @@
-// J6 shared setup: a saved game (tutorial done, a ship and a weapon owned and selected) and the
+// Shared setup of the wild battle: a saved game (tutorial done, a ship and a weapon owned and selected) and the
 // objects of the Game scene a wild battle runs on, built as the scene holds them, with two monster
 // species; and the player's hand in a battle (attack, stop the bar, pass) run frame by frame.
 using System;

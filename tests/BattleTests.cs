@@ -1,4 +1,4 @@
-// J6: hunt a wild monster: a battle started by MonsterCatchManager.startHunt and fought through
+// Hunting a wild monster: a battle started by MonsterCatchManager.startHunt and fought through
 // the attack button (startAttack), the bar stop (endAttack) and pass, with the monster's turns run
 // by the game's coroutines, until it is won or lost.
 using System.Linq;

@@ -1,4 +1,4 @@
-// J41: the battle event: the king of the PvP map shows the server's event with its point
+// The battle event: the king of the PvP map shows the server's event with its point
 // thresholds, enterEvent joins it, each event battle (a gold PVP-Event tile, or the screen's battle
 // button) counts against the day's battles and its win adds points that pay each threshold
 // crossed; a restart keeps the joined event and its rewards; an expired event ends.

@@ -1,4 +1,4 @@
-// J6, J10, J11, J15 shared setup: the map builder's Game scene (tests/MapScene.cs) with what a
+// Shared setup of the map's activities: the map builder's Game scene (tests/MapScene.cs) with what a
 // map's activities show on it: the toasts (NoticeList and its Notice prefab), the hunt's battle
 // screen and its catalogues (the pieces of tests/BattleScene.cs), the wild monsters' jump tiles,
 // the map screen's trap list and the pointer's drag from it, and the way to a map as the player

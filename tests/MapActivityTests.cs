@@ -1,4 +1,4 @@
-// J6, J10, J11, J15: what the player does on a world map (tests/MapActivityScene.cs over the map
+// What the player does on a world map (tests/MapActivityScene.cs over the map
 // builder tests/MapScene.cs): hunt a wild monster that jumps up in view, mine a rock, open a loot
 // container, place a hunting trap and collect its catch.
 using System;
@@ -21,7 +21,7 @@ public class MapActivityTests
         return done();
     }
 
-    // J10: taps on a rock lower its capacity; the tap that empties it gives its drops, shown as
+    // Taps on a rock lower its capacity; the tap that empties it gives its drops, shown as
     // toasts, and schedules the refill; a tap on the empty rock does nothing; the state outlives a
     // restart; a rock in a locked area only says so.
     [Fact]
@@ -90,7 +90,7 @@ public class MapActivityTests
         Game.NoErrors();
     }
 
-    // J11: a loot container (the map's own one) lands on the map on its first frame once the
+    // A loot container (the map's own one) lands on the map on its first frame once the
     // container timer has run out (a visit before that finds none, nor does the next one); a tap
     // shows its one drop, which is added when the reward screen closes, and the container goes.
     [Fact]
@@ -148,7 +148,7 @@ public class MapActivityTests
         Game.NoErrors();
     }
 
-    // J6: wild monsters jump up on tiles in view, of the map's section and of the hour (day
+    // Wild monsters jump up on tiles in view, of the map's section and of the hour (day
     // species by day, night ones by night; a water species only on water); a tap starts the hunt.
     [Fact]
     public void WildMonstersOfTheSectionAndHourJumpUpInViewAndATapStartsTheirHunt()
@@ -225,7 +225,7 @@ public class MapActivityTests
         Game.NoErrors();
     }
 
-    // J6: a tile of no area (-1) lists no species, not even a legendary one, which others list.
+    // A tile of no area (-1) lists no species, not even a legendary one, which others list.
     [Fact]
     public void ATileOfNoAreaListsNoSpecies()
     {
@@ -240,7 +240,7 @@ public class MapActivityTests
         Game.NoErrors();
     }
 
-    // J15: a trap dragged from the map's list onto a tile hunts a species of its rarity from the
+    // A trap dragged from the map's list onto a tile hunts a species of its rarity from the
     // tiles around it; once its time has passed, a tap on it unloads it: the monsters are added and
     // it starts again; its timer and species are saved with the map. A trap dropped off the map
     // goes back. A trap paying coins stays full while the wallet is full.

@@ -1,4 +1,4 @@
-// J12-J14 shared setup, added to the Game scene's build of tests/MapScene.cs (call inside
+// Shared setup of the roulette, the map bag and the weapon panel, added to the Game scene's build of tests/MapScene.cs (call inside
 // MapScene.Boot's scene): the roulette screen, the map bag of consumables with its counters, the
 // weapon panel of the map screen and the battle screen (tests/BattleScene.cs), and the tile of a
 // wild monster (MonsterJump) that the spawner places. The map screen's side buttons (weapons,

@@ -1,4 +1,4 @@
-// J12-J14 on a world map (tests/MapScene.cs, tests/MapItemsScene.cs): the roulette tapped on the
+// On a world map (tests/MapScene.cs, tests/MapItemsScene.cs): the roulette tapped on the
 // map, consumables used from the map bag, and the weapon picked on the map screen for the next
 // battle.
 using System.Collections.Generic;
@@ -20,7 +20,7 @@ public class MapItemsTests
         return (int)(Mathf.Repeat(-2 * (float)System.Math.Atan2(q.z, q.w) * Mathf.Rad2Deg, 360) / 22.5f);
     }
 
-    // J12: the wheel on the map opens the roulette; buy takes its price and spins, a video spins
+    // The wheel on the map opens the roulette; buy takes its price and spins, a video spins
     // after a rewarded ad, and the sector the wheel stops on gives its reward when its screen is
     // closed. The wheel turns 125 degrees a spin (10 degrees a frame at most): sectors 5, 11, 0.
     [Fact]
@@ -115,7 +115,7 @@ public class MapItemsTests
         Game.NoErrors();
     }
 
-    // J13: consumables used from the map bag on a map whose clock reads night (it runs 3.5 times
+    // Consumables used from the map bag on a map whose clock reads night (it runs 3.5 times
     // as fast: 6:00 reads 21:00). A potion or bait in use holds its group's slot with a counter for
     // its duration (seconds of the device's clock, 6 here).
     [Fact]
@@ -196,7 +196,7 @@ public class MapItemsTests
         Game.NoErrors();
     }
 
-    // J14: with two weapons owned the map screen offers the weapon panel; the weapon picked there
+    // With two weapons owned the map screen offers the weapon panel; the weapon picked there
     // is the one the next battle (a wild monster tapped on the map) shows and hits with.
     [Fact]
     public void TheWeaponPickedOnTheMapIsTheOneTheNextBattleHitsWith()

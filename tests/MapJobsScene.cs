@@ -1,4 +1,4 @@
-// J7-J9 shared setup, added to the map builder's Game scene (tests/MapScene.cs): the boss screen
+// Shared setup of the boss, area and NPC jobs, added to the map builder's Game scene (tests/MapScene.cs): the boss screen
 // (BossScreen, DialogBoss), the NPC dialog (MissionScreen, DialogNPC with its intro, quest and
 // task views and its shop rows), the
 // battle screen and effects of tests/BattleScene.cs with a weapon (the map builder's Pistol) to

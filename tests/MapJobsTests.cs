@@ -1,4 +1,4 @@
-// J7-J9 on a map of tests/MapScene.cs, with the screens of tests/MapJobsScene.cs: the boss battle
+// On a map of tests/MapScene.cs, with the screens of tests/MapJobsScene.cs: the boss battle
 // that opens the next map, an area unlocked by a card reward, and an NPC's quests and shop.
 using System.Collections.Generic;
 using System.Linq;

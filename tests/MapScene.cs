@@ -1,4 +1,4 @@
-// Shared map builder (J5..J15, the PvP map): a fresh start into the start's Game scene (GameScene)
+// Shared map builder (the world maps' jobs, the PvP map): a fresh start into the start's Game scene (GameScene)
 // whose build also holds what the world maps run on, and maps as the game holds them.
 // - Boot: as Game.BootGame, but the caller's catalogue entries and maps go into the Game scene's
 //   own build (ItemsAttrs and MonsterAttrs build their indexes during the boot, Maps.load reads the

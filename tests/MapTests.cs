@@ -1,4 +1,4 @@
-// J5: travel to a world map from its card on the world screen (MapLock.go → goMapMenu →
+// Travel to a world map from its card on the world screen (MapLock.go → goMapMenu →
 // Maps.showMap → MapScreen), read its info board (a tap → MapInfoScreen), and back. The Game scene
 // is the start's, with the maps of tests/MapScene.cs.
 using System.Collections.Generic;

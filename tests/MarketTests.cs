@@ -1,4 +1,4 @@
-// J28 selling materials (MaterialItem.sell in the craft screen, one or the whole stack) and J29 the
+// Selling materials (MaterialItem.sell in the craft screen, one or the whole stack) and the
 // monster market (MonsterItem.remove, StockManager's prices, MonsterInfoScreen); both refused by a
 // full wallet. Scene: ShopItemScene over a saved game.
 using System.Linq;

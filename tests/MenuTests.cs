@@ -1,4 +1,4 @@
-// J2: moving between screens with MenuManager's buttons (through Transition), the deep link of
+// Moving between screens with MenuManager's buttons (through Transition), the deep link of
 // the wallet icons, and the Back key. The Game scene is the start's (GameScene).
 using System.Linq;
 using UnityEngine;

@@ -1,4 +1,4 @@
-// J37: the online profile: login from the Players button through the Firebase stand-ins, the
+// The online profile: login from the Players button through the Firebase stand-ins, the
 // nickname screen for a new player, the user written under Users, the save's copy in the cloud
 // storage, and the login of a later start.
 using System.IO;

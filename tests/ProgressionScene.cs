@@ -1,5 +1,5 @@
-// Shared setup of J3 (tutorial), J4 (options), J33 (XP and rank), J34 (status points), J35 (spells)
-// and J36 (affinity): the start's Game scene (GameScene.Build) with, in the same scene and so before
+// Shared setup of the tutorial, the options, XP and rank, status points, spells
+// and affinity: the start's Game scene (GameScene.Build) with, in the same scene and so before
 // its Awake, the objects and data of the job: the tutorial's steps and buttons, the options menu's
 // panels, a shop item and the rank view, the player screen with its stats, the spells menu, the
 // affinity chooser. Each part wires the buttons a scene would wire to the game's methods.
@@ -51,7 +51,7 @@ static class ProgressionScene
 
     static MenuManager Menu { get { return Find<MenuManager>(); } }
 
-    // J3: two steps (the first waits for the shop screen and lets only the shop button work, the
+    // Tutorial: two steps (the first waits for the shop screen and lets only the shop button work, the
     // second is read and passed with Next), the tutorial's Next and Skip buttons on its own object,
     // and the starter weapon and craft table that skip grants; the starter ship is not owned until
     // the tutorial hands it over.
@@ -81,7 +81,7 @@ static class ProgressionScene
         items.itemsAttrs = items.GetComponentsInChildren<ItemValues>(true);
     }
 
-    // J4: in the options menu, the music toggle, the social buttons with their two sub-menus (each
+    // Options: in the options menu, the music toggle, the social buttons with their two sub-menus (each
     // with its close button), the help button and screen, and the two "coming soon" buttons.
     public static void Options()
     {
@@ -109,7 +109,7 @@ static class ProgressionScene
         Button("Chat", options, Host.Add<CommingSoon>(Host.Object("ChatSoon", options)).press);
     }
 
-    // J33: a shop item worth 10 coins (25 XP, one at most) with its buy button, the reward screen's
+    // XP and rank: a shop item worth 10 coins (25 XP, one at most) with its buy button, the reward screen's
     // close button, and the rank view that the stars on the HUD open. The shop's data the item reads
     // as it shows: one subscription offer (SubscribeManager); the coins that fly from a price to the
     // wallet come quickly.
@@ -147,7 +147,7 @@ static class ProgressionScene
         Button("StarsButton", stars.transform, rank.show);
     }
 
-    // J34: the player screen (opened from the HUD's player button) with a stat line and its add
+    // Status points: the player screen (opened from the HUD's player button) with a stat line and its add
     // button for strength, speed and luck; a stat tops out at 2.
     public static void Status()
     {
@@ -165,7 +165,7 @@ static class ProgressionScene
         }
     }
 
-    // J35: the spells: the starter Thunder, Fire learnt with spell points (its second level needs
+    // Spells: the starter Thunder, Fire learnt with spell points (its second level needs
     // rank 3) and Cure whose first level costs 5 credits; their effects; the spells menu with one
     // item (and its info button) per spell, the detail screen and its buttons, and the skill points
     // pack (2 points for 3 credits).
@@ -216,7 +216,7 @@ static class ProgressionScene
         return new Effect { name = type.ToString(), effect = type, element = element, showName = type.ToString().ToLowerInvariant(), levels = levels, monsterLevels = levels };
     }
 
-    // J36: the elements' icons, the affinity chooser with a Fire and a Water choice, and the reset
+    // Affinity: the elements' icons, the affinity chooser with a Fire and a Water choice, and the reset
     // item (3 credits) in the player's menu.
     public static void Affinity()
     {

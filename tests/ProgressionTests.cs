@@ -1,4 +1,4 @@
-// J3 tutorial, J4 options and music, J33 XP and rank, J34 status points, J35 spells, J36 affinity:
+// The tutorial, options and music, XP and rank, status points, spells, affinity:
 // each driven from its buttons (or the call the game makes) on the start's Game scene with the
 // job's objects (tests/ProgressionScene.cs).
 using System.Collections.Generic;

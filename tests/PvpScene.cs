@@ -1,4 +1,4 @@
-// J40..J42 shared setup: the Game scene of the map builder (MapScene) with what online battles run
+// Shared setup of PvP, the battle event and replays: the Game scene of the map builder (MapScene) with what online battles run
 // on: the battle screen and effects of BattleScene (the opponent's side also shows a player), the
 // affinity screen (Water and Fire), the battle event screen and the records screen wired as the
 // scene holds them (their list items are prefabs; a record row is its own button, press), and the

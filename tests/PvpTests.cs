@@ -1,4 +1,4 @@
-// J40: a PvP quick match: the PVP tile of the PvP map starts it through the version check, the
+// A PvP quick match: the PVP tile of the PvP map starts it through the version check, the
 // login, Play Games and the affinity, the wait room's room connects with the opponent (the test's
 // peer), START messages cross and the battle is fought with the actions crossing too; a win pays
 // PvP coins, keeps the replay and announces the loser (LastBattle); the peer leaving ends a battle;

@@ -1,4 +1,4 @@
-// J42: battle replays: the records screen lists the last PvP battles (showLocal) and the server's
+// Battle replays: the records screen lists the last PvP battles (showLocal) and the server's
 // (showMultiplayer), a tap on a record (press) replays it through MonsterCatchManager.replayHunt to
 // the same end with no reward, and a LastBattle written on the server drops a skull on the PvP map
 // whose tap replays it; a replay of a newer version asks for an update.

@@ -1,5 +1,5 @@
-// Shared setup for J26 (free credits), J27 (daily reward), J30 (subscribe items), J31 (other
-// apps) and J32 (rating): the start's Game scene (GameScene) with, added as the scene holds them,
+// Shared setup for free credits, the daily reward, subscribe items, other
+// apps and rating: the start's Game scene (GameScene) with, added as the scene holds them,
 // the remote config the test writes (the ads and free-credit amounts), a close button on the
 // reward popup, the free-credit button and a FreeItem in the shop, the daily rewards string the
 // test gives, two subscribe items and a plain one in the catalogue and the shop (their popup and

@@ -1,5 +1,5 @@
-// J26 free credits for a rewarded ad, J27 the daily reward, J30 subscribe items, J31 the other
-// apps, J32 rating: each from the button or frame the game calls, through MsgManager's answer,
+// Free credits for a rewarded ad, the daily reward, subscribe items, the other
+// apps, rating: each from the button or frame the game calls, through MsgManager's answer,
 // the ads and OpenURL stand-ins and RewardScreen, to the wallets, counts and save keys.
 using System;
 using System.Linq;

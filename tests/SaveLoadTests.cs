@@ -1,4 +1,4 @@
-// J1: save and load through SecurePrefs, PlayerPrefs and data.dat; saving on quit; the boot
+// Save and load through SecurePrefs, PlayerPrefs and data.dat; saving on quit; the boot
 // scene's objects that outlive the load of "Game".
 using System.Collections.Generic;
 using System.IO;

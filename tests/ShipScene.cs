@@ -1,4 +1,4 @@
-// J16–J20 shared setup: the start's Game scene (GameScene) with what the base jobs add to it, built
+// Shared setup of the base's jobs: the start's Game scene (GameScene) with what the base jobs add to it, built
 // as a scene holds it: ship prefabs with two editable floors (TileMap, TileMapLayer, EditableLayer,
 // MapPersistence), a pet port and the trophy shelf, the Cruiser with a craft table on each floor;
 // the catalogue's decor, materials, recipes, pets and ships; the iso tile size, the

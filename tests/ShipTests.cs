@@ -1,4 +1,4 @@
-// J16–J20: the base's jobs on the ship of the Game scene (ShipScene): editing the floors in
+// The base's jobs on the ship of the Game scene (ShipScene): editing the floors in
 // MySpaceshipManager's screen, buying and switching ships, crafting at the craft tables, pets in
 // the port, trophies with achievements and leaderboards on the Google Play Games stand-in.
 using System.Linq;
@@ -8,7 +8,7 @@ using static ShipScene;
 
 public class ShipTests
 {
-    // J16: decor dragged from the list is placed through Manager.place (the count drops), refused
+    // Decor dragged from the list is placed through Manager.place (the count drops), refused
     // on an occupied tile or off the floor; the sofa is moved by Manager's drag, rotated and
     // recoloured, the chair removed (back in the inventory); the layout is saved and restored.
     [Fact]
@@ -73,7 +73,7 @@ public class ShipTests
     // The XP earned since rank 1.
     static int Xp() { return Enumerable.Range(1, Stars.instance.rank - 1).Sum(r => Stars.instance.ranks[r].maxStars) + Stars.instance.stars; }
 
-    // J17: in the shop, the Frigate is refused below its rank; the Cruiser is bought with coins and
+    // In the shop, the Frigate is refused below its rank; the Cruiser is bought with coins and
     // materials (available, both consumed, its XP added, its prefab shown, ass= saved), which lifts
     // the rank; the Frigate, short of gold and coins, is bought through the Pay message for the
     // credits calcCreditsRemaining gives; the ship list of the editor switches back to the Cruiser.
@@ -145,7 +145,7 @@ public class ShipTests
         Game.NoErrors();
     }
 
-    // J18: with no craft table the craft button says so; on the Cruiser's two tables, the lamp
+    // With no craft table the craft button says so; on the Cruiser's two tables, the lamp
     // (iron and crystal, 1 s) is crafted on the first and taken once it has run, the vase (no gold)
     // does not start on the second, and the statue (2 minutes) started there is paid for.
     [Fact]
@@ -214,7 +214,7 @@ public class ShipTests
 
     static string[] Pets() { return Spaceships.instance.get().GetComponentsInChildren<SubShip>().Select(p => p.name).ToArray(); }
 
-    // J19: from the editor's pet list, a dragon and a drone go into the port (counts drop, the pets
+    // From the editor's pet list, a dragon and a drone go into the port (counts drop, the pets
     // wander on the ship), four more fill it, a seventh is refused with pets_limit, one is taken
     // back; the port's pets are saved and come back after a restart.
     [Fact]
@@ -254,7 +254,7 @@ public class ShipTests
 
     static bool Shelf(int i) { return Object.FindObjectsOfType<Trophy>().Single(t => t.i == i).GetComponent<Renderer>().enabled; }
 
-    // J20: a million coins shows the first trophy; all species known waits while its popup is open
+    // A million coins shows the first trophy; all species known waits while its popup is open
     // and shows the second once it is closed; both become owned and shown on the shelf, are reported
     // to Play Games with the coin and monster scores, and saved. After a restart signed out, the
     // show buttons sign in first, and an achievement already complete on Play Games unlocks its

@@ -1,4 +1,4 @@
-// J21-J23, J25, J28, J29 shared setup: the start's Game scene (GameScene) with, in the same scene
+// Shared setup of the shop's items, weapons, skins and trades and the markets: the start's Game scene (GameScene) with, in the same scene
 // (MonsterAttrs derives each species' value in Awake, so the catalogue entries must be there
 // then), the shop's lists (ItemGenerator rows of items on tab 1, weapons on tab 2, skins on tab 3;
 // two trade offers, each a button, on the wallet tab 7), the craft screen with its materials list

@@ -1,5 +1,5 @@
-// J21 shop items (ItemGenerator rows, Item.add, a remote item discount), J22 weapons
-// (WeaponItem.buy, its Pay popup, showInfo), J23 skins (SkinItem.buy/select), J25 trade
+// Shop items (ItemGenerator rows, Item.add, a remote item discount), weapons
+// (WeaponItem.buy, its Pay popup, showInfo), skins (SkinItem.buy/select), trade
 // (TradeItem.trade). Scene: ShopItemScene.
 using UnityEngine;
 using Xunit;

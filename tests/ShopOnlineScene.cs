@@ -1,4 +1,4 @@
-// Test helper for J24 (IAP packs) and J37 (online profile): the part of the Game scene those jobs
+// Test helper for the IAP packs and the online profile: the part of the Game scene those jobs
 // run through, built as the scene holds it: the wallets and what they call each frame (social
 // scores, analytics' checks), the popups (MsgManager, RewardScreen, LoadingManager) hidden, the
 // menus with MenuManager's Transition, the shop with its MoneyItem packs under the shop menu, the

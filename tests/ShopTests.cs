@@ -1,4 +1,4 @@
-// J24: credit and coin packs bought with real money (MoneyItem.buy → ShopController → the store →
+// Credit and coin packs bought with real money (MoneyItem.buy → ShopController → the store →
 // ProcessPurchase → RewardScreen → the wallets and their save keys).
 using System.Collections.Generic;
 using System.Linq;
