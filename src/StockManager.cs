@@ -115,12 +115,12 @@ public class StockManager : MonoBehaviour
 
                 if (counter < 25)
                 {
-                    var mid = MonsterAttrs.instance.monstersAttrs[i];
-                    var mi = MonsterAttrs.instance.monstersAttrs[id];
+                    var mi = MonsterAttrs.instance.monstersAttrs[i];
+                    var mid = MonsterAttrs.instance.monstersAttrs[id];
 
                     var = getVar(id, i, var);
-                    mid.oscillation -= var;
-                    mi.oscillation += var;
+                    mi.oscillation -= var;
+                    mid.oscillation += var;
 
                     change = true;
                 }
