@@ -131,17 +131,17 @@ public class SubShipport : SaveLoad
 
     public Vector2 getMax()
     {
-        float minX = float.NegativeInfinity;
-        float minY = float.NegativeInfinity;
+        float maxX = float.NegativeInfinity;
+        float maxY = float.NegativeInfinity;
 
         foreach (GameObject g in limits)
         {
             Vector2 p = TileSize.getIsoPos(g.transform.position);
-            minX = Mathf.Max(minX, p.x);
-            minY = Mathf.Max(minY, p.y);
+            maxX = Mathf.Max(maxX, p.x);
+            maxY = Mathf.Max(maxY, p.y);
         }
 
-        return new Vector2(minX, minY);
+        return new Vector2(maxX, maxY);
     }
 
     public override void save()
@@ -180,22 +180,22 @@ public class SubShipport : SaveLoad
         int i = 0;
         while (ds.Count > 0)
         {
-            float minY = float.NegativeInfinity;
-            int iMinY = 0;
+            float maxY = float.NegativeInfinity;
+            int iMaxY = 0;
 
             for(int j = 0 ; j < ds.Count ; ++j)
             {
                 var d = ds[j];
-                if(d.transform.position.y > minY)
+                if(d.transform.position.y > maxY)
                 {
-                    minY = d.transform.position.y;
-                    iMinY = j;
+                    maxY = d.transform.position.y;
+                    iMaxY = j;
                 }
             }
 
-            ds[iMinY].setOrder(i++);
+            ds[iMaxY].setOrder(i++);
 
-            ds.RemoveAt(iMinY);
+            ds.RemoveAt(iMaxY);
         }
     }
 }
