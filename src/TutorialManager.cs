@@ -149,8 +149,7 @@ public class TutorialManager : SaveLoad
 
     bool valid(Step s)
     {
-        bool complete = true;
-        return !string.IsNullOrEmpty(s.wait) && finishedHash.ContainsKey(s.wait) && finishedHash[s.wait] == complete;
+        return !string.IsNullOrEmpty(s.wait) && finishedHash.ContainsKey(s.wait) && finishedHash[s.wait];
     }
 
     public void nextStep()
