@@ -15,7 +15,7 @@ public class FloorButton : MonoBehaviour
         }
         else
         {
-            text.text = (i + 1).ToString() + ((char) (((int)'A')+j));
+            text.text = (i + 1).ToString() + ((char) ('A'+j));
         }
     }
 
