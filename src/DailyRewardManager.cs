@@ -26,13 +26,11 @@ public class DailyRewardManager : SaveLoad
 		screen.SetActive(true);
 
 		if (days.Length == 0) {
-			string sequency = rewards;
 			var list = new List<DailyReward>();
 
-			string[] split = sequency.Split(new char[] { ';' });
+			string[] split = rewards.Split(new char[] { ';' });
 			foreach (string s in split) {
-				RewardAttr items = RewardAttr.build(s);
-				list.Add(new DailyReward() { reward = items });
+				list.Add(new DailyReward() { reward = RewardAttr.build(s) });
 			}
 
 			days = list.ToArray();
