@@ -42,8 +42,8 @@ public class DailyRewardManager : SaveLoad
 		}
 
 		for (int i = 0; i < days.Length; i++) {
-			GameObject gameObject = Instantiate(baseItem.gameObject, this.view);
-			gameObject.GetComponent<DailyRewardItem>().build(i, days[i].reward, this.day > i);
+			GameObject go = Instantiate(baseItem.gameObject, this.view);
+			go.GetComponent<DailyRewardItem>().build(i, days[i].reward, this.day > i);
 		}
 
 		LayoutRebuilder.ForceRebuildLayoutImmediate(scroll.GetComponent<RectTransform>());
