@@ -16,7 +16,7 @@ public class CrossAppManager : MonoBehaviour
     /// <summary>
     /// On until the player presses a button; kept off by the stored "CrossApp" flag.
     /// </summary>
-    private bool s;
+    private bool featureOn;
     private static CrossAppManager f;
 
     /// <summary>
@@ -39,13 +39,13 @@ public class CrossAppManager : MonoBehaviour
 
     void Start()
     {
-        s = SecurePrefs.instance.getInt("CrossApp", 0, true) == 0;
+        featureOn = SecurePrefs.instance.getInt("CrossApp", 0, true) == 0;
     }
 
     // Update is called once per frame
     void Update()
     {
-        bool show =  s && TutorialManager.isFinish() && !SubscribeManager.instance.isShow();
+        bool show =  featureOn && TutorialManager.isFinish() && !SubscribeManager.instance.isShow();
         // interval is in minutes, hence the multiplication by 60, while showDuration is compared
         // directly in seconds.
         if (show && !button[mode].activeSelf && Time.unscaledTime - t > interval * 60)
@@ -73,7 +73,7 @@ public class CrossAppManager : MonoBehaviour
     {
         t = Time.unscaledTime;
         button[mode].SetActive(false);
-        s = false;
+        featureOn = false;
         // Stores the choice, so after a restart Start reads 1 and keeps the feature off.
         SecurePrefs.instance.set("CrossApp", 1, true);
 
