@@ -26,13 +26,11 @@ public class DailyRewardManager : SaveLoad
 		screen.SetActive(true);
 
 		if (days.Length == 0) {
-			string sequency = rewards;
 			var list = new List<DailyReward>();
 
-			string[] split = sequency.Split(new char[] { ';' });
+			string[] split = rewards.Split(new char[] { ';' });
 			foreach (string s in split) {
-				RewardAttr items = RewardAttr.build(s);
-				list.Add(new DailyReward() { reward = items });
+				list.Add(new DailyReward() { reward = RewardAttr.build(s) });
 			}
 
 			days = list.ToArray();
@@ -44,8 +42,8 @@ public class DailyRewardManager : SaveLoad
 		}
 
 		for (int i = 0; i < days.Length; i++) {
-			GameObject gameObject = Instantiate(baseItem.gameObject, this.view);
-			gameObject.GetComponent<DailyRewardItem>().build(i, days[i].reward, this.day > i);
+			GameObject go = Instantiate(baseItem.gameObject, this.view);
+			go.GetComponent<DailyRewardItem>().build(i, days[i].reward, this.day > i);
 		}
 
 		LayoutRebuilder.ForceRebuildLayoutImmediate(scroll.GetComponent<RectTransform>());
