@@ -228,8 +228,7 @@ public class SecurePrefs : MonoBehaviour
 		{
 			string s = packString(name + 'C');
 
-			int i = int.Parse(unpackString (PlayerPrefs.GetString(s, packString(n.ToString()))));
-			return i;
+			return int.Parse(unpackString (PlayerPrefs.GetString(s, packString(n.ToString()))));
 		}
 	}
 
@@ -250,8 +249,7 @@ public class SecurePrefs : MonoBehaviour
 		{
 			string s = packString(name + 'C');
 
-			float f = float.Parse(unpackString (PlayerPrefs.GetString(s, packString(n.ToString()))));
-			return f;
+			return float.Parse(unpackString (PlayerPrefs.GetString(s, packString(n.ToString()))));
 		}
 
 	}
@@ -273,9 +271,7 @@ public class SecurePrefs : MonoBehaviour
 		{
 			string s2 = packString(name + 'C');
 
-			string s3 = unpackString (PlayerPrefs.GetString(s2, packString(s)));
-
-			return s3;
+			return unpackString (PlayerPrefs.GetString(s2, packString(s)));
 		}		
 	}
 
@@ -301,9 +297,7 @@ public class SecurePrefs : MonoBehaviour
 				return s;
 			}
 
-			byte[] s3 = Convert.FromBase64String(unpackString (PlayerPrefs.GetString(s2, packString(s == null ? null : Convert.ToBase64String(s)))));
-
-			return s3;
+			return Convert.FromBase64String(unpackString (PlayerPrefs.GetString(s2, packString(s == null ? null : Convert.ToBase64String(s)))));
 		}		
 	}
 
