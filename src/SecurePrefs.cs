@@ -393,10 +393,9 @@ public class SecurePrefs : MonoBehaviour
 		for(int i=0;i<str.Length;i++)
 		{
 			char c = str[i];
-			int num = c;
-			if(num>=firstChar && num < firstChar + chars)
+			if(c>=firstChar && c < firstChar + chars)
 			{
-				c = (char)(firstChar + pack[num - firstChar]);
+				c = (char)(firstChar + pack[c - firstChar]);
 			}
 			cs[i] = c;
 		}
@@ -420,10 +419,9 @@ public class SecurePrefs : MonoBehaviour
 		for(int i=0;i<str.Length;i++)
 		{
 			char c = str[i];
-			int num = c;
-			if(num>=firstChar && num < firstChar + chars)
+			if(c>=firstChar && c < firstChar + chars)
 			{
-				c = (char)(firstChar + unpack[num - firstChar]);
+				c = (char)(firstChar + unpack[c - firstChar]);
 			}
 			cs[i] = c;
 		}
