@@ -189,8 +189,8 @@ public class ShopController : MonoBehaviour, IStoreListener {
         // to be reminded of this purchase at next app launch. Is useful when saving purchased products to the cloud, and when that save is delayed.
         return PurchaseProcessingResult.Complete;
     }
-    private void OnPurchaseCredits(int coins) {
-        RewardAttr rewards = RewardAttr.build("credits=" + coins);
+    private void OnPurchaseCredits(int credits) {
+        RewardAttr rewards = RewardAttr.build("credits=" + credits);
         RewardScreen.show(rewards, true);
         Analytics.LogEvent("IAp_buy_package", "Credits",  1);
     }
