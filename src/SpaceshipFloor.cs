@@ -39,7 +39,6 @@ public class SpaceshipFloor : MonoBehaviour {
 
     public void getCraftTables(List<CraftTable> tables)
     {
-        CraftTable[] r = GetComponentsInChildren<CraftTable>(true);
-        tables.AddRange(r);
+        tables.AddRange(GetComponentsInChildren<CraftTable>(true));
     }
 }
