@@ -228,8 +228,7 @@ public class SecurePrefs : MonoBehaviour
 		{
 			string s = packString(name + 'C');
 
-			int i = int.Parse(unpackString (PlayerPrefs.GetString(s, packString(n.ToString()))));
-			return i;
+			return int.Parse(unpackString (PlayerPrefs.GetString(s, packString(n.ToString()))));
 		}
 	}
 
@@ -250,8 +249,7 @@ public class SecurePrefs : MonoBehaviour
 		{
 			string s = packString(name + 'C');
 
-			float f = float.Parse(unpackString (PlayerPrefs.GetString(s, packString(n.ToString()))));
-			return f;
+			return float.Parse(unpackString (PlayerPrefs.GetString(s, packString(n.ToString()))));
 		}
 
 	}
@@ -273,9 +271,7 @@ public class SecurePrefs : MonoBehaviour
 		{
 			string s2 = packString(name + 'C');
 
-			string s3 = unpackString (PlayerPrefs.GetString(s2, packString(s)));
-
-			return s3;
+			return unpackString (PlayerPrefs.GetString(s2, packString(s)));
 		}		
 	}
 
@@ -301,9 +297,7 @@ public class SecurePrefs : MonoBehaviour
 				return s;
 			}
 
-			byte[] s3 = Convert.FromBase64String(unpackString (PlayerPrefs.GetString(s2, packString(s == null ? null : Convert.ToBase64String(s)))));
-
-			return s3;
+			return Convert.FromBase64String(unpackString (PlayerPrefs.GetString(s2, packString(s == null ? null : Convert.ToBase64String(s)))));
 		}		
 	}
 
@@ -399,10 +393,9 @@ public class SecurePrefs : MonoBehaviour
 		for(int i=0;i<str.Length;i++)
 		{
 			char c = str[i];
-			int num = c;
-			if(num>=firstChar && num < firstChar + chars)
+			if(c>=firstChar && c < firstChar + chars)
 			{
-				c = (char)(firstChar + pack[num - firstChar]);
+				c = (char)(firstChar + pack[c - firstChar]);
 			}
 			cs[i] = c;
 		}
@@ -426,10 +419,9 @@ public class SecurePrefs : MonoBehaviour
 		for(int i=0;i<str.Length;i++)
 		{
 			char c = str[i];
-			int num = c;
-			if(num>=firstChar && num < firstChar + chars)
+			if(c>=firstChar && c < firstChar + chars)
 			{
-				c = (char)(firstChar + unpack[num - firstChar]);
+				c = (char)(firstChar + unpack[c - firstChar]);
 			}
 			cs[i] = c;
 		}
