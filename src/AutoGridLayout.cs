@@ -27,7 +27,7 @@ public class AutoGridLayout : MonoBehaviour
 
         n = (int)(w / g.cellSize.x);
 
-        g.spacing = new Vector2(((float)w - n * g.cellSize.x) / Mathf.Max(n - 1, 1), g.spacing.y);
+        g.spacing = new Vector2((w - n * g.cellSize.x) / Mathf.Max(n - 1, 1), g.spacing.y);
     }
 
     void Update()
