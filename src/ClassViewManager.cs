@@ -40,9 +40,9 @@ public class ClassViewManager : MonoBehaviour
         Vector2 v = fillBar.parent.GetComponent<RectTransform>().rect.size;
         // getPercent is treated as a fraction of the parent's width. For example, 0.4 on a
         // 500-wide parent gives a 200-wide fill.
-        fillBar.GetComponent<LayoutElement>().preferredWidth = (float)Stars.instance.getPercent() * v.x;
+        fillBar.GetComponent<LayoutElement>().preferredWidth = Stars.instance.getPercent() * v.x;
 
-        barView.Build((float)Stars.instance.getPercent());
+        barView.Build(Stars.instance.getPercent());
 
         // The progress view shows below the last rank and the top-rank view shows at it; exactly
         // one of the two is active.
