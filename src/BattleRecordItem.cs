@@ -27,9 +27,8 @@ public class BattleRecordItem : MonoBehaviour
         this.player_A.text = battleReplay.player.playerName + " lv" + battleReplay.player.level;
         if (battleReplay.monster.isMonster)
         {
-            Text playerB = this.player_B;
             MonsterValues monsterValue = MonsterAttrs.instance.get(battleReplay.monster.monsterName);
-            playerB.text = TextLang.get("Monsters", ',', monsterValue.showName);
+            this.player_B.text = TextLang.get("Monsters", ',', monsterValue.showName);
         }
         else
         {
@@ -44,11 +43,7 @@ public class BattleRecordItem : MonoBehaviour
             this.player_B.color = this.winColor;
         }
         float duration = battleReplay.getDuration();
-        Text text = this.durationText;
-        string[] str = new string[] { Mathf.FloorToInt(duration / 60f).ToString(), ":", null };
-        int num = Mathf.FloorToInt(Mathf.Repeat(duration, 60f));
-        str[2] = num.ToString("00");
-        text.text = string.Concat(str);
+        this.durationText.text = string.Concat(new string[] { Mathf.FloorToInt(duration / 60f).ToString(), ":", Mathf.FloorToInt(Mathf.Repeat(duration, 60f)).ToString("00") });
         this.dateText.text = string.Concat(new string[] { info.date.ToShortDateString(), " ", info.date.ToShortTimeString() });
     }
 
