@@ -16,8 +16,8 @@ public class Container : MonoBehaviour
         if (Maps.instance.getMap().areaUnlocked(to.i, to.j))
         {
             drops.process(true, true);
-            TileMapLayer tmp = (TileMapLayer)GetComponent<TileObject>().map;
-            tmp.removeObject(GetComponent<TileObject>());
+            TileMapLayer layer = (TileMapLayer)GetComponent<TileObject>().map;
+            layer.removeObject(GetComponent<TileObject>());
             Destroy(this.gameObject);
         }
         else
