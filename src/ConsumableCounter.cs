@@ -5,25 +5,25 @@ public class ConsumableCounter : MonoBehaviour
 {
     public Text timeText;
     public Image image;
-    private ConsumableValues b;
-    private System.DateTime t0;
+    private ConsumableValues values;
+    private System.DateTime endTime;
 
     void Update()
     {
-        System.TimeSpan dif = t0.Subtract(System.DateTime.Now);
+        System.TimeSpan dif = endTime.Subtract(System.DateTime.Now);
         timeText.text = dif.Minutes + ":" + dif.Seconds.ToString("00");
         if(dif.TotalSeconds <= 0)
         {
-            ConsumableManager.useGroup[b.group] = null;
+            ConsumableManager.useGroup[values.group] = null;
             Destroy(gameObject);
         }
     }
 
     public void build(string name)
     {
-        this.b = ItemsAttrs.instance.get(name).o.GetComponent<ConsumableValues>();
-        t0 = System.DateTime.Now.Add(System.TimeSpan.FromSeconds(b.duration));
+        this.values = ItemsAttrs.instance.get(name).o.GetComponent<ConsumableValues>();
+        endTime = System.DateTime.Now.Add(System.TimeSpan.FromSeconds(values.duration));
         image.sprite = ItemsAttrs.instance.get(name).getSprite();
-        ConsumableManager.useGroup[b.group] = b;
+        ConsumableManager.useGroup[values.group] = values;
     }
 }
