@@ -4,12 +4,12 @@ using UnityEngine.UI;
 public class ColorGroup : MonoBehaviour {
 
     public void setColor(Color c) {
-        Image[] i = GetComponentsInChildren<Image>();
-        foreach(Image img in i) {
+        Image[] images = GetComponentsInChildren<Image>();
+        foreach(Image img in images) {
             img.color = c;
         }
-        Text[] x = GetComponentsInChildren<Text>();
-        foreach(Text t in x) {
+        Text[] texts = GetComponentsInChildren<Text>();
+        foreach(Text t in texts) {
             t.color = c;
         }
     }
