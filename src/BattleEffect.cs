@@ -11,7 +11,7 @@ public class BattleEffect : MonoBehaviour {
 
 	private GameObject actual;
 
-	public void Play(string n, int l) {
+	public void Play(string n, int level) {
 		GameObject o = get(n);
 		if (o != null) {
 			actual = o;
@@ -19,8 +19,8 @@ public class BattleEffect : MonoBehaviour {
 			actual.SetActive(true);
 			if (actual.GetComponent<Animator>() != null) {
 				actual.GetComponent<Animator>().SetBool("End", false);
-				print("Start" + l );
-				actual.GetComponent<Animator>().Play("Start" + l);
+				print("Start" + level );
+				actual.GetComponent<Animator>().Play("Start" + level);
 			}
 			actual.transform.SetSiblingIndex(transform.childCount);
 		}
