@@ -262,18 +262,18 @@ public class Analytics : MonoBehaviour {
 		}
 	}
 
-	public static void LogScreen(string a) {
+	public static void LogScreen(string screen) {
 		if (valid()) {
 			if (firebaseActive) {
 				try {
-					FirebaseAnalytics.SetCurrentScreen(a, null);
+					FirebaseAnalytics.SetCurrentScreen(screen, null);
 				} catch(System.Exception e) {
 
 				}
 			}
 
 			if (unityActive) {
-				UnityEngine.Analytics.Analytics.CustomEvent("Screen", new System.Collections.Generic.Dictionary<string, object>() { { "name", a } });
+				UnityEngine.Analytics.Analytics.CustomEvent("Screen", new System.Collections.Generic.Dictionary<string, object>() { { "name", screen } });
 			}
 		}
 	}
