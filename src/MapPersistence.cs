@@ -111,11 +111,11 @@ public class MapPersistence : SaveLoad
         for (int i = 0; i < n; i ++)
         {
             SecurePrefs.instance.set(preName + "," + i + ".n=", f.ReadString());
-            SecurePrefs.instance.set(preName + "," + i + ".x=", (int)f.ReadInt16());
-            SecurePrefs.instance.set(preName + "," + i + ".y=", (int)f.ReadInt16());
-            SecurePrefs.instance.set(preName + "," + i + ".rot=", (int)f.ReadByte());
+            SecurePrefs.instance.set(preName + "," + i + ".x=", f.ReadInt16());
+            SecurePrefs.instance.set(preName + "," + i + ".y=", f.ReadInt16());
+            SecurePrefs.instance.set(preName + "," + i + ".rot=", f.ReadByte());
 
-            Color a = (Color32) new Color32(f.ReadByte(), f.ReadByte(), f.ReadByte(), 255);
+            Color a = new Color32(f.ReadByte(), f.ReadByte(), f.ReadByte(), 255);
             SecurePrefs.instance.set(preName + "," + i + ".r=", a.r);
             SecurePrefs.instance.set(preName + "," + i + ".g=", a.g);
             SecurePrefs.instance.set(preName + "," + i + ".b=", a.b);
