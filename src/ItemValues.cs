@@ -126,11 +126,11 @@ public class ItemValues : MonoBehaviour
     {
         if(global)
         {
-            int newCount = getLimit();
+            int limit = getLimit();
             // The upper bound is never below the current total, so a lowered limit takes nothing
             // away. For example, globalCount 95, limit 99 and i 10 give val 4, while globalCount
             // 120 over a limit of 99 gives val 0 for any positive i.
-            int val = Mathf.Clamp(globalCount + i, 0, Mathf.Max(globalCount, newCount)) - globalCount;
+            int val = Mathf.Clamp(globalCount + i, 0, Mathf.Max(globalCount, limit)) - globalCount;
             count += val;
             globalCount += val;
 
