@@ -51,14 +51,14 @@ public class Map : MonoBehaviour {
                 int i = Random.Range(0, objects.tileMap.lines);
                 int j = Random.Range(0, objects.tileMap.cols);
                 int k = 0;
-                var bas_tmp = container == null ? ContainerManager.getContainerBase() : container;
-                while (!objects.validObject(bas_tmp, i, j) && k++ < 99) {
+                var containerBase = container == null ? ContainerManager.getContainerBase() : container;
+                while (!objects.validObject(containerBase, i, j) && k++ < 99) {
                     i = Random.Range(0, objects.tileMap.lines);
                     j = Random.Range(0, objects.tileMap.cols);
                 }
                 if (k <= 99) {
-                    var cont_tmp = Instantiate(bas_tmp).GetComponent<TileObject>();
-                    objects.placeObject(cont_tmp, i, j);
+                    var newContainer = Instantiate(containerBase).GetComponent<TileObject>();
+                    objects.placeObject(newContainer, i, j);
                 }
             }
             start = true;
