@@ -36,11 +36,11 @@ public class MapLock : MonoBehaviour
         nightImage.gameObject.SetActive(isNigh);
         topImage.color = isNigh ? nightColor : dayColor;
 
-        bool b = false;
-        int h = TimeSystem.getHour(TimeSystem.getTimeFactor(mapName), out b);
+        bool am = false;
+        int h = TimeSystem.getHour(TimeSystem.getTimeFactor(mapName), out am);
         if (h != lastHour)
         {
-            timeText.text = h + (b?"am":"pm");
+            timeText.text = h + (am?"am":"pm");
             lastHour = h;
         }
     }
