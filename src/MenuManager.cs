@@ -26,7 +26,7 @@ public class MenuManager : MonoBehaviour
     private int lockCount;
     private string back;
 
-    static System.Action<bool> rf = (bool yes) =>
+    static System.Action<bool> quitOnYes = (bool yes) =>
     {
         if (yes)
             Application.Quit();
@@ -106,7 +106,7 @@ public class MenuManager : MonoBehaviour
             }
             else if (back == null)
             {
-                MsgManager.show(TextLang.get("quit"), MsgMode.Ask, null, rf);
+                MsgManager.show(TextLang.get("quit"), MsgMode.Ask, null, quitOnYes);
             }
         }
     }
