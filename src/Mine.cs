@@ -36,7 +36,7 @@ public class Drops {
                 drops[d].process(showReward);
             }
         } else {
-            int max = 0;
+            int count = 0;
             foreach (Drop d in drops) {
                 float boost = 1;
                 if (ConsumableManager.inUse(3) != null) {
@@ -44,8 +44,8 @@ public class Drops {
                 }
                 if (Random.value <= d.chance * Player.instance.getLucky() * boost) {
                     d.process(showReward);
-                    max++;
-                    if(max >= 3) {
+                    count++;
+                    if(count >= 3) {
                         break;
                     }
                 }
