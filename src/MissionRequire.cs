@@ -28,7 +28,7 @@ public class MissionRequire : MonoBehaviour
     public void set(MissionRequireAttr attr)
     {
         int diff = attr.diff();
-        bool aux = attr.valid();
+        bool valid = attr.valid();
 
         view.SetActive(false);
         quantity.SetActive(false);
@@ -58,14 +58,14 @@ public class MissionRequire : MonoBehaviour
                 view.SetActive(true);
                 descView.SetActive(true);
                 text.text = desc;
-                check2.SetActive(aux);
+                check2.SetActive(valid);
 
                 break;
             case RequireType.AllRarity:
             case RequireType.OneOfEach:
                 descView.SetActive(true);
                 text.text = desc;
-                check2.SetActive(aux);
+                check2.SetActive(valid);
                 break;
         }
 
