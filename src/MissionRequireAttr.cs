@@ -86,10 +86,10 @@ public class MissionRequireAttr {
                     foreach (string bossSplit in splitBoss) {
                         // Each part is split on '-', so a show name or number that contains '-'
                         // gives more than two pieces and is skipped.
-                        string[] info2 = bossSplit.Split('-');
-                        if (info2.Length == 2) {
-                            string bossChild = info2[0].Trim().ToLower();
-                            string bossDescr = info2[1].Trim();
+                        string[] keyValue = bossSplit.Split('-');
+                        if (keyValue.Length == 2) {
+                            string bossChild = keyValue[0].Trim().ToLower();
+                            string bossDescr = keyValue[1].Trim();
                             if (bossChild.Equals("n")) {
                                 boss.showName = bossDescr;
                             }
