@@ -10,18 +10,18 @@ public class LockedView : MonoBehaviour
     public int rank;
 
     private int lastRank = -1;
-    private int lastRank2 = -1;
-    private bool[] iterBackup;
+    private int lastRequiredRank = -1;
+    private bool[] interactableBackup;
     private Button[] buttons;
 
     private void OnEnable()
     {
-        lastRank2 = -1;
+        lastRequiredRank = -1;
     }
 
     void Update()
     {
-        if(lastRank != Stars.instance.rank || rank != lastRank2)
+        if(lastRank != Stars.instance.rank || rank != lastRequiredRank)
         {
             BlackWhiteGroup blackWhiteGroup = GetComponent<BlackWhiteGroup>();
             if (Stars.instance.rank >= rank)
@@ -30,7 +30,7 @@ public class LockedView : MonoBehaviour
                 if (buttons != null)
                 {
                     for (int i = 0; i < buttons.Length; i++)
-                        buttons[i].interactable = iterBackup[i];
+                        buttons[i].interactable = interactableBackup[i];
                     buttons = null;
                 }
                 view.SetActive(false);
@@ -41,9 +41,9 @@ public class LockedView : MonoBehaviour
             {
                 blackWhiteGroup.set();
                 buttons = GetComponentsInChildren<Button>(true);
-                iterBackup = new bool[buttons.Length];
+                interactableBackup = new bool[buttons.Length];
                 for (int i = 0; i < buttons.Length; i++)
-                    iterBackup[i] = buttons[i].interactable;
+                    interactableBackup[i] = buttons[i].interactable;
                 view.SetActive(true);
                 if (hide != null)
                     hide.SetActive(false);
@@ -53,7 +53,7 @@ public class LockedView : MonoBehaviour
                 rankText.text = (starMode ? string.Empty : "Lv. ") + rank;
 
             lastRank = Stars.instance.rank;
-            lastRank2 = rank;
+            lastRequiredRank = rank;
         }
     }
 }
