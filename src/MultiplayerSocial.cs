@@ -187,7 +187,7 @@ public class MultiplayerSocial : MonoBehaviour {
         print("code: " + code + " low_name: " + name);
         UnityWebRequest request = requestGet ("Users/.json?orderBy=\"low_name\"&equalTo=" + Uri.EscapeDataString(JsonConvert.ToString(name)));
         if (request != null) {
-            JToken output = JsonConvert.DeserializeObject<JToken>(((DownloadHandler)request.downloadHandler).text);
+            JToken output = JsonConvert.DeserializeObject<JToken>(request.downloadHandler.text);
             foreach (JProperty p in output) {
                 PlayerInfo info = new PlayerInfo();
                 info.uid = p.Name;
@@ -371,11 +371,11 @@ public class MultiplayerSocial : MonoBehaviour {
         }
         print(url);
         UnityWebRequest www = UnityWebRequest.Get(url);
-        ((UnityWebRequest)www).timeout = 10;
-        ((UnityWebRequest)www).SendWebRequest();
-        while (!((UnityWebRequest)www).isDone && !((UnityWebRequest)www).isHttpError && !((UnityWebRequest)www).isNetworkError) {}
-        if (((UnityWebRequest)www).isHttpError || ((UnityWebRequest)www).isNetworkError) {
-            print(((UnityWebRequest)www).error);
+        www.timeout = 10;
+        www.SendWebRequest();
+        while (!www.isDone && !www.isHttpError && !www.isNetworkError) {}
+        if (www.isHttpError || www.isNetworkError) {
+            print(www.error);
             return null;
         }
         return www;
@@ -391,8 +391,8 @@ public class MultiplayerSocial : MonoBehaviour {
     public JToken getData(string location) {
         UnityWebRequest request = requestGet(location);
         if (request != null) {
-            print(((DownloadHandler)request.downloadHandler).text);
-            var output = JsonConvert.DeserializeObject<object>(((DownloadHandler)request.downloadHandler).text);
+            print(request.downloadHandler.text);
+            var output = JsonConvert.DeserializeObject<object>(request.downloadHandler.text);
             return (JToken)output;
         }
         return null;
@@ -419,8 +419,8 @@ public class MultiplayerSocial : MonoBehaviour {
         List<RecordInfo> list = new List<RecordInfo>();
         UnityWebRequest request = requestGet("BattleRecord/.json?orderBy=\"day\"&limitToLast=100");
         if (request != null) {
-            print(((DownloadHandler)request.downloadHandler).text);
-            var output = JsonConvert.DeserializeObject<JToken>(((DownloadHandler)request.downloadHandler).text);
+            print(request.downloadHandler.text);
+            var output = JsonConvert.DeserializeObject<JToken>(request.downloadHandler.text);
             foreach (JProperty p in output) {
                 try {
                     long dataVersion = (long) p.Value["version"];
@@ -463,7 +463,7 @@ public class MultiplayerSocial : MonoBehaviour {
     public bool hasNickName (string name) {
         UnityWebRequest request = requestGet("Users/.json?orderBy=\"low_name\"&equalTo=" + Uri.EscapeDataString(JsonConvert.ToString(name.ToLower())));
         if (request != null) {
-            var output = JsonConvert.DeserializeObject<JToken>(((DownloadHandler)request.downloadHandler).text);
+            var output = JsonConvert.DeserializeObject<JToken>(request.downloadHandler.text);
             print(output.HasValues);
             return output.HasValues;
         }
@@ -476,7 +476,7 @@ public class MultiplayerSocial : MonoBehaviour {
         }
         UnityWebRequest request = requestGet("Users/.json?orderBy=\"low_name\"&startAt=" + Uri.EscapeDataString(JsonConvert.ToString(name.ToLower())) + "&endAt=" + Uri.EscapeDataString(JsonConvert.ToString(name.ToLower() + "\uf8ff")) + "&limitToLast=100");
         if (request != null) {
-            string text = ((DownloadHandler)request.downloadHandler).text;
+            string text = request.downloadHandler.text;
             players.Clear();
             JToken output = JsonConvert.DeserializeObject<JToken>(text);
             foreach (JProperty p in output) {
