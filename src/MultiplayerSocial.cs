@@ -381,7 +381,7 @@ public class MultiplayerSocial : MonoBehaviour {
         return www;
     }
 
-    WWW requestGet2(string location) {
+    WWW requestGetWWW(string location) {
         WWW www = new WWW("https://YOUR_PROJECT_ID.firebaseio.com/" + location);
         while (www.MoveNext()) { }
         print(www.error);
