@@ -392,8 +392,7 @@ public class MultiplayerSocial : MonoBehaviour {
         UnityWebRequest request = requestGet(location);
         if (request != null) {
             print(request.downloadHandler.text);
-            var output = JsonConvert.DeserializeObject<object>(request.downloadHandler.text);
-            return (JToken)output;
+            return (JToken)JsonConvert.DeserializeObject<object>(request.downloadHandler.text);
         }
         return null;
     }
