@@ -66,7 +66,7 @@ public class MultiplayerBattleManager : MonoBehaviour, RealTimeMultiplayerListen
                     RewardAttr reward = new RewardAttr();
                     if(battleMode==1) {
                       float coinsPerHP = (float)youInfo.maxHP / (float)pvp_coins;
-                      reward = RewardAttr.build("pvp_coins=" + Mathf.Clamp(Mathf.RoundToInt((float)opponentInfo.maxHP/coinsPerHP),1,pvp_coins));
+                      reward = RewardAttr.build("pvp_coins=" + Mathf.Clamp(Mathf.RoundToInt(opponentInfo.maxHP/coinsPerHP),1,pvp_coins));
                     }
                     else if(battleMode==2) {
                       reward = RewardAttr.build("event_points="+points);
@@ -180,7 +180,7 @@ public class MultiplayerBattleManager : MonoBehaviour, RealTimeMultiplayerListen
               PlayGamesPlatform.Instance.RealTime.CreateQuickGame(1, 1, (uint)(1+Stars.instance.rank/MultiplayerSocial.instance.config.pvpFilter), this);
             else if(playerType == 1) {
               int m = Weapons.instance.getMax();
-              PlayGamesPlatform.Instance.RealTime.CreateQuickGame(1, 1, 0, (ulong)(uint)(1 << m), this);
+              PlayGamesPlatform.Instance.RealTime.CreateQuickGame(1, 1, 0, (uint)(1 << m), this);
             }
             else {
               PlayGamesPlatform.Instance.RealTime.CreateWithInvitationScreen(1,1,0,this);
