@@ -90,8 +90,8 @@ public class MultiplayerBattleManager : MonoBehaviour, RealTimeMultiplayerListen
           }
         }
         else if(stage == GAME_STAGE) {
-          List<Participant> a = PlayGamesPlatform.Instance.RealTime.GetConnectedParticipants();
-          if(a.Count==0) {
+          List<Participant> participants = PlayGamesPlatform.Instance.RealTime.GetConnectedParticipants();
+          if(participants.Count==0) {
             youWannaFinish();
           }
         }
@@ -248,8 +248,8 @@ public class MultiplayerBattleManager : MonoBehaviour, RealTimeMultiplayerListen
     private void Prepare() {
       Screen.sleepTimeout = SleepTimeout.NeverSleep;
 
-      List<Participant> a = PlayGamesPlatform.Instance.RealTime.GetConnectedParticipants();
-      foreach(Participant p in a) {
+      List<Participant> participants = PlayGamesPlatform.Instance.RealTime.GetConnectedParticipants();
+      foreach(Participant p in participants) {
           print("Multiplayer: Player ID: " + p.ParticipantId + ", name: " + p.DisplayName);
           if(!p.ParticipantId.Equals(PlayGamesPlatform.Instance.RealTime.GetSelf().ParticipantId)) {
               opponentName = p.DisplayName;
