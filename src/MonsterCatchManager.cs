@@ -437,21 +437,20 @@ public class MonsterCatchManager : MonoBehaviour {
                 0, EffectType.None, 0, string.Empty);
         }
         else {
-            var et2 = skill;
-            monsterSpellCooldown[et2.effect.ToString()] = EffectTypesAttrs.instance.get(et2.effect).cooldown + 1;
-            var et = skill.effectLevel >= 0 ? EffectTypesAttrs.instance.get(et2.effect, et2.effectLevel, true) : skill.custom;
+            monsterSpellCooldown[skill.effect.ToString()] = EffectTypesAttrs.instance.get(skill.effect).cooldown + 1;
+            var et = skill.effectLevel >= 0 ? EffectTypesAttrs.instance.get(skill.effect, skill.effectLevel, true) : skill.custom;
             type = 0;
             if (UnityEngine.Random.value > et.accuracy) {
                 type = 2;
             }
-            lastUsedEffect = et2.effect;
-            if (EffectTypesAttrs.instance.isDrain(et2.effect)) {
+            lastUsedEffect = skill.effect;
+            if (EffectTypesAttrs.instance.isDrain(skill.effect)) {
                 action(monster, player, TextLang.get("Monsters", ',', monsterValues.showName), pd, type, monsterValues.strokeAnim,
-                    Mathf.RoundToInt(monsterPower * et2.power), EffectTypesAttrs.instance.getSnapshot(et2.effect, et, et2.power, (et2.effectLevel >= 0 ? et2.effectLevel : et2.anim)), EffectTypesAttrs.instance.get(et2.effect).showName);
+                    Mathf.RoundToInt(monsterPower * skill.power), EffectTypesAttrs.instance.getSnapshot(skill.effect, et, skill.power, (skill.effectLevel >= 0 ? skill.effectLevel : skill.anim)), EffectTypesAttrs.instance.get(skill.effect).showName);
             }
             else {
                 action(monster, player, TextLang.get("Monsters", ',', monsterValues.showName), 0, type, StrokeAnimType.None,
-                    Mathf.RoundToInt(monsterPower * et2.power), EffectTypesAttrs.instance.getSnapshot(et2.effect, et, et2.power, (et2.effectLevel >= 0 ? et2.effectLevel : et2.anim)), EffectTypesAttrs.instance.get(et2.effect).showName);
+                    Mathf.RoundToInt(monsterPower * skill.power), EffectTypesAttrs.instance.getSnapshot(skill.effect, et, skill.power, (skill.effectLevel >= 0 ? skill.effectLevel : skill.anim)), EffectTypesAttrs.instance.get(skill.effect).showName);
             }
         }
     }
