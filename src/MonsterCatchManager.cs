@@ -438,19 +438,19 @@ public class MonsterCatchManager : MonoBehaviour {
         }
         else {
             monsterSpellCooldown[skill.effect.ToString()] = EffectTypesAttrs.instance.get(skill.effect).cooldown + 1;
-            var et = skill.effectLevel >= 0 ? EffectTypesAttrs.instance.get(skill.effect, skill.effectLevel, true) : skill.custom;
+            var attrs = skill.effectLevel >= 0 ? EffectTypesAttrs.instance.get(skill.effect, skill.effectLevel, true) : skill.custom;
             type = 0;
-            if (UnityEngine.Random.value > et.accuracy) {
+            if (UnityEngine.Random.value > attrs.accuracy) {
                 type = 2;
             }
             lastUsedEffect = skill.effect;
             if (EffectTypesAttrs.instance.isDrain(skill.effect)) {
                 action(monster, player, TextLang.get("Monsters", ',', monsterValues.showName), pd, type, monsterValues.strokeAnim,
-                    Mathf.RoundToInt(monsterPower * skill.power), EffectTypesAttrs.instance.getSnapshot(skill.effect, et, skill.power, (skill.effectLevel >= 0 ? skill.effectLevel : skill.anim)), EffectTypesAttrs.instance.get(skill.effect).showName);
+                    Mathf.RoundToInt(monsterPower * skill.power), EffectTypesAttrs.instance.getSnapshot(skill.effect, attrs, skill.power, (skill.effectLevel >= 0 ? skill.effectLevel : skill.anim)), EffectTypesAttrs.instance.get(skill.effect).showName);
             }
             else {
                 action(monster, player, TextLang.get("Monsters", ',', monsterValues.showName), 0, type, StrokeAnimType.None,
-                    Mathf.RoundToInt(monsterPower * skill.power), EffectTypesAttrs.instance.getSnapshot(skill.effect, et, skill.power, (skill.effectLevel >= 0 ? skill.effectLevel : skill.anim)), EffectTypesAttrs.instance.get(skill.effect).showName);
+                    Mathf.RoundToInt(monsterPower * skill.power), EffectTypesAttrs.instance.getSnapshot(skill.effect, attrs, skill.power, (skill.effectLevel >= 0 ? skill.effectLevel : skill.anim)), EffectTypesAttrs.instance.get(skill.effect).showName);
             }
         }
     }
