@@ -752,10 +752,10 @@ public class MonsterCatchManager : MonoBehaviour {
                     Analytics.LogEvent("Hunt", (string.IsNullOrEmpty(weapon.analyticsName) ? weapon.name : weapon.analyticsName), monsterValues.startValue);
 
                     Analytics.LogEvent("Battle_Monster_Win", monsterValues.name, 1);
-                    var know = !monsterValues.know;
+                    var wasUnknown = !monsterValues.know;
                     monsterValues.drops.process(false, true);
                     monsterValues.add(1, monster.battleMonsterSize.size);
-                    if (know && TutorialManager.isFinish()) {
+                    if (wasUnknown && TutorialManager.isFinish()) {
                         MonsterFoundManager.instance.show(monsterName);
                     }
                     Stars.instance.addStars(monsterValues.stars, (string.IsNullOrEmpty(weapon.analyticsName) ? weapon.name : weapon.analyticsName));
