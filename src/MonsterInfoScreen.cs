@@ -43,11 +43,11 @@ public class MonsterInfoScreen : MonoBehaviour
         }
 
         while (skillsView.childCount > 0) DestroyImmediate(skillsView.GetChild(0).gameObject);
-        foreach (EffectType name2 in skills)
+        foreach (EffectType effect in skills)
         {
-            MonsterSkillItem mapMaterialInfoItem = Instantiate(skillItem.gameObject, skillsView).GetComponent<MonsterSkillItem>();
-            mapMaterialInfoItem.build(name2);
-            mapMaterialInfoItem.gameObject.SetActive(true);
+            MonsterSkillItem item = Instantiate(skillItem.gameObject, skillsView).GetComponent<MonsterSkillItem>();
+            item.build(effect);
+            item.gameObject.SetActive(true);
         }
 
         //Drops
@@ -58,10 +58,10 @@ public class MonsterInfoScreen : MonoBehaviour
         }
 
         while (dropsView.childCount > 0) DestroyImmediate(dropsView.GetChild(0).gameObject);
-        foreach (string name2 in drops)
+        foreach (string itemName in drops)
         {
             MapMaterialInfoItem mapMaterialInfoItem = Instantiate(dropItem.gameObject, dropsView).GetComponent<MapMaterialInfoItem>();
-            mapMaterialInfoItem.build(name2);
+            mapMaterialInfoItem.build(itemName);
             mapMaterialInfoItem.gameObject.SetActive(true);
         }
     }
