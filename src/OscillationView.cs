@@ -11,7 +11,7 @@ public class OscillationView : MonoBehaviour
 
     public void set(float factor)
     {
-        text.text = ((float)factor).ToString("N1");
+        text.text = factor.ToString("N1");
         var u = factor >= 1;
         var c = u ? upColor : downColor;
         up.gameObject.SetActive(u);
