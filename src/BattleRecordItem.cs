@@ -43,8 +43,8 @@ public class BattleRecordItem : MonoBehaviour
             this.player_B.color = this.winColor;
         }
         float duration = battleReplay.getDuration();
-        this.durationText.text = string.Concat(new string[] { Mathf.FloorToInt(duration / 60f).ToString(), ":", Mathf.FloorToInt(Mathf.Repeat(duration, 60f)).ToString("00") });
-        this.dateText.text = string.Concat(new string[] { info.date.ToShortDateString(), " ", info.date.ToShortTimeString() });
+        this.durationText.text = Mathf.FloorToInt(duration / 60f) + ":" + Mathf.FloorToInt(Mathf.Repeat(duration, 60f)).ToString("00");
+        this.dateText.text = info.date.ToShortDateString() + " " + info.date.ToShortTimeString();
     }
 
     public void press()
